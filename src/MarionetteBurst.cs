@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MarionetteBurst : MonoBehaviour {
+    void Start(){}
+    void Update(){}
+}

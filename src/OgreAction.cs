@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class OgreAction : WeaponAction
+{
+	// 무엇이 터지는가
+	public GameObject _explosionPrefab;
+	
+	// 얼마의 피해를 입히는가
+	private float _damage;
+	// 어떤 간격으로 입히는가
+	private float _interval;
+	// 얼마동안 입히는가
+	private float _maintainTime;
+	
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		_bullet.actionTrigger = this.ActionTrigger;
+	}
+	
+	public void setActionInfo( GameObject explosionPrefab , float interval , float maintainTime , float damage )
+	{
+		_explosionPrefab = explosionPrefab;
+		_interval = interval;
+		_maintainTime = maintainTime;
+		_damage = damage;
+	}
+	
+	private void ActionTrigger( Collider2D col )
+	{
+		if( col == null ) return;
+		
+		if( col.CompareTag( c_gameTag.Npc ) )
+		{
+			Proc_Explosion( col.transform );
+		}
+		else if( 
+			   col.gameObject.CompareTag( c_gameTag.Enemy ) 
+			|| col.gameObject.CompareTag( c_gameTag.EnemyLifeStone )
+			)
+		{
+			Proc_Explosion( col.transform );
+		}
+	}
+	
+	//===============================================================================
+	// Proc
+	//===============================================================================
+	
+	private void Proc_Explosion( Transform target )
+	{
+		GameObject obj = Instantiate( _explosionPrefab ) as GameObject;
+		obj.transform.position = target.position;
+		if( StoreHouse.In.bulletHouse != null )
+		{
+			obj.transform.parent = StoreHouse.In.bulletHouse.transform;
+		}
+		
+		// 기타
+		WeaponSpecialAction special = obj.GetComponent<WeaponSpecialAction>();
+		special.Order( WeaponSpecialActionType.Dot );
+		special.setDot( target , _transform.position - target.position , _interval , _maintainTime , _damage );
+	}
+}

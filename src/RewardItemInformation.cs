@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RewardItemInformation{
+	public InventoryGameItem item;
+	public bool open;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class StageManager : MonoBehaviour {
+    public StageManager()
+    {
+    }
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

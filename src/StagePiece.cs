@@ -1,0 +1,169 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public class StagePiece : BaseSpawner
+{
+    [HideInInspector]
+    public string loadStagePieceName;
+    public R_GeneralSpawner R_GeneralSpawnerPrefab;
+
+    [SerializeField]
+    public StagePieceData loadData;
+
+    [HideInInspector]
+    public Stage manager;
+    int CurSequenceOnStage;
+
+    private Dictionary<int, GameObject> landformList = new Dictionary<int, GameObject>();
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (isInit == false)
+        {
+            isInit = true;
+            if (null == R_GeneralSpawnerPrefab)
+            {
+
+                return;
+            }
+        }
+    }
+
+    public override void Clear()
+    {
+        loadStagePieceName = null;
+        loadData = null;
+        manager = null;
+        CurSequenceOnStage = 0;
+        landformList = null;
+    }
+
+    private void Start()
+    {
+        if (execProc == false)
+        {
+            Proc();
+        }
+    }
+
+    public void Proc()
+    {
+        if (loadData == null)
+        {
+            return;
+        }
+        execProc = true;
+
+        R_makeGeneralSpawn();
+        StartCoroutine(stagepieceEndCheck());
+    }
+
+    public void Load(StagePieceData data, int sequence)
+    {
+        CurSequenceOnStage = sequence;
+        loadStagePieceName = data.name;
+        loadData = data;
+    }
+
+    IEnumerator stagepieceEndCheck()
+    {
+        yield return StartCoroutine(CheckChildCountZero(gameObject));
+
+        StagePiece.recycleObjectWithTag(this, gameTag.StagePiece.ToString());
+    }
+
+    /// <summary>
+    /// R_GeneralSpawner생성 리소스는 R_GeneralSpawnContainer참조
+    /// </summary>
+    void R_makeGeneralSpawn()
+    {
+        for (int i = 0; i < loadData.elementList.Length; i++)
+        {
+            StagePieceElement element = loadData.elementList[i];
+
+            R_GeneralSpawner tempObj = ObjectPoolExtensions.Spawn<R_GeneralSpawner>(R_GeneralSpawnerPrefab);
+            tempObj.name = "R_GeneralSpawner_" + element.GeneralSpawnerName;
+            tempObj.transform.position = element.position;
+            tempObj.transform.parent = transform;
+            tempObj.startMeter = element.startMeter;
+            tempObj.manager = this;
+
+            tempObj.isBoss = element.isBoss;
+
+            //해당  element에 등록된 데이터를 받아옴
+            R_GeneralSpawneElement data = null;
+            bool bingo = false;
+            bingo = R_GeneralSpawnContainer.Instance.Elements.TryGetValue(element.GeneralSpawnerName, out data);
+
+            if (!bingo)
+            {
+            }
+
+            tempObj.Load(data, i);
+            if (element.usingConnectedLandForm)
+            {
+                tempObj.connectedLandformNum = element.ConnectedLandFormNum;
+            }
+            tempObj.Proc();
+        }
+    }
+
+    public void registLandform(int sequence, GameObject landform)
+    {
+        if (landformList == null)
+        {
+            landformList = new Dictionary<int, GameObject>();
+        }
+
+        if (landformList.ContainsKey(sequence) == true)
+        {
+            return;
+        }
+
+        landformList.Add(sequence, landform);
+    }
+
+    public GameObject findLandform(int index)
+    {
+        if (landformList == null || landformList.Count == 0)
+        {
+            return null;
+        }
+
+        GameObject result = null;
+        landformList.TryGetValue(index, out result);
+        return result;
+    }
+
+    public void Close()
+    {
+        StopAllCoroutines();
+
+        StringBuilder temSb = new StringBuilder();
+        temSb.AppendFormat("{0} child count {1}", name, transform.childCount);
+        temSb.AppendLine();
+
+        R_GeneralSpawner[] spawner = GetComponentsInChildren<R_GeneralSpawner>();
+        foreach (var child in spawner)
+        {
+            if (null == child)
+            {
+                return;
+            }
+
+            temSb.AppendFormat("Close : {0}", child.name);
+            temSb.AppendLine();
+
+            if (!child.transform.parent.CompareTag(c_gameTag.StagePiece))
+                continue;
+
+            child.explosion();
+        }
+
+        StartCoroutine(stagepieceEndCheck());
+        return;
+    }
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+using System.Text;
+
+public class UIInventoryItemMenuCommon : UIInventoryItemMenuBase
+{
+	public GameObject iconPrefab;
+	public GameObject iconParent;
+	public UILabel nameLabel;
+	public UILabel descriptionLabel;
+	public UISpriteChange gradeSpriteChange;
+
+	private UIEquipmentIcon uiIcon;
+
+	protected override void initialze()
+	{
+		GameObject obj = NGUITools.AddChild(iconParent, iconPrefab);
+		if (obj != null)
+		{
+			uiIcon = obj.GetComponent<UIEquipmentIcon>();
+		}
+	}
+	
+	protected override void setToolTip(InventoryGameItem item)
+	{
+		if (item == null)
+			return;
+
+		string name = string.Empty;
+		string description = string.Empty;
+		string applyItem = string.Empty;
+		CartonUnityHelper.GetItemTooltipString(item, out name, out description, out applyItem);
+		
+		StringBuilder sb = new StringBuilder();
+		sb.Append(description);		
+		
+		if (nameLabel != null)
+		{
+			nameLabel.text = name;
+		}
+
+		if (descriptionLabel != null)
+		{
+			descriptionLabel.text = sb.ToString();
+		}
+	}
+	
+	protected override void setIcon(InventoryGameItem item)
+	{
+		UIAtlas uiAtlas = null;
+		string inventoryKey = string.Empty;
+		int grade = 0;
+		string itemCode = string.Empty;
+		string igaWeaponType = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref inventoryKey, ref grade, ref itemCode, ref igaWeaponType, false);
+
+		if (uiIcon != null)
+		{
+			uiIcon.UpdateIcon(uiAtlas, inventoryKey, grade, itemCode, igaWeaponType);
+		}
+
+		if (gradeSpriteChange != null)
+		{
+			gradeSpriteChange.index = grade;
+		}
+	}
+}

@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class UILobbyItemUsageViewer : MonoBehaviour 
+{
+	public GameObject randomSprite;
+	public List<GameObject> items = new List<GameObject>();
+
+	private Queue<Vector3> localPostions = new Queue<Vector3>();
+
+	void OnEnable()
+	{
+		foreach (GameObject item in items)
+		{
+			if (item == null) return;
+			localPostions.Enqueue(item.transform.localPosition);
+		}
+
+		if (randomSprite != null)
+		{
+			localPostions.Enqueue(randomSprite.transform.localPosition);
+		}
+
+		bool[] purchasedList = new bool[5];
+		int randomLobbyItemIndex = -1;
+
+		if (PlayerStatusManager.Instance != null)
+		{
+			purchasedList = PlayerStatusManager.Instance.purchasedLobbyItems;
+			randomLobbyItemIndex = PlayerStatusManager.Instance.randomLobbyItemIndex;
+		}
+
+		int lobbyIndex = 0;
+
+		foreach (bool isPurchased in purchasedList)
+		{
+			if (lobbyIndex >= items.Count || items[lobbyIndex] == null) continue;
+
+			if (localPostions.Count > 0 && isPurchased)
+			{
+				items[lobbyIndex].SetActive(true);
+
+				UISprite temp = items[lobbyIndex].GetComponent<UISprite>();
+				if (temp != null)
+				{
+					ImageTag temp_tag = lobbyIndex < UILobbyItemListMananger.IMAGETAG_ICON.Length ? UILobbyItemListMananger.IMAGETAG_ICON[lobbyIndex, 1] : ImageTag.none;
+
+					CartonUnityHelper.ChangeIconImage(temp_tag, temp);
+				}
+
+				items[lobbyIndex].transform.localPosition = localPostions.Dequeue();
+			}
+			else
+			{
+				NGUITools.SetActive(items[lobbyIndex], false);
+			}
+
+			++lobbyIndex;
+		}
+
+		bool randomActivated = false;
+		if (randomLobbyItemIndex >= 0 && randomSprite != null)
+		{
+			randomActivated = true;
+
+			randomSprite.transform.localPosition = localPostions.Dequeue();
+
+			UISprite temp = randomSprite.GetComponent<UISprite>();
+
+			if (temp != null)
+			{
+				CartonUnityHelper.ChangeIconImage(UIRandomLobbyItem.IMAGETAG_ICON[randomLobbyItemIndex], temp);
+			}
+		}
+
+		NGUITools.SetActive(randomSprite, randomActivated);
+	}
+}

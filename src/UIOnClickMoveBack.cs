@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIOnClickMoveBack : MonoBehaviour {
+
+	void OnClick () {
+		UIPanelOpenManager.moveBack ();
+	}
+}
