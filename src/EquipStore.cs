@@ -14,6 +14,16 @@ public class EquipStoreElement
     public int _feedExp;
     [XmlAttribute("compound_price")]
     public int _compoundPrice;
+
+	public void Clear()
+	{
+		_type = ItemType.none;
+		_grade = 0;
+		_sellPrice = 0;
+		_levelupMax = 0;
+		_feedExp = 0;
+		_compoundPrice = 0;
+	}
 }
 
 public class EquipStoreElementKey

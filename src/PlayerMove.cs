@@ -143,7 +143,7 @@ public class PlayerMove : TouchLogic
 
     protected override void ProcOnEnable()
     {
-        if ((int)SceneManager.getMode() == (int)SceneManager.Mode.GAME)
+        if ((int)SceneManager.getMode() == (int)GameMode.pve)
         {
             gameView = getCameraView();
         }
@@ -171,8 +171,8 @@ public class PlayerMove : TouchLogic
         else
         {
             restrictionFingerCount = 1;
-            usingMouseButtons[(int)mouseButton.Left] = true;
-            moveActions[(int)mouseButton.Left] = new Action<Vector2>(moveProc);
+            usingMouseButtons[(int)MouseButton.Left] = true;
+            moveActions[(int)MouseButton.Left] = new Action<Vector2>(moveProc);
         }
     }
 
@@ -189,12 +189,12 @@ public class PlayerMove : TouchLogic
 
     void procDisablementStart()
     {
-        moveActions[(int)mouseButton.Left] = null;
+        moveActions[(int)MouseButton.Left] = null;
     }
 
     void procDisablementEnd()
     {
-        moveActions[(int)mouseButton.Left] = new Action<Vector2>(moveProc);
+        moveActions[(int)MouseButton.Left] = new Action<Vector2>(moveProc);
     }
 
     void moveProc(Vector2 movePos)

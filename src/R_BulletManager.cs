@@ -203,7 +203,7 @@ public class R_BulletManager : MonoBehaviour {
             if( Acceleration != null )
             {
                 data.data.Acceleration          = Acceleration;
-                if( Acceleration.applyType == AccelOnType.OneBullet ) Acceleration      = null; 
+                if( Acceleration.applyType == CartonActionEnums.ApplyTimeType.OneBullet ) Acceleration      = null; 
             }
         }
 }

@@ -46,14 +46,14 @@ public class UIMessageBox : MonoBehaviour
 		return instance.checkShow();
 	}
 
-	public static void showOk(string message, string okButton, buttonClick okButtonClick)
+	public static void showOk(string message, string okButton, buttonClick okButtonClick = null)
 	{
 		if (instance == null) return;
 		instance.informations.Add(new UIMessageBoxInformation(showType.ok, message, okButton, string.Empty, okButtonClick, null));
 		instance.ShowMessageBox();
 	}
 
-	public static void showOkCanel(string message, string okButton, string cancelButton, buttonClick okButtonClick, buttonClick cancelButtonClick)
+	public static void showOkCanel(string message, string okButton, string cancelButton, buttonClick okButtonClick, buttonClick cancelButtonClick = null)
 	{
 		if (instance == null) return;
 		instance.informations.Add(new UIMessageBoxInformation(showType.okCancel, message, okButton, cancelButton, okButtonClick, cancelButtonClick));

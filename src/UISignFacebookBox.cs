@@ -1,5 +1,6 @@
 using System.Text;
 using UnityEngine;
+using NetworkModule;
 
 public class UISignFacebookBox : MonoBehaviour
 {

@@ -264,7 +264,7 @@ public class pveCharacterHp : CharacterHpBase
         if (0 < artifactRevivalCount && (_stageLevelInfo._type != StageType.freePlay))
         {
             artifactRevivalCount--;
-            if (SceneManager.getMode() == SceneManager.Mode.normal)
+            if (SceneManager.getMode() == GameMode.pve)
             {
                 PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.gameBuffRevivalCount, artifactRevivalCount);
             }
@@ -276,7 +276,7 @@ public class pveCharacterHp : CharacterHpBase
         else if (0 < abilityRevivalCount)
         {
             abilityRevivalCount--;
-            if (SceneManager.getMode() == SceneManager.Mode.normal)
+            if (SceneManager.getMode() == GameMode.pve)
             {
                 PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.charAbilityRevivalCount, abilityRevivalCount);
             }

@@ -1,0 +1,7 @@
+public enum ApplyLocalization
+{
+	Korean,
+	English,
+	Japanese,
+	Chinese,
+}

@@ -1,0 +1,7 @@
+public enum BackgroundMovementType
+{
+	OneMap,
+	OneMap_Loop,
+	LastMap_Stop,
+	LastMap_Loop,
+}

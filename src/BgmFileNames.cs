@@ -1,0 +1,5 @@
+public enum BgmFileNames
+{
+	start,
+	bgm_lobby,
+}

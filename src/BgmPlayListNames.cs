@@ -1,0 +1,7 @@
+public enum BgmPlayListNames
+{
+	startBGM,
+	lobbyBGM,
+	alertBGM,
+	bossBGM,
+}

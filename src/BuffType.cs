@@ -1,0 +1,11 @@
+public enum BuffType
+{
+	powerBuff,
+	shieldBuff,
+	hpBuff,
+	atkBuff,
+	burstBuff,
+	GoldBonusBuff,
+	ScoreBonusBuff,
+	reviveBuff,
+}

@@ -1,0 +1,7 @@
+public enum BundleSubTarget
+{
+	pcBundle,
+	webAndroidBundle,
+	localAndroidBundle,
+	localIosBundle,
+}

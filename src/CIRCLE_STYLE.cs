@@ -1,0 +1,5 @@
+public enum CIRCLE_STYLE
+{
+	FULLRANGE,
+	ODD_PATTERN,
+}

@@ -1,0 +1,4 @@
+public enum ColliderType
+{
+	CircleCollider2D,
+}

@@ -1,0 +1,7 @@
+public enum DIRECTION_STYLE
+{
+	NORMAL,
+	CENTER,
+	AIMING,
+	FIRST_AIMING,
+}

@@ -1,0 +1,11 @@
+public enum DropItemKind
+{
+	Soul,
+	PowerUp,
+	shield,
+	hp,
+	atk,
+	burst,
+	goldBonus,
+	scoreBonus,
+}

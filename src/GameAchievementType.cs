@@ -1,0 +1,6 @@
+public enum GameAchievementType
+{
+	Thanks,
+	LuckyGuy,
+	K,
+}

@@ -1,0 +1,8 @@
+public enum GameMode
+{
+	pve,
+	PVE,
+	pvp,
+	Endless,
+	lobby,
+}

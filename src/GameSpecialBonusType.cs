@@ -1,0 +1,8 @@
+public enum GameSpecialBonusType
+{
+	COMBO_BONUS,
+	REMOVE_BONUS,
+	PIONEER_BONUS,
+	VALIANT_BONUS,
+	KILL_BONUS,
+}

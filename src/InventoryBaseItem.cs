@@ -1,0 +1,4 @@
+public class InventoryBaseItem
+{
+	public string name;
+}

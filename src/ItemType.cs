@@ -1,0 +1,7 @@
+public enum ItemType
+{
+	none,
+	weapon,
+	artifact,
+	etc,
+}

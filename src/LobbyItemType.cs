@@ -1,0 +1,8 @@
+public enum LobbyItemType
+{
+	BurningSoul,
+	SuperCharge,
+	MaxPower,
+	DodgeChance,
+	SuperBurstCapsule,
+}

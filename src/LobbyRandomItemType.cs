@@ -1,0 +1,7 @@
+public enum LobbyRandomItemType
+{
+	AttackPotion,
+	HpPotion,
+	GoldBonus,
+	ScoreBonus,
+}

@@ -1,0 +1,5 @@
+public enum MuzzleEffectStyle
+{
+	Nway,
+	Circle,
+}

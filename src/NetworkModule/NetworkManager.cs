@@ -1,0 +1,621 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using JsonFx.Json;
+using UnityEngine;
+
+namespace NetworkModule
+{
+    /// <summary>
+    /// Sends each packet to the game server as JSON by HTTP POST and applies the reply to the game's state and screens.
+    /// Request: {"packet":name,"user_id":id,"data":{...}}; reply: {"result":0,...} or {"result":code}, code = SERVER_MESSAGE_code.
+    /// </summary>
+    public class NetworkManager : MonoBehaviour
+    {
+        public const string defaultServerUrl = "http://127.0.0.1:8580/";
+
+        private static NetworkManager instance;
+
+        // the request that failed last, for retrySendData
+        private PacketInfo _retryPacket = PacketInfo.none;
+        private Dictionary<string, object> _retryData;
+        private bool _retryShowLoading;
+
+        public static NetworkManager Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    GameObject obj = new GameObject("NetworkManager");
+                    DontDestroyOnLoad(obj);
+                    instance = obj.AddComponent<NetworkManager>();
+                }
+                return instance;
+            }
+        }
+
+        // GAME_SERVER_URL overrides the address (it ends with '/')
+        public static string serverUrl
+        {
+            get
+            {
+                string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+                return string.IsNullOrEmpty(url) ? defaultServerUrl : url;
+            }
+        }
+
+        public IEnumerator sendData(PacketInfo packet, Dictionary<string, object> data, bool showLoading = true)
+        {
+            Dictionary<string, object> request = new Dictionary<string, object>();
+            request.Add("packet", packet.ToString());
+            request.Add("user_id", PlayerBaseInformationManager.Instance.USER_ID);
+            request.Add("data", data != null ? data : new Dictionary<string, object>());
+
+            Dictionary<string, string> headers = new Dictionary<string, string>();
+            headers.Add("Content-Type", "application/json");
+
+            if (packet == PacketInfo.login)
+            {
+                setConnectionState(LocalizationTag.UI_MESSAGE_CONNECTING_SERVER);
+            }
+            if (showLoading == true)
+            {
+                UILoading.Show(true);
+            }
+
+            WWW www = new WWW(serverUrl + "game", Encoding.UTF8.GetBytes(JsonWriter.Serialize(request)), headers);
+            yield return www;
+
+            if (showLoading == true)
+            {
+                UILoading.Hide();
+            }
+
+            Dictionary<string, object> reply = null;
+            if (string.IsNullOrEmpty(www.error) == true)
+            {
+                try
+                {
+                    reply = JsonReader.Deserialize(www.text) as Dictionary<string, object>;
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            if (reply == null)
+            {
+                Debug.Log("NetworkManager: " + packet + " failed: " + www.error);
+                _retryPacket = packet;
+                _retryData = data;
+                _retryShowLoading = showLoading;
+                alertNetworkError();
+                yield break;
+            }
+
+            int result = getInt(reply, "result");
+            if (result != 0)
+            {
+                Debug.Log("NetworkManager: " + packet + " refused: " + result);
+                _retryPacket = packet;
+                _retryData = data;
+                _retryShowLoading = showLoading;
+                alertServerMessage(result);
+                yield break;
+            }
+
+            applyUserState(reply);
+            applyReply(packet, data, reply);
+        }
+
+        public void retrySendData()
+        {
+            if (_retryPacket == PacketInfo.none)
+            {
+                return;
+            }
+            StartCoroutine(sendData(_retryPacket, _retryData, _retryShowLoading));
+        }
+
+        void alertNetworkError()
+        {
+            StartScene startScene = FindObjectOfType<StartScene>();
+            if (startScene != null)
+            {
+                startScene.AlertNetworkError();
+                return;
+            }
+            UIMessageBox.showOkCanel(Localization.Get(LocalizationTag.UI_MESSAGE_RECONNECT), Localization.Get(LocalizationTag.UI_MENU_RETRY), Localization.Get(LocalizationTag.UI_MENU_END), UIMessageBox.networkErrorRetry, UIMessageBox.networkErrorExit);
+        }
+
+        void alertServerMessage(int result)
+        {
+            string message = Localization.Get((LocalizationTag)result);
+            switch ((LocalizationTag)result)
+            {
+                case LocalizationTag.SERVER_MESSAGE_20000:
+                    UIMessageBox.showAddGold();
+                    break;
+                case LocalizationTag.SERVER_MESSAGE_20004:
+                    UIMessageBox.showAddCash();
+                    break;
+                case LocalizationTag.SERVER_MESSAGE_20006:
+                case LocalizationTag.SERVER_MESSAGE_20007:
+                    // the name input stays for another name
+                    UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK));
+                    break;
+                default:
+                    UIMessageBox.showOkCanel(message, Localization.Get(LocalizationTag.UI_MENU_RETRY), Localization.Get(LocalizationTag.UI_MENU_END), UIMessageBox.networkErrorRetry, UIMessageBox.networkErrorExit);
+                    break;
+            }
+        }
+
+        void setConnectionState(LocalizationTag tag)
+        {
+            StartScene startScene = FindObjectOfType<StartScene>();
+            if (startScene != null)
+            {
+                startScene.setConnectionStateLabelText(Localization.Get(tag));
+            }
+        }
+
+        // the fields any reply may carry
+        void applyUserState(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+            if (reply.ContainsKey("gold"))
+            {
+                info.gold = getInt(reply, "gold");
+                UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.gold);
+            }
+            if (reply.ContainsKey("cash"))
+            {
+                info.cash = getInt(reply, "cash");
+                UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.cash);
+            }
+            if (reply.ContainsKey("ap"))
+            {
+                info.preApVal = info.AP;
+                info.AP = getInt(reply, "ap");
+                UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.ap);
+            }
+            if (reply.ContainsKey("ap_charge_time"))
+            {
+                info.ApChargeTime = getInt(reply, "ap_charge_time");
+            }
+            if (reply.ContainsKey("exp"))
+            {
+                info.exp = getInt(reply, "exp");
+                UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
+            }
+            if (reply.ContainsKey("ad_count"))
+            {
+                info.adCount = getInt(reply, "ad_count");
+            }
+            if (reply.ContainsKey("lobby_items"))
+            {
+                info.lobbyItem.Clear();
+                foreach (object row in getArray(reply, "lobby_items"))
+                {
+                    int[] values = toInts(row);
+                    info.lobbyItem[values[0]] = values[1];
+                }
+            }
+            if (reply.ContainsKey("artifact_slots"))
+            {
+                info.artifactList = new List<int>(toInts(reply["artifact_slots"]));
+            }
+            if (reply.ContainsKey("weapon_slots"))
+            {
+                info.weaponList = new List<int>(toInts(reply["weapon_slots"]));
+            }
+        }
+
+        void applyReply(PacketInfo packet, Dictionary<string, object> data, Dictionary<string, object> reply)
+        {
+            switch (packet)
+            {
+                case PacketInfo.id_check: recvIdCheck(); break;
+                case PacketInfo.create_account: recvCreateAccount(reply); break;
+                case PacketInfo.login: recvLogin(reply); break;
+                case PacketInfo.load_user_info: recvLoadUserInfo(reply); break;
+                case PacketInfo.load_inventory: recvLoadInventory(reply); break;
+                case PacketInfo.load_postal: recvLoadPostal(reply); break;
+                case PacketInfo.load_quest_info: recvLoadQuestInfo(reply); break;
+                case PacketInfo.load_stage_record: recvLoadStageRecord(reply); break;
+                case PacketInfo.load_play_info: recvLoadPlayInfo(reply); break;
+                case PacketInfo.load_event: recvLoadEvent(reply); break;
+                case PacketInfo.load_ranking: recvLoadRanking(reply); break;
+                case PacketInfo.buy_item: recvBuyItem(data, reply); break;
+                case PacketInfo.purchase_inventory: PlayerBaseInformationManager.Instance.inventoryMaxCount = getInt(reply, "max_count"); break;
+                case PacketInfo.update_quest: recvQuests(reply); break;
+                case PacketInfo.start_game: recvStartGame(reply); break;
+                case PacketInfo.stage_clear: recvStageClear(); break;
+                case PacketInfo.end_game: recvEndGame(reply); break;
+                case PacketInfo.exit_game: showAtLastPacket(); break;
+                case PacketInfo.continue_game: PlayerStatusManager.Instance.ApplyContinueGameResult(reply); break;
+                case PacketInfo.process_ad: recvProcessAd(reply); break;
+                case PacketInfo.request_payload: recvRequestPayload(reply); break;
+                case PacketInfo.add_cash: UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_PURCHASECOMPLETE), Localization.Get(LocalizationTag.UI_MENU_OK)); break;
+                case PacketInfo.save_account: recvSaveAccount(reply); break;
+                case PacketInfo.load_account: recvLoadAccount(reply); break;
+                // buy_equip_slot, save_user: the common fields; regist_id: nothing
+            }
+        }
+
+        #region Start scene chain
+
+        void recvIdCheck()
+        {
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data.Add("user_name", PlayerBaseInformationManager.Instance.USER_NAME);
+            StartCoroutine(sendData(PacketInfo.create_account, data));
+        }
+
+        void recvCreateAccount(Dictionary<string, object> reply)
+        {
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.userId, getInt(reply, "user_id"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.uniqueId, getString(reply, "unique_id"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.publicKey, getString(reply, "public_key"));
+            PlayerStatusManager.Instance.SaveData();
+            PlayerPrefs.Save();
+
+            // logs in as the start button does, with the saved account
+            StartScene startScene = FindObjectOfType<StartScene>();
+            if (startScene != null)
+            {
+                NGUITools.SetActive(startScene.userNameInputPanel, false);
+                startScene.OnStartGameButtonClick();
+            }
+        }
+
+        void recvLogin(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager.Instance.USER_NAME = getString(reply, "user_name");
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.lastLoginTime, DateTime.Now);
+            setConnectionState(LocalizationTag.UI_MESSAGE_LOGIN_COMPLETE);
+            StartCoroutine(sendData(PacketInfo.load_user_info, null));
+        }
+
+        void recvLoadUserInfo(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+            info.USER_NAME = getString(reply, "user_name");
+            setConnectionState(LocalizationTag.UI_MESSAGE_USERINFO_COMPLETE);
+            setConnectionState(LocalizationTag.UI_MESSAGE_AP_COMPLETE);
+
+            info.playerCharacList.Clear();
+            info.characterLevels.Clear();
+            foreach (object row in getArray(reply, "characters"))
+            {
+                int[] values = toInts(row);
+                PlayerCharacter character = new PlayerCharacter();
+                character.index = values[0];
+                info.playerCharacList.Add(character);
+                info.characterLevels[values[0]] = values[1];
+            }
+            setConnectionState(LocalizationTag.UI_MESSAGE_CHARACTERINFO_COMPLETE);
+
+            StartCoroutine(sendData(PacketInfo.load_inventory, null));
+        }
+
+        void recvLoadInventory(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+            info.inventoryMaxCount = getInt(reply, "max_count");
+            info.inventoryList.Clear();
+            foreach (object row in getArray(reply, "items"))
+            {
+                int[] values = toInts(row);
+                InventoryGameItem item = new InventoryGameItem(null, (ItemType)values[0], values[1], values[2], values[3], values[4]);
+                item.exp = values[5];
+                info.inventoryList.Add(item);
+            }
+            setConnectionState(LocalizationTag.UI_MESSAGE_INVENTORY_COMPLETE);
+
+            StartCoroutine(sendData(PacketInfo.load_postal, null));
+        }
+
+        void recvLoadPostal(Dictionary<string, object> reply)
+        {
+            List<UIPostBoxInformation> postList = PlayerBaseInformationManager.Instance.postList;
+            postList.Clear();
+            foreach (object row in getArray(reply, "posts"))
+            {
+                int[] values = toInts(row);
+                UIPostBoxInformation post = new UIPostBoxInformation();
+                post.id = values[0];
+                post.stringIndex = values[1];
+                post.deleteTime = values[2];
+                post.item = new InventoryGameItem(null, (ItemType)values[3], values[4], values[5], values[6], values[7]);
+                postList.Add(post);
+            }
+
+            StartCoroutine(sendData(PacketInfo.load_quest_info, null));
+        }
+
+        void recvLoadQuestInfo(Dictionary<string, object> reply)
+        {
+            recvQuests(reply);
+
+            StartCoroutine(sendData(PacketInfo.load_stage_record, null));
+        }
+
+        void recvLoadStageRecord(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager.Instance.maxScores = toInts(reply["max_scores"]);
+            PlayerBaseInformationManager.Instance.maxNormalStageDifficulty = getInt(reply, "max_difficulty");
+
+            StartCoroutine(sendData(PacketInfo.load_play_info, null));
+        }
+
+        void recvLoadPlayInfo(Dictionary<string, object> reply)
+        {
+            List<SpecialDungeonInfo> dungeons = PlayerBaseInformationManager.Instance.specialDungeonInfoList;
+            dungeons.Clear();
+            foreach (object row in getArray(reply, "special_dungeons"))
+            {
+                object[] values = toObjects(row);
+                SpecialDungeonInfo dungeon = new SpecialDungeonInfo();
+                dungeon.stageLevel = Convert.ToInt32(values[0]);
+                dungeon.openTime = Convert.ToDouble(values[1]);
+                dungeon.closeTime = Convert.ToDouble(values[2]);
+                dungeons.Add(dungeon);
+            }
+
+            // the first run goes through the tutorial, which goes on to the lobby
+            PlayerStatusManager status = PlayerStatusManager.Instance;
+            status.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.lobby);
+            SceneNames next = SceneNames.Lobby;
+            if (status.getValue<bool>(PlayerStatusManager.PlayerStatus.firstTutorialScene) == true)
+            {
+                status.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
+                status.setValue(PlayerStatusManager.PlayerStatus.afterTutorialScene, SceneNames.Lobby);
+                next = SceneNames.Tutorial;
+            }
+            status.SaveData();
+            PlayerPrefs.Save();
+            SceneManager.LoadScene(next);
+        }
+
+        #endregion
+
+        #region Lobby
+
+        void recvLoadEvent(Dictionary<string, object> reply)
+        {
+            LobbyScene lobby = FindObjectOfType<LobbyScene>();
+            if (lobby != null)
+            {
+                foreach (object notice in getArray(reply, "notices"))
+                {
+                    lobby.AddNotice(notice.ToString());
+                }
+                lobby.UpdateNoticeBoard();
+            }
+
+            UIAttendanceBoardListBox attendance = FindObjectOfType<UIAttendanceBoardListBox>();
+            if (attendance != null)
+            {
+                attendance.day = getInt(reply, "attendance_day");
+            }
+
+            AdvertisementManager ad = FindObjectOfType<AdvertisementManager>();
+            if (ad != null)
+            {
+                ad.CheckButtonEnable();
+            }
+
+            showAtLastPacket();
+        }
+
+        void showAtLastPacket()
+        {
+            LobbyScene lobby = FindObjectOfType<LobbyScene>();
+            if (lobby != null)
+            {
+                lobby.ShowAtLastPacket();
+            }
+        }
+
+        void recvLoadRanking(Dictionary<string, object> reply)
+        {
+            UIRankingListManager ranking = FindObjectOfType<UIRankingListManager>();
+            if (ranking != null)
+            {
+                ranking.LoadRanking(reply);
+            }
+        }
+
+        void recvBuyItem(Dictionary<string, object> data, Dictionary<string, object> reply)
+        {
+            int buyIndex = getInt(data, "buy_index");
+            if (buyIndex == Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM)
+            {
+                UIRandomLobbyItem randomLobbyItem = FindObjectOfType<UIRandomLobbyItem>();
+                if (randomLobbyItem != null)
+                {
+                    randomLobbyItem.UpdateRandomLobbyItemInformation();
+                }
+                return;
+            }
+
+            int[] values = toInts(reply["item"]);
+            InventoryGameItem item = new InventoryGameItem(null, (ItemType)values[0], values[1], values[2], values[3], values[4]);
+            PlayerBaseInformationManager.Instance.inventoryList.Add(item);
+
+            UIShopRandomEquipResult result = FindObjectOfType<UIShopRandomEquipResult>();
+            if (result != null)
+            {
+                result.Show(item, buyIndex);
+            }
+        }
+
+        void recvQuests(Dictionary<string, object> reply)
+        {
+            foreach (object row in getArray(reply, "quests"))
+            {
+                int[] values = toInts(row);
+                Recorder.In.RecvDataUpdateQuest(values[0], values[1], values[2]);
+            }
+        }
+
+        void recvEndGame(Dictionary<string, object> reply)
+        {
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardGold, getInt(reply, "reward_gold"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardExp, getInt(reply, "reward_exp"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardTotalScore, getInt(reply, "reward_score"));
+            showAtLastPacket();
+        }
+
+        void recvProcessAd(Dictionary<string, object> reply)
+        {
+            UIReceiveItemBox receiveItemBox = FindObjectOfType<UIReceiveItemBox>();
+            if (receiveItemBox != null)
+            {
+                receiveItemBox.Show(reply["items"]);
+            }
+
+            AdvertisementManager ad = FindObjectOfType<AdvertisementManager>();
+            if (ad != null)
+            {
+                ad.CheckButtonEnable();
+            }
+        }
+
+        void recvRequestPayload(Dictionary<string, object> reply)
+        {
+            EclipseLibManager.Instance.setPayload(getString(reply, "payload"));
+            EclipseLibManager.Instance.startInAppBuyItem();
+        }
+
+        void recvSaveAccount(Dictionary<string, object> reply)
+        {
+            int linkedUser = getInt(reply, "linked_user");
+            if (linkedUser == PlayerBaseInformationManager.Instance.USER_ID)
+            {
+                PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.facebookLinkedUserId, linkedUser);
+                UIOption option = FindObjectOfType<UIOption>();
+                if (option != null)
+                {
+                    option.UpdateAccountSaveGuidanceLabel();
+                }
+                return;
+            }
+
+            // the Facebook id holds another account: the player chooses which one to keep
+            UISignFacebookBox signFacebookBox = FindObjectOfType<UISignFacebookBox>();
+            if (signFacebookBox != null)
+            {
+                UISignFbInfo info = new UISignFbInfo();
+                info.userId = linkedUser;
+                info.userName = getString(reply, "linked_name");
+                info.exp = getInt(reply, "linked_exp");
+                info.cash = getInt(reply, "linked_cash");
+                signFacebookBox.infos[0] = info;
+                signFacebookBox.Show();
+            }
+        }
+
+        void recvLoadAccount(Dictionary<string, object> reply)
+        {
+            int userId = getInt(reply, "user_id");
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.userId, userId);
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.uniqueId, getString(reply, "unique_id"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.publicKey, getString(reply, "public_key"));
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.facebookLinkedUserId, userId);
+            PlayerStatusManager.Instance.SaveData();
+            PlayerPrefs.Save();
+
+            // back to the start, which logs in with the loaded account
+            PlayerBaseInformationManager.Instance.reset();
+            SceneManager.LoadScene(SceneNames.Start);
+        }
+
+        #endregion
+
+        #region In game
+
+        void recvStartGame(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager.Instance.currentStageInfo.stageKey = getString(reply, "stage_key");
+            SceneManager.LoadScene(SceneNames.LoadPage);
+        }
+
+        void recvStageClear()
+        {
+            Stage stage = FindObjectOfType<Stage>();
+            if (stage == null)
+            {
+                return;
+            }
+            if (stage.checkNextStage() == true)
+            {
+                stage.enterNextStage();
+            }
+            else
+            {
+                PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.reward);
+                stage.enterLobby();
+            }
+        }
+
+        #endregion
+
+        #region Reply values (JsonFx shapes: int / long / double, typed arrays)
+
+        static int getInt(Dictionary<string, object> dic, string key)
+        {
+            object value;
+            if (dic == null || dic.TryGetValue(key, out value) == false || value == null)
+            {
+                return 0;
+            }
+            return Convert.ToInt32(value);
+        }
+
+        static string getString(Dictionary<string, object> dic, string key)
+        {
+            object value;
+            if (dic == null || dic.TryGetValue(key, out value) == false || value == null)
+            {
+                return string.Empty;
+            }
+            return value.ToString();
+        }
+
+        static object[] getArray(Dictionary<string, object> dic, string key)
+        {
+            object value;
+            dic.TryGetValue(key, out value);
+            return toObjects(value);
+        }
+
+        static object[] toObjects(object value)
+        {
+            Array array = value as Array;
+            if (array == null)
+            {
+                return new object[0];
+            }
+            object[] objects = new object[array.Length];
+            Array.Copy(array, objects, array.Length);
+            return objects;
+        }
+
+        static int[] toInts(object value)
+        {
+            object[] objects = toObjects(value);
+            int[] ints = new int[objects.Length];
+            for (int i = 0; i < objects.Length; ++i)
+            {
+                ints[i] = Convert.ToInt32(objects[i]);
+            }
+            return ints;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,5 @@
+public enum NpcBulletColor
+{
+	Blue,
+	Red,
+}

@@ -1,0 +1,9 @@
+public enum NpcBulletNames
+{
+	Circle,
+	Bar,
+	DoubleNormal,
+	DoubleNway,
+	DoubleCircle,
+	Max,
+}

@@ -1,0 +1,6 @@
+public enum NpcBulletSize
+{
+	M,
+	L,
+	L2,
+}

@@ -1,0 +1,11 @@
+public enum NpcGrade
+{
+	Small,
+	Medium,
+	Large,
+	Ultra,
+	Item,
+	RandomItem,
+	MiddleBoss,
+	StageBoss,
+}

@@ -1,0 +1,5 @@
+public enum NpcType
+{
+	Ground,
+	Air,
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class PlayerCharacter
+{
+	public int index;
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class PlayerInventory
+{
+	public int index;
+	public int exp;
+	public int equipmentGrade;
+}

@@ -1,0 +1,5 @@
+public enum QuestKillType
+{
+	Total,
+	StageBoss,
+}

@@ -1,0 +1,8 @@
+public enum RandomMoveCoordinates
+{
+	OFF,
+	XY,
+	XZ,
+	YZ,
+	XYZ,
+}

@@ -1,0 +1,7 @@
+public enum ReflectDir
+{
+	LEFT,
+	RIGHT,
+	TOP,
+	BOTTOM,
+}

@@ -1,0 +1,11 @@
+public enum SceneNames
+{
+	CARTONScene,
+	Start,
+	Title,
+	Lobby,
+	LoadPage,
+	InGame,
+	Tutorial,
+	makeStage,
+}

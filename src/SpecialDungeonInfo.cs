@@ -1,0 +1,7 @@
+[System.Serializable]
+public class SpecialDungeonInfo
+{
+	public int stageLevel;
+	public double openTime;
+	public double closeTime;
+}

@@ -1,0 +1,5 @@
+public enum StageClearState
+{
+	none,
+	middleBoss,
+}

@@ -1,0 +1,7 @@
+public enum StageType
+{
+	none = -1,
+	normal,
+	special,
+	freePlay,
+}

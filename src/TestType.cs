@@ -1,0 +1,6 @@
+public enum TestType
+{
+	Player,
+	Enemy,
+	Max,
+}

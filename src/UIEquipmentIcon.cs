@@ -1,0 +1,43 @@
+using UnityEngine;
+
+// An item's icon: image, grade, amount text, name.
+public class UIEquipmentIcon : MonoBehaviour
+{
+	public UISprite iconSprite;
+	public UISpriteChange gradeSpriteChange;
+	public UILabel amountLabel;
+	public UILabel nameLabel;
+
+	public void UpdateIcon(UIAtlas atlas, string spriteName, int grade, string amountText, string nameText)
+	{
+		if (iconSprite != null)
+		{
+			if (atlas != null)
+			{
+				iconSprite.atlas = atlas;
+			}
+			iconSprite.spriteName = spriteName;
+			iconSprite.enabled = !string.IsNullOrEmpty(spriteName);
+		}
+
+		if (gradeSpriteChange != null)
+		{
+			gradeSpriteChange.index = grade;
+		}
+
+		if (amountLabel != null)
+		{
+			amountLabel.text = amountText;
+		}
+
+		if (nameLabel != null)
+		{
+			nameLabel.text = nameText;
+		}
+	}
+
+	public void UpdateIcon(UIAtlas atlas, string spriteName, IMAGEQUALITY quality, string amountText, string nameText)
+	{
+		UpdateIcon(atlas, spriteName, (int)quality, amountText, nameText);
+	}
+}

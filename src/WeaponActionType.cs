@@ -1,0 +1,6 @@
+public enum WeaponActionType
+{
+	none,
+	ComeBack,
+	Splash,
+}

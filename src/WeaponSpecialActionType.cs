@@ -1,0 +1,7 @@
+public enum WeaponSpecialActionType
+{
+	None,
+	MoveRadius,
+	Explosion,
+	Dot,
+}

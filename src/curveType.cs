@@ -1,0 +1,7 @@
+public enum curveType
+{
+	Linear,
+	EaseIn,
+	EaseOut,
+	EaseInOut,
+}

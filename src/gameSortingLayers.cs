@@ -1,0 +1,20 @@
+public enum gameSortingLayers
+{
+	background,
+	background_middle,
+	Default,
+	landform,
+	landform_effect,
+	npc_Land,
+	effect_npc_land,
+	npc_air,
+	effect_npc_air,
+	effect_npc_L_air,
+	bullet_player,
+	burst,
+	item,
+	player,
+	buff,
+	bullet_effect,
+	bullet_npc,
+}

@@ -1,0 +1,7 @@
+public enum gameTag
+{
+	Player,
+	Enemy,
+	PlayerBullet,
+	StagePiece,
+}

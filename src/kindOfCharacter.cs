@@ -1,0 +1,9 @@
+public enum kindOfCharacter
+{
+	Alonso = 1,
+	Princess,
+	Marionette,
+	Ninja,
+	Robot,
+	Nurse,
+}

@@ -1,0 +1,10 @@
+public enum objectType
+{
+	None,
+	GameObject,
+	Texture2D,
+	AudioSource,
+	AudioClip,
+	Text,
+	FsmTemplate,
+}

@@ -1,0 +1,469 @@
+// Stand-in for the game's server: the accounts and their state in memory, one handler per packet that the game's
+// NetworkManager sends. Request {"packet":name,"user_id":id,"data":{...}}; reply {"result":0,...} or {"result":code},
+// the codes being those of LocalizationTag.SERVER_MESSAGE_*. Prices and rewards come from the game's data files.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Xml.Linq;
+
+class Refused : Exception
+{
+	public readonly int code;
+	public Refused(int code) { this.code = code; }
+}
+
+class Account
+{
+	public int id, gold = 1000, cash = 10, ap = 10, exp, adCount, maxCount = 20, maxDifficulty, attendanceDay;
+	public string name, uniqueId, publicKey, pushId, payload;
+	public DateTime apSince = DateTime.UtcNow, lastAttendance, adDay;	// the days are Korea dates
+	public List<int[]> characters = new List<int[]> { new[] { 1, 1 } };	// [charId, level]
+	public SortedDictionary<int, int> lobbyItems = new SortedDictionary<int, int>();
+	public int[] artifactSlots = { 0, -1, -1 }, weaponSlots = new int[2], maxScores = new int[3];	// artifact -1: sealed
+	public List<int[]> inventory = new List<int[]>();	// [type, uid, index, grade, amount, exp]
+	public List<int[]> posts = new List<int[]>();
+	public SortedDictionary<int, int[]> quests = new SortedDictionary<int, int[]>();	// id -> [id, step, value]
+	public List<string> notices = new List<string>();	// told once, by the next load_event
+	// the game being played: its key, type, difficulty, continues made
+	public string stageKey;
+	public int stageType, stageDifficulty, continues;
+}
+
+static class Handlers
+{
+	const int ApMax = 10, ApSeconds = 600, AdMax = 20, InventoryMax = 255;
+	static readonly string[] ItemTypes = { "none", "weapon", "artifact", "etc" };	// ItemType
+	static readonly int[] LobbyItemPrices = { 2000, 2000, 1000, 2000, 1000 };	// UILobbyItemListMananger.prices
+	static readonly int[] SpecialAp = { 2, 3, 4 };	// Constants.COUNT_AP_STAGE_SPECIAL
+	// Constants.PRICEINFOS_BUY_ARTIFACTSLOT / PRICEINFOS_CONTIUNE_GAME: {price type (1 gold, 2 cash), price}
+	static readonly int[,] SlotPrices = { { 1, 0 }, { 1, 50000 }, { 2, 10 } }, ContinuePrices = { { 1, 500 }, { 2, 5 } };
+
+	static readonly List<Account> accounts = new List<Account>();
+	static readonly Dictionary<string, int> facebook = new Dictionary<string, int>();	// facebook id -> user id
+	static readonly HashSet<string> orders = new HashSet<string>();
+	static int lastUid;
+	static List<XElement> shop, attendance;
+	static List<int> specialLevels;
+
+	public static void Load(string data)
+	{
+		shop = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Shop.xml")).Root.Elements().ToList();
+		attendance = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Event/AttendanceEvent.xml")).Descendants("item").ToList();
+		specialLevels = XDocument.Load(Path.Combine(data, "AssetDatas/Xmls/Managed/SpecialStageAssetBundle.xml")).Root.Elements()
+			.Where(e => (string)e.Element("type") == "special").Select(e => (int)e.Element("level")).Distinct().ToList();
+	}
+
+	public static string Packet(string body)
+	{
+		Dictionary<string, object> r = new Dictionary<string, object> { { "result", 0 } };
+		string packet = "?";
+		int userId = 0;
+		try
+		{
+			JsonElement request = JsonDocument.Parse(body).RootElement;
+			packet = request.GetProperty("packet").GetString();
+			userId = request.TryGetProperty("user_id", out JsonElement u) ? Int(u) : 0;
+			JsonElement data = request.TryGetProperty("data", out JsonElement d) ? d : default;
+			Handle(packet, userId, data, r);
+		}
+		catch (Refused e)
+		{
+			r = new Dictionary<string, object> { { "result", e.code } };
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine(packet + ": " + e.Message);
+			r = new Dictionary<string, object> { { "result", 20010 } };
+		}
+		Console.WriteLine(packet + " user " + userId + " -> " + r["result"]);
+		return JsonSerializer.Serialize(r);
+	}
+
+	// AES-256-CBC, PKCS7; text = Base64(IV 16 bytes || ciphertext), key = the 32 characters as UTF-8 bytes
+	public static string Decrypt(string text, string key)
+	{
+		byte[] bytes = Convert.FromBase64String(text);
+		using (Aes aes = Aes.Create())
+		{
+			aes.Key = Encoding.UTF8.GetBytes(key);
+			return Encoding.UTF8.GetString(aes.DecryptCbc(bytes.AsSpan(16), bytes.AsSpan(0, 16)));
+		}
+	}
+
+	static void Handle(string packet, int userId, JsonElement data, Dictionary<string, object> r)
+	{
+		switch (packet)
+		{
+			case "id_check":
+				FreeName(data);
+				return;
+			case "create_account":
+				Account n = new Account { id = accounts.Count + 1, name = FreeName(data), uniqueId = Guid.NewGuid().ToString("N"),
+					publicKey = RandomNumberGenerator.GetString("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", 32) };
+				n.inventory.Add(new[] { 1, ++lastUid, 1, 1, 1, 0 });
+				n.weaponSlots[0] = lastUid;
+				accounts.Add(n);
+				r["user_id"] = n.id;
+				r["unique_id"] = n.uniqueId;
+				r["public_key"] = n.publicKey;
+				return;
+			case "login":
+				JsonElement login = data.GetProperty("data");
+				Account l = Find(Int(login[0]));
+				string plain = null;
+				try { plain = Decrypt(login[1].GetString(), l.publicKey); }
+				catch (Exception) { }
+				if (plain != l.uniqueId) throw new Refused(20012);
+				Refresh(l);
+				Attend(l);
+				r["user_name"] = l.name;
+				return;
+			case "load_account":
+				int user = Int(data.GetProperty("user"));
+				if (!facebook.TryGetValue(data.GetProperty("id").GetString() ?? "", out int linkedTo) || linkedTo != user) throw new Refused(20050);
+				Account o = Find(user);
+				r["user_id"] = o.id;
+				r["unique_id"] = o.uniqueId;
+				r["public_key"] = o.publicKey;
+				return;
+		}
+
+		Account a = Find(userId);
+		Refresh(a);
+		switch (packet)
+		{
+			case "load_user_info":
+				r["user_name"] = a.name;
+				Money(r, a, "gold cash ap ap_charge_time exp");
+				r["ad_count"] = a.adCount;
+				r["characters"] = a.characters;
+				r["lobby_items"] = LobbyItems(a);
+				r["artifact_slots"] = a.artifactSlots;
+				r["weapon_slots"] = a.weaponSlots;
+				break;
+			case "load_inventory":
+				r["max_count"] = a.maxCount;
+				r["items"] = a.inventory;
+				break;
+			case "load_postal":
+				r["posts"] = a.posts;
+				break;
+			case "load_quest_info":
+				r["quests"] = a.quests.Values.ToList();
+				break;
+			case "load_stage_record":
+				r["max_scores"] = a.maxScores;
+				r["max_difficulty"] = a.maxDifficulty;
+				break;
+			case "load_play_info":
+				// each special stage is open for the whole Korea day
+				long dayStart = (long)(KoreaDay() - DateTime.UnixEpoch).TotalSeconds;
+				r["special_dungeons"] = specialLevels.Select(level => new long[] { level, dayStart, dayStart + 86399 }).ToList();
+				break;
+			case "load_event":
+				r["notices"] = a.notices.ToList();
+				a.notices.Clear();
+				r["attendance_day"] = a.attendanceDay;
+				break;
+			case "load_ranking":
+				int diff = Int(data.GetProperty("difficulty"));
+				List<Account> ranked = accounts.Where(x => x.maxScores[diff] > 0).OrderByDescending(x => x.maxScores[diff]).ToList();
+				r["ranking"] = ranked.IndexOf(a) + 1;
+				r["score"] = a.maxScores[diff];
+				r["top"] = ranked.Take(50).Select(x => new object[] { x.name, x.maxScores[diff] }).ToList();
+				break;
+			case "buy_item":
+				BuyItem(a, Int(data.GetProperty("buy_index")), r);
+				break;
+			case "purchase_inventory":
+				if (a.maxCount >= InventoryMax) throw new Refused(20028);
+				Pay(a, 2, 5);	// Constants.PRICE_CASH_ADDINVENSLOT
+				a.maxCount = Math.Min(InventoryMax, a.maxCount + 5);
+				Money(r, a, "cash");
+				r["max_count"] = a.maxCount;
+				break;
+			case "buy_equip_slot":
+				int slot = Int(data.GetProperty("artifact_slot"));
+				if (slot < 0 || slot > 2) throw new Refused(20032);
+				if (a.artifactSlots[slot] != -1) throw new Refused(20030);
+				Pay(a, SlotPrices[slot, 0], SlotPrices[slot, 1]);
+				a.artifactSlots[slot] = 0;
+				Money(r, a, "gold cash");
+				r["artifact_slots"] = a.artifactSlots;
+				break;
+			case "save_user":
+				SaveEquipment(a, Ints(data.GetProperty("weapon_slots")), Ints(data.GetProperty("artifact_slots")));
+				r["weapon_slots"] = a.weaponSlots;
+				r["artifact_slots"] = a.artifactSlots;
+				break;
+			case "update_quest":
+				JsonElement value = data.GetProperty("value");
+				List<int[]> changed = new List<int[]>();
+				for (int i = 0; i + 1 < value.GetArrayLength(); i += 2)
+				{
+					int id = Int(value[i]);
+					if (!a.quests.TryGetValue(id, out int[] quest)) a.quests[id] = quest = new[] { id, 1, 0 };
+					quest[2] += Int(value[i + 1]);
+					changed.Add(quest);
+				}
+				r["quests"] = changed;
+				break;
+			case "start_game":
+				StartGame(a, data.GetProperty("data"), r);
+				break;
+			case "stage_clear":
+				if (a.stageKey == null || data.GetProperty("data")[0].GetString() != a.stageKey) throw new Refused(20020);
+				break;
+			case "end_game":
+				EndGame(a, data, r);
+				break;
+			case "exit_game":
+				a.stageKey = null;
+				Money(r, a, "gold ap");
+				break;
+			case "continue_game":
+				if (a.stageKey == null) throw new Refused(20020);
+				if (a.continues >= ContinuePrices.GetLength(0)) throw new Refused(20053);
+				Pay(a, ContinuePrices[a.continues, 0], ContinuePrices[a.continues, 1]);
+				a.continues++;
+				r["character"] = Int(data.GetProperty("character"));
+				Money(r, a, "gold cash");
+				break;
+			case "process_ad":
+				if (a.adCount >= AdMax) throw new Refused(20051);
+				a.adCount++;
+				a.ap++;
+				r["ad_count"] = a.adCount;
+				Money(r, a, "ap");
+				r["items"] = new[] { new[] { 3, 0, 4, 0, a.ap } };
+				break;
+			case "request_payload":
+				a.payload = Guid.NewGuid().ToString("N");
+				r["payload"] = a.payload;
+				break;
+			case "add_cash":
+				string order = data.GetProperty("order_id").GetString();
+				if (orders.Contains(order)) throw new Refused(20036);
+				if (a.payload == null || data.GetProperty("pl").GetString() != a.payload) throw new Refused(20035);
+				string sku = data.GetProperty("sku_id").GetString();
+				XElement product = shop.Find(e => (string)e.Element("name") == sku) ?? throw new Refused(20027);
+				orders.Add(order);
+				a.payload = null;
+				a.cash += (int)product.Element("item_count");
+				Money(r, a, "cash");
+				break;
+			case "regist_id":
+				a.pushId = data.GetProperty("id").GetString();
+				break;
+			case "save_account":
+				string fb = data.GetProperty("id").GetString();
+				if (!facebook.TryGetValue(fb, out int linked)) facebook[fb] = linked = a.id;
+				r["linked_user"] = linked;
+				if (linked != a.id)
+				{
+					Account other = Find(linked);
+					r["linked_name"] = other.name;
+					r["linked_exp"] = other.exp;
+					r["linked_cash"] = other.cash;
+				}
+				break;
+			default:
+				throw new Refused(20010);
+		}
+	}
+
+	static string FreeName(JsonElement data)
+	{
+		string name = (data.GetProperty("user_name").GetString() ?? "").Trim();
+		if (name.Length < 2 || name.Length > 8) throw new Refused(20007);
+		if (accounts.Exists(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase))) throw new Refused(20006);
+		return name;
+	}
+
+	static List<int[]> LobbyItems(Account a)
+	{
+		return a.lobbyItems.Select(p => new[] { p.Key, p.Value }).ToList();
+	}
+
+	static Account Find(int id)
+	{
+		return accounts.Find(x => x.id == id) ?? throw new Refused(20005);
+	}
+
+	static DateTime KoreaDay()
+	{
+		return DateTime.UtcNow.AddHours(9).Date;
+	}
+
+	// AP comes back one per ApSeconds up to ApMax; the ad count starts again each Korea day
+	static void Refresh(Account a)
+	{
+		DateTime now = DateTime.UtcNow;
+		if (a.ap < ApMax)
+		{
+			int n = (int)((now - a.apSince).TotalSeconds / ApSeconds);
+			a.ap = Math.Min(ApMax, a.ap + n);
+			a.apSince = a.apSince.AddSeconds(n * ApSeconds);
+		}
+		if (a.ap >= ApMax) a.apSince = now;
+		if (a.adDay != KoreaDay())
+		{
+			a.adDay = KoreaDay();
+			a.adCount = 0;
+		}
+	}
+
+	// the first log-in of a Korea day counts a day of attendance and gives that day's reward (AttendanceEvent.xml)
+	static void Attend(Account a)
+	{
+		if (a.lastAttendance == KoreaDay()) return;
+		a.lastAttendance = KoreaDay();
+		a.attendanceDay++;
+		XElement reward = attendance.Find(e => (int)e.Element("day") == (a.attendanceDay - 1) % attendance.Count + 1);
+		if (reward == null) return;
+		string type = (string)reward.Element("item_type");
+		int index = (int)reward.Element("item_index"), count = (int)reward.Element("item_count");
+		Grant(a, type, index, (int)reward.Element("item_grade"), count);
+		string what = type != "etc" ? type + " " + index : index == 1 ? "gold" : index == 2 ? "cash" : index == 4 ? "AP" : "etc " + index;
+		a.notices.Add("Attendance day " + a.attendanceDay + ": " + count + " " + what);
+	}
+
+	static void Money(Dictionary<string, object> r, Account a, string fields)
+	{
+		foreach (string f in fields.Split(' '))
+		{
+			r[f] = f == "gold" ? a.gold : f == "cash" ? a.cash : f == "ap" ? a.ap : f == "exp" ? a.exp
+				: a.ap >= ApMax ? 0 : ApSeconds - (int)(DateTime.UtcNow - a.apSince).TotalSeconds;
+		}
+	}
+
+	// priceType 1 gold, else cash
+	static void Pay(Account a, int priceType, int price)
+	{
+		if (priceType == 1)
+		{
+			if (a.gold < price) throw new Refused(20000);
+			a.gold -= price;
+		}
+		else
+		{
+			if (a.cash < price) throw new Refused(20004);
+			a.cash -= price;
+		}
+	}
+
+	// weapons and artifacts go in the inventory with a new uid; etc 1 gold, 2 cash, 4 AP (its amount: the AP after)
+	static int[] Grant(Account a, string type, int index, int grade, int count)
+	{
+		int t = Array.IndexOf(ItemTypes, type);
+		if (t != 3)
+		{
+			a.inventory.Add(new[] { t, ++lastUid, index, grade, count, 0 });
+			return new[] { t, lastUid, index, grade, count };
+		}
+		if (index == 1) a.gold += count;
+		if (index == 2) a.cash += count;
+		if (index == 4) a.ap += count;
+		return new[] { t, 0, index, grade, index == 4 ? a.ap : count };
+	}
+
+	static void BuyItem(Account a, int index, Dictionary<string, object> r)
+	{
+		XElement e = shop.Find(x => (int)x.Element("index") == index) ?? throw new Refused(20027);
+		string priceType = (string)e.Element("price_type"), itemType = (string)e.Element("item_type");
+		if (priceType == "krw") throw new Refused(20027);	// bought through billing: add_cash
+		if (index != 601 && itemType != "etc" && a.inventory.Count >= a.maxCount) throw new Refused(20029);
+		Pay(a, priceType == "gold" ? 1 : 2, (int)e.Element("price_value"));
+		// 601 (Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM): the game draws the lobby item itself
+		if (index != 601)
+		{
+			r["item"] = Grant(a, itemType, (int)e.Element("item_index"), (int)e.Element("item_grade"), (int)e.Element("item_count"));
+		}
+		Money(r, a, "gold cash ap");
+	}
+
+	static void SaveEquipment(Account a, int[] weapons, int[] artifacts)
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			if (weapons[i] != 0 && EquipItem(a, weapons[i])[0] != 1) throw new Refused(20033);
+		}
+		for (int i = 0; i < 3; i++)
+		{
+			if (artifacts[i] <= 0) continue;
+			if (a.artifactSlots[i] == -1) throw new Refused(20032);
+			if (EquipItem(a, artifacts[i])[0] != 2) throw new Refused(20033);
+		}
+		a.weaponSlots = new[] { weapons[0], weapons[1] };
+		for (int i = 0; i < 3; i++)
+		{
+			if (a.artifactSlots[i] != -1) a.artifactSlots[i] = Math.Max(0, artifacts[i]);
+		}
+	}
+
+	static int[] EquipItem(Account a, int uid)
+	{
+		return a.inventory.Find(x => x[1] == uid) ?? throw new Refused(20013);
+	}
+
+	// data: [[stage_type, difficulty, level], [lobby item indexes], character_id]; a lobby item held is used up, else paid in gold
+	static void StartGame(Account a, JsonElement data, Dictionary<string, object> r)
+	{
+		int type = Int(data[0][0]), diff = Int(data[0][1]);
+		int apCost = type == 0 ? 1 : type == 1 ? SpecialAp[diff] : 0;
+		if (a.ap < apCost) throw new Refused(20018);
+		if (type == 0 && diff > a.maxDifficulty) throw new Refused(20019);
+		int[] items = Ints(data[1]);
+		int goldCost = items.Where(i => a.lobbyItems.GetValueOrDefault(i) == 0).Sum(i => LobbyItemPrices[i]);
+		if (a.gold < goldCost) throw new Refused(20000);
+		foreach (int i in items)
+		{
+			if (a.lobbyItems.GetValueOrDefault(i) > 0) a.lobbyItems[i]--;
+		}
+		a.gold -= goldCost;
+		a.ap -= apCost;
+		a.stageKey = Guid.NewGuid().ToString("N");
+		a.stageType = type;
+		a.stageDifficulty = diff;
+		a.continues = 0;
+		r["stage_key"] = a.stageKey;
+		Money(r, a, "ap ap_charge_time gold");
+		r["lobby_items"] = LobbyItems(a);
+	}
+
+	// stage_data: [score, gold, StageClearState]; exp: a point a 100 of score; a normal stage whose middle boss fell opens the next difficulty
+	static void EndGame(Account a, JsonElement data, Dictionary<string, object> r)
+	{
+		if (a.stageKey == null || data.GetProperty("stage_string").GetString() != a.stageKey) throw new Refused(20020);
+		JsonElement stage = data.GetProperty("stage_data");
+		int score = Int(stage[0]), gold = Int(stage[1]), clear = Int(stage[2]);
+		if (score < 0) throw new Refused(20072);
+		if (gold < 0) throw new Refused(20073);
+		a.gold += gold;
+		a.exp += score / 100;
+		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
+		if (clear >= 1 && a.stageType == 0) a.maxDifficulty = Math.Max(a.maxDifficulty, Math.Min(a.stageDifficulty + 1, 2));
+		a.stageKey = null;
+		Money(r, a, "gold exp");
+		r["reward_gold"] = gold;
+		r["reward_exp"] = score / 100;
+		r["reward_score"] = score;
+		r["max_scores"] = a.maxScores;
+		r["max_difficulty"] = a.maxDifficulty;
+	}
+
+	// numbers may come salted (x + 0.01..0.98): the whole part counts
+	static int Int(JsonElement e)
+	{
+		return (int)Math.Floor(e.GetDouble());
+	}
+
+	static int[] Ints(JsonElement e)
+	{
+		return e.EnumerateArray().Select(Int).ToArray();
+	}
+}
