@@ -100,7 +100,7 @@ public class ChainAction : WeaponAction
 				status.Hurt( _damage , -1 , -1 );
 			
 			_count--;
-			_bullet.PlayExplosion();
+			_bullet.PlayExplosion(null);
 
 			if( findTarget() == false ) // 폭발하기전에 찾아본다.
 			{

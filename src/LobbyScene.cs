@@ -601,7 +601,7 @@ public class LobbyScene : MonoBehaviour
         int gameScore = 0;
         int tempScoreForLog = 0;
 
-        if (levelInfo._type == Type.normal)
+        if (levelInfo._type == StageType.normal)
         {
             object o = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
             float[] score = o as float[];

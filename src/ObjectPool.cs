@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-// The pool's namespace: files of the pool's users still name it in their using lines.
-namespace MilkShakeLibrary.SpawnPool { }
-
 /// <summary>
 /// Prefab-keyed object pool. Spawn hands out a recycled instance and Instantiates only when none is free.
 /// </summary>

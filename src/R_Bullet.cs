@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MilkShakeLibrary.SpawnPool;
 
 #region NPC Bullet
 public class R_Bullet : RecycleObject

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MilkShakeLibrary.SpawnPool;
 
 public class R_BulletBeam : RecycleObject
 {

@@ -40,4 +40,20 @@ public class UIEquipmentIcon : MonoBehaviour
 	{
 		UpdateIcon(atlas, spriteName, (int)quality, amountText, nameText);
 	}
+
+	// an item of the player's: a weapon shows its level where others show their amount
+	public void UpdateIcon(InventoryGameItem item)
+	{
+		UIAtlas atlas = null;
+		string spriteName = string.Empty;
+		int grade = 0;
+		string amountText = string.Empty;
+		string nameText = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref atlas, ref spriteName, ref grade, ref amountText, ref nameText);
+		if (item != null && item.currentType == ItemType.weapon)
+		{
+			amountText = string.Format("Lv.{0}", WeaponLevelupContainer.Instance.GetLevel(item.exp));
+		}
+		UpdateIcon(atlas, spriteName, grade, amountText, nameText);
+	}
 }

@@ -28,7 +28,7 @@ public class UIMessageBoxImage : UIMessageBox {
 		instance.ShowMessageBox(tex2d, okButton, string.Empty, okButtonClick, null);
 	}
 
-	public static void showOkCanel(Texture2D tex2d, string okButton, string cancelButton, buttonClick okButtonClick, buttonClick cancelButtonClick)
+	public static void showOkCanel(Texture2D tex2d, string okButton, string cancelButton, buttonClick okButtonClick, buttonClick cancelButtonClick = null)
 	{
 		if (instance == null) return;
 		instance.type = UIMessageBox.showType.okCancel;

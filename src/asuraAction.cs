@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ultimate;
 
 public class asuraAction : MonoBehaviour
 {

@@ -1,6 +1,8 @@
 // The start: the Unity player's part (scene table, frame loop, typed commands on standard input, one a line).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -8,8 +10,10 @@ static class Program
 {
 	static void Main()
 	{
-		// The scene table: a scene is its root objects, each a GameObject with the game's component of that name.
-		Scene("CARTONScene", "Downloader");
+		// The scene table: a scene is the file Scenes/<name>.prefab when there is one, else its root objects, each a
+		// GameObject with the game's component of that name.
+		Assembly.Load("Game"); // for the scene files' component types
+		Scene("CARTONScene");
 		Scene("Start");
 		Scene("Lobby");
 		Scene("LoadPage");
@@ -29,8 +33,22 @@ static class Program
 
 	static void Scene(string name, params string[] roots)
 	{
-		PlayerLoop.Scenes[name] = () => { foreach (string r in roots) Root(r); };
+		string file = Path.Combine(Path.GetDirectoryName(SourceFile()), "Scenes", name + ".prefab");
+		if (File.Exists(file)) PlayerLoop.Scenes[name] = () => Load(name, file);
+		else PlayerLoop.Scenes[name] = () => { foreach (string r in roots) Root(r); };
 	}
+
+	// A live copy of the scene file's objects: the children of its root are the scene's root objects.
+	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
+	static void Load(string name, string file)
+	{
+		if (!scenes.TryGetValue(name, out GameObject asset)) scenes[name] = asset = Prefab.Build(name, File.ReadAllText(file));
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
+		while (copy.childCount > 0) copy.GetChild(0).parent = null;
+		UnityEngine.Object.DestroyImmediate(copy.gameObject);
+	}
+
+	static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
 
 	static GameObject Root(string typeName)
 	{

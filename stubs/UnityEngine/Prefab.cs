@@ -28,6 +28,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Player")] // the Player builds its scenes from prefab text
+
 namespace UnityEngine
 {
 	static class Prefab

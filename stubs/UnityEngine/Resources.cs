@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public byte[] bytes { get; private set; }
+		public byte[] bytes { get; }
 
 		public TextAsset(string name, byte[] bytes)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW and Caching: real HTTP (HttpClient) or file:// reads in the background, URL prefixes mapped by
+// Stand-in for Unity's WWW and Caching: real HTTP (HttpClient) or file:// reads in the background (tracked by PlayerLoop), URL prefixes mapped by
 // the UNITY_URL_MAP setting ("prefix=replacement;prefix2=replacement2"); the bundle cache is a folder under persistentDataPath.
 using System;
 using System.Collections.Generic;
@@ -24,11 +24,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData = null, Dictionary<string, string> headers = null)
 		{
 			task = Fetch(Map(url), postData, headers, null);
+			PlayerLoop.Track(task);
 		}
 
 		WWW(string url, string cacheFile)
 		{
 			task = File.Exists(cacheFile) ? Task.Run(() => bytes = File.ReadAllBytes(cacheFile)) : Fetch(Map(url), null, null, cacheFile);
+			PlayerLoop.Track(task);
 		}
 
 		// the cache is keyed by the URL's file name and the version, as Unity's is

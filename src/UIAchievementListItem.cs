@@ -1,0 +1,49 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// A quest of the achievement list: its current step's title and goal, the player's progress in it (Recorder) and its state.
+public class UIAchievementListItem : MonoBehaviour
+{
+	public UILabel titleLabel;
+	public UILabel descriptionLabel;
+	public UILabel progressLabel;
+	public UIProgressBar progressBar;
+	public UILabel rewardLabel;
+	public GameObject rewardReadyMark;
+	public GameObject completeMark;
+	public UIAchievementListManager manager;
+	public int index = -1;
+
+	public void UpdateInformation(int newIndex)
+	{
+		index = newIndex;
+		if (manager == null || index >= manager.items.Count) { return; }
+
+		UIQuestState quest = manager.items[index];
+		List<QuestStepElement> steps = null;
+		if (!QuestContainer.Instance._StepTable.TryGetValue(quest.questId, out steps) || steps == null || steps.Count == 0) { return; }
+
+		ProgressQuest progress = null;
+		Recorder.In.ProgressQuestList.TryGetValue(quest.questId, out progress);
+		int step = progress != null ? progress.step : 1;
+		int value = progress != null ? progress.value : 0;
+
+		// after the last step the quest is done: it keeps showing its last step
+		QuestStepElement element = steps.Find(x => x._step == step);
+		if (element == null) { element = steps[steps.Count - 1]; }
+
+		int shown = Mathf.Min(value, element._value);
+
+		if (titleLabel != null) { titleLabel.text = Localization.Get(element._titleId); }
+		if (descriptionLabel != null) { descriptionLabel.text = Localization.Get(element._descriptionId); }
+		if (progressLabel != null)
+		{
+			progressLabel.text = string.Format("{0} / {1}", CartonUnityHelper.SeperatedPointString(shown), CartonUnityHelper.SeperatedPointString(element._value));
+		}
+		if (progressBar != null) { progressBar.value = element._value > 0 ? (float)shown / element._value : 1f; }
+		if (rewardLabel != null) { rewardLabel.text = string.Format("x {0}", CartonUnityHelper.SeperatedPointString(element._rewardCount)); }
+
+		NGUITools.SetActive(rewardReadyMark, quest.state == UIQuestState.State.rewardReady);
+		NGUITools.SetActive(completeMark, quest.state == UIQuestState.State.rewardcomplete);
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+// A day of the attendance board: its reward, and a stamp once the day is received (played on the day itself).
+public class UIAttendanceBoardListItem : MonoBehaviour
+{
+	public UIEquipmentIcon equipmentIcon;
+	public UILabel dayLabel;
+	public GameObject stamp;
+	public Animation stampAni;
+	public UIAttendanceBoardListBox manager;
+	public int index = -1;
+	public InventoryGameItem item = null;
+
+	public void UpdateInformation()
+	{
+		if (dayLabel != null)
+		{
+			dayLabel.text = string.Format(Localization.Get(LocalizationTag.UI_ATTENDANCE_TITLE), index + 1);
+		}
+
+		if (equipmentIcon == null || item == null) { return; }
+
+		UIAtlas uiAtlas = null;
+		string atlasName = string.Empty;
+		int portraitIndex = 0;
+		string name = string.Empty;
+		string amount = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref atlasName, ref portraitIndex, ref amount, ref name);
+		equipmentIcon.UpdateIcon(uiAtlas, atlasName, portraitIndex, amount, name);
+	}
+
+	// not received yet
+	public void AnimationSetToStart()
+	{
+		NGUITools.SetActive(stamp, false);
+	}
+
+	// received
+	public void AnimationSetToEnd()
+	{
+		NGUITools.SetActive(stamp, true);
+	}
+
+	// received today
+	public void AnimationPlay()
+	{
+		NGUITools.SetActive(stamp, true);
+		if (stampAni != null)
+		{
+			stampAni.Play();
+		}
+	}
+}

@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections.Generic;
+using NetworkModule;
+
+// Selling: items of the storage (equipped ones are not there) for the sell price of their type and grade (EquipStoreData).
+public class UIInventorySelling : MonoBehaviour
+{
+	public UIEquipmentIcon[] itemIcons;
+	public UILabel countLabel;
+	public UILabel priceLabel;
+	public GameObject sellButton;
+
+	private List<InventoryGameItem> _items = new List<InventoryGameItem>();
+
+	private static UIInventorySelling instance;
+	public static UIInventorySelling Instance
+	{
+		get { return instance; }
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		instance = null;
+	}
+
+	public void Clear()
+	{
+		_items.Clear();
+		updateUI();
+	}
+
+	// an item taken, or given back when it is taken already
+	public void UpdateItemIcon(InventoryGameItem item)
+	{
+		if (item == null || EquipStoreContainer.Instance.getSellPrice(item.currentType, item.grade) < 0)
+		{
+			return;
+		}
+		if (_items.Contains(item))
+		{
+			_items.Remove(item);
+		}
+		else
+		{
+			_items.Add(item);
+		}
+		updateUI();
+	}
+
+	public int GetPrice()
+	{
+		int price = 0;
+		foreach (InventoryGameItem item in _items)
+		{
+			price += EquipStoreContainer.Instance.getSellPrice(item.currentType, item.grade);
+		}
+		return price;
+	}
+
+	public void OnSellButtonClick()
+	{
+		if (_items.Count <= 0)
+		{
+			return;
+		}
+
+		List<int> items = new List<int>();
+		foreach (InventoryGameItem item in _items)
+		{
+			items.Add(item.uid);
+		}
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("items", items);
+		Clear();
+
+		if (UIInventory.Instance != null)
+		{
+			UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.sell_item, data);
+		}
+	}
+
+	void updateUI()
+	{
+		for (int i = 0; itemIcons != null && i < itemIcons.Length; ++i)
+		{
+			if (itemIcons[i] != null)
+			{
+				itemIcons[i].UpdateIcon(i < _items.Count ? _items[i] : null);
+			}
+		}
+		if (countLabel != null)
+		{
+			countLabel.text = _items.Count.ToString();
+		}
+		if (priceLabel != null)
+		{
+			priceLabel.text = CartonUnityHelper.SeperatedPointString(GetPrice());
+		}
+		CartonUnityHelper.SetButtonEnable(sellButton, _items.Count > 0);
+	}
+}
