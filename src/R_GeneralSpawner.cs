@@ -113,14 +113,19 @@ public class R_GeneralSpawner : BaseSpawner
             landform.position += Vector3.down * landformDownSpeed * Time.deltaTime;
         }
 
-        // 생성이 끝났고 올라간 npc가 없는 지형은 화면 밖으로 나가면(멈춘 지형은 바로) 회수
-        if (spawnEnd && landform.childCount == 0 && (landformDownSpeed <= 0 || landform.position.y < landformOutLine))
+        // 생성이 끝났고 올라간 npc가 없는 지형은 화면 밖으로 나가면(멈춘 지형은 바로) 지형 위의 이펙트와 함께 회수
+        if (spawnEnd && (landformDownSpeed <= 0 || landform.position.y < landformOutLine)
+            && landform.GetComponentsInChildren<R_NpcStatus>().Length == 0)
         {
-            RecycleObject ro = landform.GetComponent<RecycleObject>();
-            if (ro != null)
-                ro.Recycle();
-            else
+            RecycleObject[] list = landform.GetComponentsInChildren<RecycleObject>(true);
+            for (int i = list.Length - 1; i >= 0; i--)
+            {
+                list[i].Recycle();
+            }
+            if (landform != null && landform.parent == _transform)
+            {
                 Destroy(landform.gameObject);
+            }
             landform = null;
         }
     }
@@ -129,11 +134,13 @@ public class R_GeneralSpawner : BaseSpawner
     {
         yield return new WaitForSeconds(convertTimeToMeter(startMeter));
 
-        makeLandform();
-
-        if (isBoss && stopSpawn == false)
+        if (stopSpawn == false)
         {
-            showApproachWarning();
+            makeLandform();
+            if (isBoss)
+            {
+                showApproachWarning();
+            }
         }
 
         List<SpawnNpcData> list = loadData.spawnNpcList;

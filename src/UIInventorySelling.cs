@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NetworkModule;
 
 // Selling: items of the storage (equipped ones are not there) for the sell price of their type and grade (EquipStoreData).
 public class UIInventorySelling : MonoBehaviour
@@ -60,28 +59,6 @@ public class UIInventorySelling : MonoBehaviour
 			price += EquipStoreContainer.Instance.getSellPrice(item.currentType, item.grade);
 		}
 		return price;
-	}
-
-	public void OnSellButtonClick()
-	{
-		if (_items.Count <= 0)
-		{
-			return;
-		}
-
-		List<int> items = new List<int>();
-		foreach (InventoryGameItem item in _items)
-		{
-			items.Add(item.uid);
-		}
-		Dictionary<string, object> data = new Dictionary<string, object>();
-		data.Add("items", items);
-		Clear();
-
-		if (UIInventory.Instance != null)
-		{
-			UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.sell_item, data);
-		}
 	}
 
 	void updateUI()

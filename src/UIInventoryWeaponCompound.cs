@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NetworkModule;
 
 // Compound: two items of the storage of the same type and grade, at their level max, make one of the next grade
 // for the compound price of their grade (EquipStoreData; 0 = the last grade, no compound).
@@ -85,33 +84,6 @@ public class UIInventoryWeaponCompound : MonoBehaviour
 	public int GetPrice()
 	{
 		return _items.Count > 0 ? EquipStoreContainer.Instance.GetCompoundPrice(_items[0].currentType, _items[0].grade) : 0;
-	}
-
-	public void OnCompoundButtonClick()
-	{
-		if (_items.Count < COMPOUND_COUNT)
-		{
-			return;
-		}
-		if (PlayerBaseInformationManager.Instance.gold < GetPrice())
-		{
-			UIMessageBox.showAddGold();
-			return;
-		}
-
-		List<int> items = new List<int>();
-		foreach (InventoryGameItem item in _items)
-		{
-			items.Add(item.uid);
-		}
-		Dictionary<string, object> data = new Dictionary<string, object>();
-		data.Add("items", items);
-		Clear();
-
-		if (UIInventory.Instance != null)
-		{
-			UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.compound_item, data);
-		}
 	}
 
 	void updateUI()

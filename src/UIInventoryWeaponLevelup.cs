@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NetworkModule;
 
 // Weapon level-up: a target weapon (from the item menu or the first storage click) fed with weapons of the storage.
 // Each material gives the feed exp of its grade (EquipStoreData) up to the target's level max;
@@ -102,34 +101,6 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 			exp += EquipStoreContainer.Instance.getFeedExp(material.currentType, material.grade);
 		}
 		return Mathf.Min(exp, WeaponLevelupContainer.Instance.GetExp(getLevelMax()));
-	}
-
-	public void OnLevelupButtonClick()
-	{
-		if (_target == null || _materials.Count <= 0)
-		{
-			return;
-		}
-		if (PlayerBaseInformationManager.Instance.gold < GetPrice())
-		{
-			UIMessageBox.showAddGold();
-			return;
-		}
-
-		List<int> materials = new List<int>();
-		foreach (InventoryGameItem material in _materials)
-		{
-			materials.Add(material.uid);
-		}
-		Dictionary<string, object> data = new Dictionary<string, object>();
-		data.Add("item", _target.uid);
-		data.Add("materials", materials);
-		Clear();
-
-		if (UIInventory.Instance != null)
-		{
-			UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.levelup_item, data);
-		}
 	}
 
 	int getLevel(int exp)

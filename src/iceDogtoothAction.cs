@@ -9,7 +9,7 @@ public class iceDogtoothAction : WeaponAction
 	public override void Clear()
 	{
 		StopAllCoroutines();
-		_transform.localRotation = Quaternion.identity;
+		transform.localRotation = Quaternion.identity;
 	}
 
 	// 부모(무기) 위치 + pivotPos 를 중심으로 매 프레임 speed 도씩 회전

@@ -208,7 +208,7 @@ namespace UnityEngine
 			if (m == null) return null;
 			ParameterInfo[] ps = m.GetParameters();
 			object arg = ps.Length == 0 ? null : value is string s && ps[0].ParameterType != typeof(string) && ps[0].ParameterType != typeof(object)
-				? (ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, s) : Convert.ChangeType(s, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture)) : value;
+				? Prefab.Value(ps[0].ParameterType, s, null) : value;
 			return m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
 		}
 

@@ -114,7 +114,7 @@ namespace UnityEngine
 			throw new MissingMemberException(target.GetType().Name, member);
 		}
 
-		static object Value(Type type, string v, Dictionary<string, GameObject> paths)
+		internal static object Value(Type type, string v, Dictionary<string, GameObject> paths)
 		{
 			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
 			{

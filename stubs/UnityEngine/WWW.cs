@@ -66,7 +66,7 @@ namespace UnityEngine
 				if (address.StartsWith("file://"))
 				{
 					bytes = await File.ReadAllBytesAsync(address.Substring(7), cancel.Token);
-					return;
+					if (cacheFile != null) { Directory.CreateDirectory(Path.GetDirectoryName(cacheFile)); File.WriteAllBytes(cacheFile, bytes); } return;
 				}
 				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
 				if (postData != null)

@@ -1,0 +1,71 @@
+// The tests' ground: one run at a time (the engine stand-in and the game keep statics), one persistent-data folder for the
+// run (Application reads UNITY_PERSISTENT_DATA_PATH once), emptied PlayerPrefs and player state before each test,
+// scenes built by the test, frames, and the log (Debug output) of the test.
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+	public static readonly string Persistent = Path.Combine(Path.GetTempPath(), "carton-tests-" + Environment.ProcessId);
+	static bool cleanup;
+
+	[ModuleInitializer]
+	internal static void PointPersistentData()
+	{
+		if (Directory.Exists(Persistent)) Directory.Delete(Persistent, true);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Persistent);
+	}
+
+	protected readonly StringWriter log = new StringWriter();
+
+	protected GameTest()
+	{
+		PlayerPrefs.DeleteAll();
+		if (!cleanup)
+		{
+			// after PlayerPrefs' own exit handler (registered on its first use above), which writes into the folder
+			cleanup = true;
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Persistent, true); } catch (IOException) { } };
+		}
+		PlayerBaseInformationManager.Instance.reset();
+		Console.SetOut(log);
+		Scene("Start", () => { });
+	}
+
+	// Builds the scene through the Player's table (Awake runs once it is built; Start on the next frame).
+	protected static void Scene(string name, Action build)
+	{
+		PlayerLoop.Scenes[name] = build;
+		PlayerLoop.LoadScene(name);
+	}
+
+	protected static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) PlayerLoop.Frame();
+	}
+
+	// Frames until done() (at most max); while a download is going on, real time passes too.
+	protected static bool FramesUntil(Func<bool> done, int max = 600)
+	{
+		for (int i = 0; i < max && !done(); i++)
+		{
+			if (PlayerLoop.waiting) Thread.Sleep(5);
+			PlayerLoop.Frame();
+		}
+		return done();
+	}
+
+	protected static T Add<T>(string name, GameObject parent = null, bool active = true) where T : Component
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.SetActive(active);
+		return go.AddComponent<T>();
+	}
+}

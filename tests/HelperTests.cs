@@ -1,0 +1,97 @@
+// Issue 4: the game's shared helpers as the jobs use them: the object pool, the nickname check, quests counted by
+// Recorder, CartonTime over frames.
+using System.IO;
+using System.IO.Compression;
+using UnityEngine;
+using Xunit;
+
+public class HelperTests : GameTest
+{
+	[Fact]
+	public void PoolHandsBackRecycledInstancesAndMakesNewOnesOnlyWhenNoneIsFree()
+	{
+		// an effect prefab as the stage's bundles hold them: ParticleSupport recycles itself when its time is up
+		string zip = Path.Combine(Persistent, "effects.unity3d");
+		using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
+		using (StreamWriter w = new StreamWriter(z.CreateEntry("Explosion.prefab").Open()))
+			w.Write("object Explosion\n  component ParticleSystem\n  component ParticleSupport duration=0.5\n");
+		var www = new WWW("file://" + zip);
+		FramesUntil(() => www.isDone);
+		var prefab = ((GameObject)www.assetBundle.Load("Explosion", typeof(GameObject))).GetComponent<ParticleSupport>();
+
+		prefab.Pooling(2);
+		ParticleSupport a = prefab.Spawn(new Vector3(1f, 2f, 0f)), b = prefab.Spawn(), c = prefab.Spawn();
+		Assert.True(a != b && b != c && a != c);
+		Assert.Equal(new Vector3(1f, 2f, 0f), a.transform.position);
+		Assert.True(a.gameObject.activeSelf && b.gameObject.activeSelf && c.gameObject.activeSelf);
+
+		Frames(40);
+		Assert.False(a.gameObject.activeSelf || b.gameObject.activeSelf || c.gameObject.activeSelf);
+		ParticleSupport again = prefab.Spawn();
+		Assert.True(again == a || again == b || again == c);
+		Assert.True(again.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void NicknameOfTwoToEightCharactersPassesElseTheMessageBoxSaysSo()
+	{
+		UIMessageBox box = null;
+		Scene("Start", () =>
+		{
+			box = Add<UIMessageBox>("UIMessageBox");
+			box.messageBoxPanel = Add<UIPanel>("Panel", box.gameObject, false);
+			box.messageLabel = Add<UILabel>("Message", box.messageBoxPanel.gameObject);
+			box.okButtonSprite = Add<UISprite>("OkButton", box.messageBoxPanel.gameObject);
+			box.cancelButtonSprite = Add<UISprite>("CancelButton", box.messageBoxPanel.gameObject);
+		});
+
+		Assert.True(CartonUnityHelper.IsCorrectUserNickNameLength("Ace"));
+		Assert.True(CartonUnityHelper.IsCorrectUserNickNameLength(" Pilot12 "));
+		Assert.False(UIMessageBox.IsShow());
+		Assert.False(CartonUnityHelper.IsCorrectUserNickNameLength("NineChars"));
+		Assert.True(UIMessageBox.IsShow());
+		Assert.Contains("8", box.messageLabel.text);
+		Assert.False(CartonUnityHelper.IsCorrectUserNickNameLength("A"));
+	}
+
+	[Fact]
+	public void KillsCountForTheQuestsOfTheirTypeAndDifficultyUpToTheLastStep()
+	{
+		Recorder recorder = Recorder.In;
+		QuestContainer.Instance.Check(); // reading the table registers its kill quests
+		recorder.ProgressQuestList.Clear();
+		recorder.SendDataUpdateQuestQueue.Clear();
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.hard });
+		recorder.setStageLevelInfo();
+		recorder.RecvDataUpdateQuest(100003, 3, 20); // the boss quest is at its last value
+
+		recorder.Kill(QuestKillType.Total);
+		recorder.Kill(QuestKillType.StageBoss);
+
+		Assert.Equal(1, recorder.ProgressQuestList[100001].added); // any difficulty
+		Assert.Equal(1, recorder.ProgressQuestList[100002].added); // hard only
+		Assert.Equal(0, recorder.ProgressQuestList[100003].added); // already done
+		Assert.False(recorder.ProgressQuestList.ContainsKey(100004)); // normal only
+		Assert.Equal(new[] { 100001, 100002 }, recorder.SendDataUpdateQuestQueue.ToArray());
+
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.freePlay, _difficulty = StageDifficulty.hard });
+		recorder.setStageLevelInfo();
+		recorder.Kill(QuestKillType.Total);
+		Assert.Equal(1, recorder.ProgressQuestList[100001].added); // free play counts for nothing
+	}
+
+	[Fact]
+	public void CartonTimeIsOverWhenItsDurationHasPassedInFrames()
+	{
+		var timer = new CartonTime(0.5f);
+		Frames(15);
+		Assert.False(timer.CheckTimeOver());
+		Assert.InRange(timer.GetPassedPercentage(), 0.45f, 0.55f);
+		Frames(16);
+		Assert.True(timer.CheckTimeOver());
+		Assert.Equal(1f, timer.GetPassedPercentage());
+		timer.Reset();
+		Assert.False(timer.CheckTimeOver());
+		Assert.Equal(0f, timer.GetPassedPercentage());
+	}
+}
