@@ -10,7 +10,8 @@ using Xunit;
 
 public class DataFilesTests : GameTest
 {
-	static void Zip(string zip, params string[] files)
+	// a bundle as the CDN stand-in serves it: a zip of the files, each under its own name
+	static void Zip(string zip, string[] files)
 	{
 		using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
 			foreach (string f in files) z.CreateEntryFromFile(f, Path.GetFileName(f));
@@ -22,8 +23,9 @@ public class DataFilesTests : GameTest
 		string cdn = Directory.CreateDirectory(Path.Combine(Persistent, "cdn")).FullName;
 		string assets = Path.Combine(Application.dataPath, "AssetDatas");
 		File.WriteAllText(Path.Combine(cdn, "appVersion.txt"), "1\n", new UTF8Encoding(true));
-		Zip(Path.Combine(cdn, "webAndroidBundle.unity3d"), Path.Combine(assets, "webAndroidBundle.xml"));
-		Zip(Path.Combine(cdn, "Xmls.unity3d"), Directory.GetFiles(Path.Combine(assets, "Xmls", "Managed")));
+		Zip(Path.Combine(cdn, "webAndroidBundle.unity3d"), new[] { Path.Combine(assets, "webAndroidBundle.xml") });
+		foreach (string bundle in Directory.GetDirectories(assets))
+			Zip(Path.Combine(cdn, Path.GetFileName(bundle) + ".unity3d"), Directory.GetFiles(bundle, "*", SearchOption.AllDirectories));
 		Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://bundles.example/gamedata-1-6-22/=file://" + cdn + "/");
 		try
 		{

@@ -1,6 +1,6 @@
-// The tests' ground: one run at a time (the engine stand-in and the game keep statics), one persistent-data folder for the
-// run (Application reads UNITY_PERSISTENT_DATA_PATH once), emptied PlayerPrefs and player state before each test,
-// scenes built by the test, frames, and the log (Debug output) of the test.
+// The tests' ground: one test at a time (the engine stand-in and the game keep statics), one persistent-data folder for
+// the run, emptied when it starts, beside the test build (Application reads UNITY_PERSISTENT_DATA_PATH once), emptied
+// PlayerPrefs and player state before each test, scenes built by the test, frames, and the log (Debug output) of the test.
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -12,8 +12,7 @@ using Xunit;
 
 public abstract class GameTest
 {
-	public static readonly string Persistent = Path.Combine(Path.GetTempPath(), "carton-tests-" + Environment.ProcessId);
-	static bool cleanup;
+	public static readonly string Persistent = Path.Combine(AppContext.BaseDirectory, "persistent");
 
 	[ModuleInitializer]
 	internal static void PointPersistentData()
@@ -27,12 +26,6 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		PlayerPrefs.DeleteAll();
-		if (!cleanup)
-		{
-			// after PlayerPrefs' own exit handler (registered on its first use above), which writes into the folder
-			cleanup = true;
-			AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Persistent, true); } catch (IOException) { } };
-		}
 		PlayerBaseInformationManager.Instance.reset();
 		Console.SetOut(log);
 		Scene("Start", () => { });

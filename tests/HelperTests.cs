@@ -30,6 +30,11 @@ public class HelperTests : GameTest
 		ParticleSupport again = prefab.Spawn();
 		Assert.True(again == a || again == b || again == c);
 		Assert.True(again.gameObject.activeSelf);
+
+		var stray = new GameObject("Stray").AddComponent<RecycleObject>(); // not the pool's: recycling destroys it
+		stray.Recycle();
+		Frames(1);
+		Assert.False(stray);
 	}
 
 	[Fact]
@@ -78,6 +83,12 @@ public class HelperTests : GameTest
 		recorder.setStageLevelInfo();
 		recorder.Kill(QuestKillType.Total);
 		Assert.Equal(1, recorder.ProgressQuestList[100001].added); // free play counts for nothing
+
+		int sent = 0;
+		recorder.SendDataUpdateQuestAction = () => sent++;
+		Scene("Lobby", () => { }); // back in the lobby, the counts go to the server
+		recorder.SendDataUpdateQuestAction = null;
+		Assert.Equal(1, sent);
 	}
 
 	[Fact]

@@ -35,7 +35,7 @@ class Account
 
 static class Handlers
 {
-	const int ApMax = 10, ApSeconds = 600, AdMax = 20, InventoryMax = 255;
+	const int ApMax = 10, ApSeconds = 600, AdMax = 20, InventoryMax = 255, StageMaxCount = 5;	// StageMaxCount: Constants.STAGE_MAX_COUNT
 	static readonly string[] ItemTypes = { "none", "weapon", "artifact", "etc" };	// ItemType
 	static readonly int[] LobbyItemPrices = { 2000, 2000, 1000, 2000, 1000 };	// UILobbyItemListMananger.prices
 	static readonly int[] SpecialAp = { 2, 3, 4 };	// Constants.COUNT_AP_STAGE_SPECIAL
@@ -170,11 +170,13 @@ static class Handlers
 				r["attendance_day"] = a.attendanceDay;
 				break;
 			case "load_ranking":
+				// difficulty 0..2, or 3: the total of the three
 				int diff = Int(data.GetProperty("difficulty"));
-				List<Account> ranked = accounts.Where(x => x.maxScores[diff] > 0).OrderByDescending(x => x.maxScores[diff]).ToList();
+				Func<Account, int> score = x => diff == 3 ? x.maxScores.Sum() : x.maxScores[diff];
+				List<Account> ranked = accounts.Where(x => score(x) > 0).OrderByDescending(score).ToList();
 				r["ranking"] = ranked.IndexOf(a) + 1;
-				r["score"] = a.maxScores[diff];
-				r["top"] = ranked.Take(50).Select(x => new object[] { x.name, x.maxScores[diff] }).ToList();
+				r["score"] = score(a);
+				r["top"] = ranked.Take(50).Select(x => new object[] { x.name, score(x) }).ToList();
 				break;
 			case "buy_item":
 				BuyItem(a, Int(data.GetProperty("buy_index")), r);
@@ -216,7 +218,11 @@ static class Handlers
 				StartGame(a, data.GetProperty("data"), r);
 				break;
 			case "stage_clear":
-				if (a.stageKey == null || data.GetProperty("data")[0].GetString() != a.stageKey) throw new Refused(20020);
+				// data: [stage_key, type, difficulty, level, score, gold]; the last level (Constants.STAGE_MAX_COUNT - 1) of a
+				// normal stage at the highest difficulty open opens the next one
+				JsonElement clear = data.GetProperty("data");
+				if (a.stageKey == null || clear[0].GetString() != a.stageKey) throw new Refused(20020);
+				if (Int(clear[1]) == 0 && Int(clear[2]) == a.maxDifficulty && Int(clear[3]) == StageMaxCount - 1) a.maxDifficulty = Math.Min(a.maxDifficulty + 1, 2);
 				break;
 			case "end_game":
 				EndGame(a, data, r);
@@ -435,25 +441,23 @@ static class Handlers
 		r["lobby_items"] = LobbyItems(a);
 	}
 
-	// stage_data: [score, gold, StageClearState]; exp: a point a 100 of score; a normal stage whose middle boss fell opens the next difficulty
+	// stage_data: [score, gold, stage clear state]; exp: a point a 100 of score
 	static void EndGame(Account a, JsonElement data, Dictionary<string, object> r)
 	{
 		if (a.stageKey == null || data.GetProperty("stage_string").GetString() != a.stageKey) throw new Refused(20020);
 		JsonElement stage = data.GetProperty("stage_data");
-		int score = Int(stage[0]), gold = Int(stage[1]), clear = Int(stage[2]);
+		int score = Int(stage[0]), gold = Int(stage[1]);
 		if (score < 0) throw new Refused(20072);
 		if (gold < 0) throw new Refused(20073);
 		a.gold += gold;
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
-		if (clear >= 1 && a.stageType == 0) a.maxDifficulty = Math.Max(a.maxDifficulty, Math.Min(a.stageDifficulty + 1, 2));
 		a.stageKey = null;
 		Money(r, a, "gold exp");
 		r["reward_gold"] = gold;
 		r["reward_exp"] = score / 100;
 		r["reward_score"] = score;
 		r["max_scores"] = a.maxScores;
-		r["max_difficulty"] = a.maxDifficulty;
 	}
 
 	// numbers may come salted (x + 0.01..0.98): the whole part counts
