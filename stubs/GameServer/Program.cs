@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 
 static class Program
@@ -15,11 +16,11 @@ static class Program
 	static string dataPath;
 
 	// GameServer [port [data folder]]; else the port of GAME_SERVER_URL (default 8580) and GAME_DATA_PATH (default the
-	// src/ folder of the repo: the one holding Game.csproj, found upward from here)
+	// src/ folder of the repo: the one holding Game.csproj, found upward from the working folder or from this source file)
 	static void Main(string[] args)
 	{
 		int port = args.Length > 0 ? int.Parse(args[0]) : new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8580/").Port;
-		dataPath = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? FindData(Directory.GetCurrentDirectory()) ?? FindData(AppContext.BaseDirectory);
+		dataPath = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? FindData(Directory.GetCurrentDirectory()) ?? FindData(SourceFile());
 		Handlers.Load(dataPath);
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -78,6 +79,11 @@ static class Program
 			foreach (string f in files) archive.CreateEntryFromFile(f, Path.GetFileName(f));
 		}
 		return zip.ToArray();
+	}
+
+	static string SourceFile([CallerFilePath] string path = null)
+	{
+		return path;
 	}
 
 	static string FindData(string dir)
