@@ -81,7 +81,13 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray()) PlayerLoop.Send(b, methodName, value);
 		}
 
-		public static GameObject Find(string name) { return PlayerLoop.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
+		// a name, or a path of names ("Parent/Child") as Unity takes it
+		public static GameObject Find(string name)
+		{
+			string[] path = name.Split('/');
+			return PlayerLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && Named(g.transform, path, path.Length - 1));
+		}
+		static bool Named(Transform t, string[] path, int i) { return t != null && t.name == path[i] && (i == 0 || Named(t.parent, path, i - 1)); }
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return PlayerLoop.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }

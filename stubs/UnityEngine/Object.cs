@@ -110,10 +110,11 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					// the game's serialized fields as Unity's; all of a stand-in's, standing for its package's serialized ones
+					// the game's serialized fields as Unity's (no dictionaries, queues ...); all of a stand-in's, standing for its package's
 					bool stub = t.Assembly == typeof(Object).Assembly;
 					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)
-						|| !stub && (f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
+						|| !stub && (f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField))
+							|| f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>))) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 		}

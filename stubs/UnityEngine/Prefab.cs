@@ -29,6 +29,7 @@ using System.Reflection;
 using System.Text;
 
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Player")] // the Player builds its scenes from prefab text
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")] // and so do the tests
 
 namespace UnityEngine
 {

@@ -1,0 +1,265 @@
+// Issue 6: the boot and Start scene jobs (D1, S1, S3-S6) through the Player's scene files and the game's network layer,
+// with the server stand-in (stubs/GameServer, built with the tests) as a process on a free loopback port; and the rules
+// they rest on: AES as the server decrypts it, a refusal's code shown as its text, retry resending the same request.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using NetworkModule;
+using UnityEngine;
+using Xunit;
+
+public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
+{
+	// The server stand-in: its build output beside this one (OBJ_ROOT/GameServer or stubs/GameServer), its output kept.
+	public class Server : IDisposable
+	{
+		public readonly int port;
+		public readonly StringBuilder output = new StringBuilder();
+		Process process;
+
+		public Server()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Start();
+		}
+
+		public string Url { get { return "http://127.0.0.1:" + port + "/"; } }
+
+		public void Start()
+		{
+			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')); // <root>/<project>/bin/<configuration>/<tfm>
+			string root = bin.Parent.Parent.Parent.Parent.FullName, tail = Path.Combine("bin", bin.Parent.Name, bin.Name, "GameServer.dll");
+			string dll = Path.Combine(root, "GameServer", tail);
+			if (!File.Exists(dll)) dll = Path.Combine(root, "stubs", "GameServer", tail);
+			var listening = new ManualResetEventSlim();
+			process = new Process { StartInfo = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false } };
+			foreach (string a in new[] { dll, port.ToString(), Application.dataPath }) process.StartInfo.ArgumentList.Add(a);
+			process.OutputDataReceived += (s, e) =>
+			{
+				lock (output) output.AppendLine(e.Data);
+				if (e.Data != null && e.Data.Contains("listening")) listening.Set();
+			};
+			process.Start();
+			process.BeginOutputReadLine();
+			Assert.True(listening.Wait(30000), "no server: " + dll + "\n" + output);
+		}
+
+		public void Stop()
+		{
+			process.Kill(true);
+			process.WaitForExit();
+		}
+
+		public void Dispose() { Stop(); }
+	}
+
+	readonly Server server;
+	UIMessageBox box;
+
+	public StartSceneTests(Server server)
+	{
+		this.server = server;
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://bundles.example/=" + server.Url + "cdn/");
+		PlayerStatusManager.Instance.deleteAllData(); // a fresh install: nothing saved, in memory either
+		foreach (string name in new[] { "CARTONScene", "Start" })
+		{
+			string file = Path.Combine(Path.GetDirectoryName(Here()), "..", "stubs", "Player", "Scenes", name + ".prefab");
+			PlayerLoop.Scenes[name] = () => Load(name, file);
+		}
+		PlayerLoop.Scenes["Lobby"] = PlayerLoop.Scenes["Tutorial"] = () => { };
+	}
+
+	static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
+	// as the Player does: the scene file's root's children are the scene's root objects
+	static void Load(string name, string file)
+	{
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(Prefab.Build(name, File.ReadAllText(file)))).transform;
+		while (copy.childCount > 0) copy.GetChild(0).parent = null;
+		UnityEngine.Object.DestroyImmediate(copy.gameObject);
+	}
+
+	// the Start scene, its first second past (the loading cover of its start is gone)
+	StartScene LoadStart()
+	{
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		box = UnityEngine.Object.FindObjectOfType<UIMessageBox>();
+		return UnityEngine.Object.FindObjectOfType<StartScene>();
+	}
+
+	// what the typed commands do: the start button, then the name typed and sent
+	void SendName(StartScene start, string name)
+	{
+		if (!start.userNameInputPanel.activeSelf) start.gameObject.SendMessage("OnStartGameButtonClick");
+		GameObject.Find("UserName").GetComponent<UIInput>().value = name;
+		start.gameObject.SendMessage("OnUserNameSendButtonClick");
+		Frames(1);
+	}
+
+	bool Reaches(string scene) { return FramesUntil(() => Application.loadedLevelName == scene, 3000); }
+
+	string Shown { get { return box.checkShow() ? box.messageLabel.text : null; } }
+
+	int SavedUserId { get { return PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.userId); } }
+
+	[Fact]
+	public void D1_S1_BundlesComeFromTheCdnTheContainersLoadAndStartShowsTheVersion()
+	{
+		Caching.CleanCache();
+		typeof(StageContainer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		string appVersion = new HttpClient().GetStringAsync(server.Url + "cdn/gamedata-1-6-22/appVersion.txt").Result.Trim('\uFEFF', '\n');
+
+		PlayerLoop.LoadScene("CARTONScene");
+		Assert.True(Reaches("Start"), log.ToString());
+
+		Assert.Equal(int.Parse(appVersion), PlayerBaseInformationManager.Instance.appVersion);
+		Assert.Contains("/cdn/gamedata-1-6-22/Xmls.unity3d -> ", server.output.ToString());
+		Assert.NotEmpty(AssetBundleManager.GetAssetNamesInBundle("Xmls"));
+		Assert.NotEmpty(StageContainer.Instance.Elements); // loaded by loadOnceData, while the Xmls bundle was there
+		Frames(2);
+		Assert.Equal("Ver. 1.6.22." + appVersion, GameObject.Find("Version").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void S4_ABadLengthIsRefusedAFreeNameMakesTheAccountAndLogsInTheSameNameIsTaken()
+	{
+		StartScene start = LoadStart();
+		SendName(start, "T");
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_NICKNAME_WRONGLENGTH), 2, 8), Shown);
+		box.onOkButtonClick();
+
+		SendName(start, "Sam");
+		Assert.True(Reaches("Tutorial"), log.ToString()); // a first run goes through the tutorial
+		Assert.Equal("Sam", PlayerBaseInformationManager.Instance.USER_NAME);
+		Assert.NotEqual(0, SavedUserId);
+		Assert.Equal(Post("load_user_info", "{}", SavedUserId).GetProperty("gold").GetInt32(), PlayerBaseInformationManager.Instance.gold);
+
+		PlayerStatusManager.Instance.deleteAllData(); // another phone
+		start = LoadStart();
+		SendName(start, "Sam");
+		Assert.True(FramesUntil(() => Shown != null));
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20006), Shown);
+		Assert.True(start.userNameInputPanel.activeSelf);
+		Assert.Equal(0, SavedUserId);
+	}
+
+	[Fact]
+	public void S3_TheSavedAccountLogsInAndReachesTheLobby()
+	{
+		SendName(LoadStart(), "Tom");
+		Assert.True(Reaches("Tutorial"), log.ToString());
+		string saved = PlayerPrefs.GetString("SaveData");
+		PlayerStatusManager.Instance.deleteAllData(); // the game restarted: only what was saved is left
+		PlayerBaseInformationManager.Instance.reset();
+		PlayerPrefs.SetString("SaveData", saved);
+
+		LoadStart().gameObject.SendMessage("OnStartGameButtonClick");
+		Assert.True(Reaches("Lobby"), log.ToString());
+		Assert.Equal("Tom", PlayerBaseInformationManager.Instance.USER_NAME);
+	}
+
+	[Fact]
+	public void S5_ResetClearsTheSavedAccount()
+	{
+		SendName(LoadStart(), "Rex");
+		Assert.True(Reaches("Tutorial"), log.ToString());
+		Assert.NotEqual("", PlayerPrefs.GetString("SaveData"));
+
+		StartScene start = LoadStart();
+		start.gameObject.SendMessage("OnResetLocalDataButtonClick");
+		Assert.Equal("Local data has been cleared.", Shown);
+		Assert.Equal("", PlayerPrefs.GetString("SaveData"));
+		Assert.Equal(0, SavedUserId);
+		box.onOkButtonClick();
+		start.gameObject.SendMessage("OnStartGameButtonClick"); // nothing to log in with: the name is asked for
+		Assert.True(start.userNameInputPanel.activeSelf);
+	}
+
+	[Fact]
+	public void S6_EscapeAsksToQuitAndWithTheServerDownRetryWorksOnceItIsBack()
+	{
+		StartScene start = LoadStart();
+		Input.PressKey(KeyCode.Escape);
+		Frames(2);
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_GAMEQUIT), Shown);
+		Input.PressKey(KeyCode.Escape); // closes it
+		Frames(2);
+		Assert.Null(Shown);
+
+		server.Stop();
+		try
+		{
+			SendName(start, "Una");
+			Assert.True(FramesUntil(() => Shown != null));
+			Assert.Equal("NetworkError", Shown);
+			Assert.True(box.okButtonSprite.gameObject.activeSelf && box.cancelButtonSprite.gameObject.activeSelf); // retry / end
+		}
+		finally { server.Start(); }
+		box.onOkButtonClick(); // retry: id_check for "Una" again, then the account is made and logs in
+		Assert.True(Reaches("Tutorial"), log.ToString());
+		Assert.Equal("Una", PlayerBaseInformationManager.Instance.USER_NAME);
+	}
+
+	[Fact]
+	public void AesCipherTextDecryptsAsTheServerDoesAndTheServerTakesItsLogin()
+	{
+		string key = "0123456789abcdefABCDEF0123456789", plain = "fedcba9876543210fedcba9876543210";
+		string cipher = AESEncryption.encryptStringByKey(plain, key);
+		Assert.NotEqual(cipher, AESEncryption.encryptStringByKey(plain, key)); // a fresh IV each time
+		byte[] bytes = Convert.FromBase64String(cipher);
+		using (Aes aes = Aes.Create())
+		{
+			aes.Key = Encoding.UTF8.GetBytes(key);
+			aes.IV = bytes[..16];
+			Assert.Equal(plain, Encoding.UTF8.GetString(aes.DecryptCbc(bytes[16..], aes.IV)));
+		}
+
+		JsonElement account = Post("create_account", "{\"user_name\":\"Aes\"}");
+		int id = account.GetProperty("user_id").GetInt32();
+		string unique = account.GetProperty("unique_id").GetString(), publicKey = account.GetProperty("public_key").GetString();
+		Assert.Equal(0, Post("login", Login(id, AESEncryption.encryptStringByKey(unique, publicKey))).GetProperty("result").GetInt32());
+		Assert.Equal(20012, Post("login", Login(id, AESEncryption.encryptStringByKey(unique, key))).GetProperty("result").GetInt32());
+	}
+
+	static string Login(int id, string encrypted) { return "{\"data\":[" + id + ",\"" + encrypted + "\"]}"; }
+
+	JsonElement Post(string packet, string data, int userId = 0)
+	{
+		string body = "{\"packet\":\"" + packet + "\",\"user_id\":" + userId + ",\"data\":" + data + "}";
+		var reply = new HttpClient().PostAsync(server.Url + "game", new StringContent(body, Encoding.UTF8, "application/json")).Result;
+		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
+	}
+
+	[Fact]
+	public void ARefusalShowsTheTextOfItsCodeAndRetrySendsTheSameRequestAgain()
+	{
+		SendName(LoadStart(), "Kim");
+		Assert.True(Reaches("Tutorial"), log.ToString());
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.publicKey, "0123456789abcdefABCDEF0123456789");
+
+		LoadStart().gameObject.SendMessage("OnStartGameButtonClick");
+		Assert.True(FramesUntil(() => Shown != null));
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20012), Shown); // the unique id did not decrypt
+		Assert.True(box.cancelButtonSprite.gameObject.activeSelf); // retry / end
+		Assert.False(string.IsNullOrEmpty(Shown));
+
+		box.onOkButtonClick();
+		Assert.Null(Shown);
+		Assert.True(FramesUntil(() => Shown != null)); // the same login, refused again
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20012), Shown);
+		Assert.Equal("Start", Application.loadedLevelName);
+	}
+}
