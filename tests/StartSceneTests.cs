@@ -35,6 +35,7 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 		}
 
 		public string Url { get { return "http://127.0.0.1:" + port + "/"; } }
+		public string Output { get { lock (output) return output.ToString(); } }
 
 		public void Start()
 		{
@@ -83,10 +84,12 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 
 	static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
 
-	// as the Player does: the scene file's root's children are the scene's root objects
+	// as the Player does: a live copy of the scene file's objects, the children of its root being the scene's root objects
+	static readonly System.Collections.Generic.Dictionary<string, GameObject> scenes = new System.Collections.Generic.Dictionary<string, GameObject>();
 	static void Load(string name, string file)
 	{
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(Prefab.Build(name, File.ReadAllText(file)))).transform;
+		if (!scenes.TryGetValue(name, out GameObject asset)) scenes[name] = asset = Prefab.Build(name, File.ReadAllText(file));
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
 		while (copy.childCount > 0) copy.GetChild(0).parent = null;
 		UnityEngine.Object.DestroyImmediate(copy.gameObject);
 	}
@@ -119,16 +122,17 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 	public void D1_S1_BundlesComeFromTheCdnTheContainersLoadAndStartShowsTheVersion()
 	{
 		Caching.CleanCache();
-		typeof(StageContainer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		FieldInfo stages = typeof(StageContainer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+		stages.SetValue(null, null);
 		string appVersion = new HttpClient().GetStringAsync(server.Url + "cdn/gamedata-1-6-22/appVersion.txt").Result.Trim('\uFEFF', '\n');
 
 		PlayerLoop.LoadScene("CARTONScene");
 		Assert.True(Reaches("Start"), log.ToString());
 
 		Assert.Equal(int.Parse(appVersion), PlayerBaseInformationManager.Instance.appVersion);
-		Assert.Contains("/cdn/gamedata-1-6-22/Xmls.unity3d -> ", server.output.ToString());
+		Assert.Contains("/cdn/gamedata-1-6-22/Xmls.unity3d -> ", server.Output);
 		Assert.NotEmpty(AssetBundleManager.GetAssetNamesInBundle("Xmls"));
-		Assert.NotEmpty(StageContainer.Instance.Elements); // loaded by loadOnceData, while the Xmls bundle was there
+		Assert.NotEmpty(((StageContainer)stages.GetValue(null)).Elements); // loaded by loadOnceData (LoadAntecedence)
 		Frames(2);
 		Assert.Equal("Ver. 1.6.22." + appVersion, GameObject.Find("Version").GetComponent<UILabel>().text);
 	}

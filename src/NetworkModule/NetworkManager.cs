@@ -234,7 +234,7 @@ namespace NetworkModule
                 case PacketInfo.start_game: recvStartGame(reply); break;
                 case PacketInfo.stage_clear: recvStageClear(); break;
                 case PacketInfo.end_game: recvEndGame(reply); break;
-                case PacketInfo.exit_game: showAtLastPacket(); break;
+                case PacketInfo.exit_game: recvLoadEvent(reply); break; // its reply carries the attendance day too
                 case PacketInfo.continue_game: PlayerStatusManager.Instance.ApplyContinueGameResult(reply); break;
                 case PacketInfo.process_ad: recvProcessAd(reply); break;
                 case PacketInfo.request_payload: recvRequestPayload(reply); break;
@@ -467,6 +467,26 @@ namespace NetworkModule
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardGold, getInt(reply, "reward_gold"));
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardExp, getInt(reply, "reward_exp"));
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.rewardTotalScore, getInt(reply, "reward_score"));
+
+            // the items won: into the inventory (those with a uid), the reward list and, for a special stage, its one reward
+            LobbyScene lobby = FindObjectOfType<LobbyScene>();
+            UIPlayerRewardPoint rewardPoint = FindObjectOfType<UIPlayerRewardPoint>();
+            foreach (object row in getArray(reply, "items"))
+            {
+                int[] values = toInts(row);
+                if (values[1] > 0)
+                {
+                    PlayerBaseInformationManager.Instance.inventoryList.Add(new InventoryGameItem(null, (ItemType)values[0], values[1], values[2], values[3], values[4]));
+                }
+                if (lobby != null && lobby.uiRewardItemListMgr != null)
+                {
+                    lobby.uiRewardItemListMgr.Add((ItemType)values[0], values[1], values[2], values[3], values[4]);
+                    if (rewardPoint != null)
+                    {
+                        rewardPoint.oneRewardIteminfo = lobby.uiRewardItemListMgr.items[lobby.uiRewardItemListMgr.items.Count - 1];
+                    }
+                }
+            }
             showAtLastPacket();
         }
 

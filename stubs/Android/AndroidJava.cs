@@ -1,4 +1,4 @@
-// Stand-in for Unity's Android bridge, AndroidJavaObject and AndroidJavaClass: no Java here; calls are logged, the billing calls answer "not paid" to EclipseLibManager.
+// Stand-in for Unity's Android bridge, AndroidJavaObject and AndroidJavaClass: no Java here; calls are logged, push registration answers a new id, the billing calls answer "not paid" to EclipseLibManager.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,6 +34,7 @@ namespace UnityEngine
 				Answer("InAppInitResult_J", "0");
 				Answer("queryInventoryFinished", "");
 			}
+			else if (methodName == "requestRegisterApp") Answer("setRegId", "push-" + System.Guid.NewGuid().ToString("N"));
 			else if (methodName == "InAppBuyItem_U")
 			{
 				if (!paidForTest)
@@ -55,11 +56,7 @@ namespace UnityEngine
 			return Result<T>(name + "." + methodName + "()");
 		}
 
-		public T CallStatic<T>(string methodName, params object[] args)
-		{
-			Record(name + "." + methodName, args);
-			return Result<T>(name + "." + methodName + "()");
-		}
+		public T CallStatic<T>(string methodName, params object[] args) { return Call<T>(methodName, args); }
 
 		// A static field's value is not known here: a string field reads as its own name, an object field is one object for good.
 		public T GetStatic<T>(string fieldName)

@@ -102,7 +102,7 @@ namespace DG.Tweening
 		// The tween goes from the current local position through the waypoints (offsets from it when relative).
 		public static TweenerCore<Vector3, Path, PathOptions> DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode)
 		{
-			var t = new TweenerCore<Vector3, Path, PathOptions> { endValue = new Path(pathType, path) };
+			var t = new TweenerCore<Vector3, Path, PathOptions> { endValue = new Path(pathType) };
 			Vector3 shift = Vector3.zero;
 			t.startup = () =>
 			{

@@ -117,20 +117,15 @@ namespace DG.Tweening.Plugins.Options
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
-	// The waypoints; at start-up, the points the tween really goes through (start first), sampled into a polyline walked at constant speed.
+	// At start-up, the points the tween really goes through (start first), sampled into a polyline walked at constant speed.
 	public class Path
 	{
 		internal PathType type;
-		internal Vector3[] wps;
 		List<Vector3> points = new List<Vector3>();
 		List<float> lengths = new List<float>();
 		internal float length;
 
-		internal Path(PathType type, Vector3[] waypoints)
-		{
-			this.type = type;
-			wps = waypoints;
-		}
+		internal Path(PathType type) { this.type = type; }
 
 		internal void Build(Vector3[] p, bool closed)
 		{

@@ -30,7 +30,7 @@ class Account
 	public List<string> notices = new List<string>();	// told once, by the next load_event
 	// the game being played: its key, type, difficulty, continues made
 	public string stageKey;
-	public int stageType, stageDifficulty, continues;
+	public int stageType, stageDifficulty, stageLevel, continues;
 }
 
 static class Handlers
@@ -46,13 +46,15 @@ static class Handlers
 	static readonly Dictionary<string, int> facebook = new Dictionary<string, int>();	// facebook id -> user id
 	static readonly HashSet<string> orders = new HashSet<string>();
 	static int lastUid;
-	static List<XElement> shop, attendance;
+	static List<XElement> shop, attendance, stageRewards, boxes;
 	static List<int> specialLevels;
 
 	public static void Load(string data)
 	{
 		shop = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Shop.xml")).Root.Elements().ToList();
 		attendance = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Event/AttendanceEvent.xml")).Descendants("item").ToList();
+		stageRewards = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/StageReward.xml")).Root.Elements().ToList();
+		boxes = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/RandomBoxItem.xml")).Root.Elements().ToList();
 		specialLevels = XDocument.Load(Path.Combine(data, "AssetDatas/Xmls/Managed/SpecialStageAssetBundle.xml")).Root.Elements()
 			.Where(e => (string)e.Element("type") == "special").Select(e => (int)e.Element("level")).Distinct().ToList();
 	}
@@ -104,7 +106,7 @@ static class Handlers
 			case "create_account":
 				Account n = new Account { id = accounts.Count + 1, name = FreeName(data), uniqueId = Guid.NewGuid().ToString("N"),
 					publicKey = RandomNumberGenerator.GetString("0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", 32) };
-				n.inventory.Add(new[] { 1, ++lastUid, 1, 1, 1, 0 });
+				n.inventory.Add(new[] { 1, ++lastUid, 1000, 1, 1, 0 });	// the first weapon of ItemTable.xml
 				n.weaponSlots[0] = lastUid;
 				accounts.Add(n);
 				r["user_id"] = n.id;
@@ -174,7 +176,7 @@ static class Handlers
 				int diff = Int(data.GetProperty("difficulty"));
 				Func<Account, int> score = x => diff == 3 ? x.maxScores.Sum() : x.maxScores[diff];
 				List<Account> ranked = accounts.Where(x => score(x) > 0).OrderByDescending(score).ToList();
-				r["ranking"] = ranked.IndexOf(a) + 1;
+				r["ranking"] = ranked.IndexOf(a);	// 0-based as UIRankingListManager reads it, -1: no record
 				r["score"] = score(a);
 				r["top"] = ranked.Take(50).Select(x => new object[] { x.name, score(x) }).ToList();
 				break;
@@ -230,6 +232,7 @@ static class Handlers
 			case "exit_game":
 				a.stageKey = null;
 				Money(r, a, "gold ap");
+				r["attendance_day"] = a.attendanceDay;	// the lobby shows the board when it is a new day
 				break;
 			case "continue_game":
 				if (a.stageKey == null) throw new Refused(20020);
@@ -435,6 +438,7 @@ static class Handlers
 		a.stageKey = Guid.NewGuid().ToString("N");
 		a.stageType = type;
 		a.stageDifficulty = diff;
+		a.stageLevel = Int(data[0][2]);
 		a.continues = 0;
 		r["stage_key"] = a.stageKey;
 		Money(r, a, "ap ap_charge_time gold");
@@ -453,6 +457,18 @@ static class Handlers
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
 		a.stageKey = null;
+		// a run that scored draws one item from its stage's reward box (StageReward.xml reward_item, RandomBoxItem.xml by prob)
+		List<int[]> won = new List<int[]>();
+		XElement reward = stageRewards.Find(e => (int)e.Attribute("stage_type") == a.stageType && (int)e.Attribute("stage_difficulty") == a.stageDifficulty && (int)e.Attribute("stage_level") == a.stageLevel);
+		List<XElement> box = reward == null ? new List<XElement>() : boxes.Where(e => (int)e.Element("index") == (int)reward.Attribute("reward_item")).Elements("item").ToList();
+		if (score > 0 && box.Count > 0)
+		{
+			int roll = Random.Shared.Next(box.Sum(e => (int)e.Element("prob")));
+			XElement item = box.First(e => (roll -= (int)e.Element("prob")) < 0);
+			string type = (string)item.Element("type");
+			if (type == "etc" || a.inventory.Count < a.maxCount) won.Add(Grant(a, type, (int)item.Element("item_index"), (int)item.Element("grade"), (int)item.Element("count")));
+		}
+		r["items"] = won;
 		Money(r, a, "gold exp");
 		r["reward_gold"] = gold;
 		r["reward_exp"] = score / 100;

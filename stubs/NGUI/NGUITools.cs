@@ -89,13 +89,9 @@ public static class Localization
 	{
 		if (mTable != null) return;
 		mTable = new Dictionary<string, string[]>();
-		mLanguages = new string[0];
-		string path = Application.dataPath + "/Resources/Localization.txt";
-		if (!File.Exists(path)) return;
-		List<List<string>> rows = ReadCsv(File.ReadAllText(path));
-		if (rows.Count == 0) return;
+		List<List<string>> rows = ReadCsv(File.ReadAllText(Application.dataPath + "/Resources/Localization.txt"));
 		mLanguages = rows[0].GetRange(1, rows[0].Count - 1).ToArray();
-		if (mLanguage == null && mLanguages.Length > 0) mLanguage = mLanguages[0];
+		if (mLanguage == null) mLanguage = mLanguages[0];
 		for (int i = 1; i < rows.Count; i++)
 			if (rows[i][0].Length > 0) mTable[rows[i][0]] = rows[i].GetRange(1, rows[i].Count - 1).ConvertAll(t => t.Replace("\\n", "\n")).ToArray();
 	}

@@ -6,7 +6,6 @@ public class UIButton : MonoBehaviour
 {
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	protected bool mIsOver;
 
 	public bool isEnabled { get { return enabled; } set { enabled = value; } }
 
@@ -20,10 +19,7 @@ public class UIButton : MonoBehaviour
 		current = prev;
 	}
 
-	protected virtual void OnHover(bool isOver)
-	{
-		mIsOver = isOver && isEnabled;
-	}
+	protected virtual void OnHover(bool isOver) { }
 }
 
 public class UIToggle : MonoBehaviour
@@ -46,8 +42,6 @@ public class UIToggle : MonoBehaviour
 		}
 	}
 
-	public bool isChecked { get { return value; } set { this.value = value; } }
-
 	protected void OnClick()
 	{
 		if (enabled) value = !value;
@@ -66,7 +60,6 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			mValue = value ?? "";
-			if (label == null) label = GetComponentInChildren<UILabel>();
 			if (label != null) label.text = mValue;
 		}
 	}

@@ -88,7 +88,6 @@ public class UIScrollView : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		if (mPanel == null) mPanel = GetComponent<UIPanel>();
 		if (horizontalScrollBar != null) EventDelegate.Add(horizontalScrollBar.onChange, OnScrollBar);
 		if (verticalScrollBar != null) EventDelegate.Add(verticalScrollBar.onChange, OnScrollBar);
 		UpdateScrollbars(true);
@@ -116,22 +115,8 @@ public class UIScrollView : MonoBehaviour
 		if (updateScrollbars) UpdateScrollbars(false);
 	}
 
-	public virtual void UpdateScrollbars(bool recalculateBounds)
-	{
-		if (mPanel == null) return;
-		if (recalculateBounds)
-		{
-			mCalculatedBounds = false;
-			mShouldMove = shouldMove;
-		}
-		Bounds b = bounds;
-		Vector4 clip = mPanel.finalClipRegion;
-		// Content hidden before and after the view, on each axis.
-		if (horizontalScrollBar != null && b.size.x > 0f)
-			UpdateScrollbars(horizontalScrollBar, clip.x - clip.z * 0.5f - b.min.x, b.max.x - clip.x - clip.z * 0.5f, b.size.x, clip.z, false);
-		if (verticalScrollBar != null && b.size.y > 0f)
-			UpdateScrollbars(verticalScrollBar, clip.y - clip.w * 0.5f - b.min.y, b.max.y - clip.y - clip.w * 0.5f, b.size.y, clip.w, true);
-	}
+	// Overridden by UIScrollViewRecycle, the game's only scroll view.
+	public virtual void UpdateScrollbars(bool recalculateBounds) { }
 
 	// value: the share of the hidden content that lies before the view (inverted: after it); barSize: the share in view.
 	protected virtual void UpdateScrollbars(UIProgressBar slider, float contentMin, float contentMax, float contentSize, float viewSize, bool inverted)
@@ -150,9 +135,6 @@ public class UIScrollView : MonoBehaviour
 // Lays out its active children, sorted by name, in cells of cellWidth x cellHeight; maxPerLine cells a line (0: one line).
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
@@ -175,10 +157,7 @@ public class UIGrid : MonoBehaviour
 		{
 			int cell = maxPerLine > 0 ? i % maxPerLine : i;
 			int line = maxPerLine > 0 ? i / maxPerLine : 0;
-			float z = list[i].localPosition.z;
-			list[i].localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cell * cellWidth, -line * cellHeight, z)
-				: new Vector3(line * cellWidth, -cell * cellHeight, z);
+			list[i].localPosition = new Vector3(cell * cellWidth, -line * cellHeight, list[i].localPosition.z);
 		}
 	}
 }

@@ -38,10 +38,10 @@ public class UILabel : UIWidget
 	public Color gradientTop = Color.white;
 	public Color gradientBottom = new Color(0.7f, 0.7f, 0.7f);
 
-	// An onChange callback of a popup list: shows the chosen item.
+	// An onChange callback of a popup list: shows the chosen item, localized (an item that is no key shows as it is).
 	public void SetCurrentSelection()
 	{
-		if (UIPopupList.current != null) text = UIPopupList.current.value;
+		if (UIPopupList.current != null) text = Localization.Get(UIPopupList.current.value);
 	}
 }
 

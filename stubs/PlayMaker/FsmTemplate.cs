@@ -94,11 +94,6 @@ public class FsmTemplate : ScriptableObject
 		return t;
 	}
 
-	static Type FindType(string name)
-	{
-		return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
-	}
-
 	static Type VariableType(string name) { return typeof(NamedVariable).Assembly.GetType("HutongGames.PlayMaker." + name); }
 
 	// Makes the FSM's own variables and action instances.

@@ -12,8 +12,6 @@ public class PlayMakerFSM : MonoBehaviour
 
 	public FsmVariables FsmVariables { get { return Fsm.variables; } }
 
-	public string ActiveStateName { get { return fsm == null || fsm.activeState == null ? null : fsm.activeState.Name; } }
-
 	public void SetFsmTemplate(FsmTemplate template)
 	{
 		if (fsm != null) fsm.Stop();

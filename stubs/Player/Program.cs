@@ -94,7 +94,10 @@ static class Program
 					if (go.transform.parent == null) Show(go.transform, "");
 				break;
 			case "scene": Console.WriteLine(Application.loadedLevelName); break;
-			case "pause": PlayerLoop.Broadcast("OnApplicationPause", true); break;
+			case "pause": // as on a phone, the preferences are written when the application goes to the background
+				PlayerLoop.Broadcast("OnApplicationPause", true);
+				PlayerPrefs.Save();
+				break;
 			case "resume": PlayerLoop.Broadcast("OnApplicationPause", false); break;
 			case "quit": Application.Quit(); break;
 			default: Console.WriteLine("? " + a[0]); break;

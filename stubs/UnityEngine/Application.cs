@@ -4,15 +4,15 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+	public enum ThreadPriority { BelowNormal, High }
 	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23 }
 
 	public static class Application
 	{
 		// UNITY_DATA_PATH, else the repo's src/ folder (the one holding Game.csproj), found upwards from the current
-		// directory, the program's or this source file's.
+		// directory or this source file's.
 		public static string dataPath { get; } = Environment.GetEnvironmentVariable("UNITY_DATA_PATH")
-			?? FindSrc(Directory.GetCurrentDirectory()) ?? FindSrc(AppContext.BaseDirectory) ?? FindSrc(SourceFile());
+			?? FindSrc(Directory.GetCurrentDirectory()) ?? FindSrc(SourceFile());
 
 		// UNITY_PERSISTENT_DATA_PATH, else ~/.carton-player.
 		public static string persistentDataPath { get; } = Directory.CreateDirectory(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")

@@ -25,7 +25,6 @@ namespace UnityEngine
 			PlayerLoop.objects.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		internal bool live { get { return !destroyed && PlayerLoop.loading == 0 && !transform.root.gameObject.isAsset && activeInHierarchy; } }
 

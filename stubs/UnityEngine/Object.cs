@@ -29,9 +29,9 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj, float t = 0f)
+		public static void Destroy(Object obj)
 		{
-			if ((object)obj != null) PlayerLoop.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			if ((object)obj != null) PlayerLoop.destroyQueue.Add(obj);
 		}
 
 		public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }

@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Tuple<MonoBehaviour, string, float>> invokes = new List<Tuple<MonoBehaviour, string, float>>();
-		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<Object> destroyQueue = new List<Object>(); // destroyed at the end of the frame
 		internal static string pendingScene;
 		internal static AsyncOperation pendingLoad;
 		internal static int loading;
@@ -91,10 +91,10 @@ namespace UnityEngine
 
 		static void EndOfFrame()
 		{
-			foreach (var d in destroyQueue.Where(d => Time.time >= d.Value).ToArray())
+			foreach (Object d in destroyQueue.ToArray())
 			{
 				destroyQueue.Remove(d);
-				DestroyNow(d.Key);
+				DestroyNow(d);
 			}
 			coroutines.RemoveAll(c => c.done);
 			if (pendingScene == null || pendingLoad != null && !pendingLoad.allowSceneActivation)

@@ -10,7 +10,9 @@
 //   numbers, strings, bools, enum names; vectors and colours as 1,2,3 or 1,2,3,4;
 //   GameObject: path of an object of this prefab from the root ("." the root, "Body/Gun");
 //   a component type: the first such component on the object at that path;
-//   @<path>: Resources.Load(path, member type) (another prefab, a texture ...);
+//   @<path>: Resources.Load(path, member type) (another prefab, a texture ...; for a component type, that component of
+//   the prefab);
+//   a plain serializable class: {<member>=<value> ...} ({} all defaults);
 //   arrays and List<T>: items separated by ';'.
 // Example:
 //   object Player tag=Player
@@ -125,7 +127,16 @@ namespace UnityEngine
 				for (int i = 0; i < parts.Length; i++) items.SetValue(Value(item, parts[i], paths), i);
 				return type.IsArray ? items : Activator.CreateInstance(type, items);
 			}
+			if (v.StartsWith("@") && typeof(Component).IsAssignableFrom(type))
+				return (Resources.Load(v.Substring(1), typeof(GameObject)) as GameObject)?.GetComponent(type);
 			if (v.StartsWith("@")) return Resources.Load(v.Substring(1), type);
+			if (v.StartsWith("{") && v.EndsWith("}"))
+			{
+				object o = Activator.CreateInstance(type, true);
+				foreach (string word in Words(v.Substring(1, v.Length - 2)))
+					Set(o, word.Substring(0, word.IndexOf('=')), word.Substring(word.IndexOf('=') + 1), paths);
+				return o;
+			}
 			if (type == typeof(string)) return v;
 			if (type.IsEnum) return Enum.Parse(type, v);
 			if (type == typeof(GameObject)) return paths[v];
@@ -151,20 +162,21 @@ namespace UnityEngine
 			throw new TypeLoadException("prefab component type not found: " + name);
 		}
 
-		// words split at spaces, double quotes keeping spaces (and giving empty values)
+		// words split at spaces, double quotes keeping spaces (and giving empty values), as do braces (kept)
 		static List<string> Words(string line)
 		{
 			List<string> words = new List<string>();
 			StringBuilder word = new StringBuilder();
 			bool quoted = false, any = false;
+			int braces = 0;
 			foreach (char c in line)
 			{
-				if (c == '"')
+				if (c == '"' && braces == 0)
 				{
 					quoted = !quoted;
 					any = true;
 				}
-				else if (char.IsWhiteSpace(c) && !quoted)
+				else if (char.IsWhiteSpace(c) && !quoted && braces == 0)
 				{
 					if (any) words.Add(word.ToString());
 					word.Clear();
@@ -172,6 +184,7 @@ namespace UnityEngine
 				}
 				else
 				{
+					braces += c == '{' ? 1 : c == '}' ? -1 : 0;
 					word.Append(c);
 					any = true;
 				}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's renderers: plain state (enabled, sorting layer and order, a line's points); nothing is drawn.
+// Stand-in for Unity's renderers: plain state (enabled, sorting layer and order); nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -17,7 +17,6 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 }

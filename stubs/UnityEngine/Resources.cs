@@ -82,7 +82,6 @@ namespace UnityEngine
 		// ".xml/.txt/.bytes" -> TextAsset, ".prefab" -> prefab template, else a blank of the asked type
 		public static Object FromBytes(string name, string ext, byte[] data, Type type)
 		{
-			if (type == null) type = typeof(Object);
 			bool text = Array.IndexOf(textExts, ext.ToLowerInvariant()) >= 0;
 			if (text && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, data);
 			if (ext == ".prefab" && type.IsAssignableFrom(typeof(GameObject))) return Prefab.Build(name, Decode(data));
@@ -94,7 +93,7 @@ namespace UnityEngine
 		// No blank for TextAsset, GameObject, components and plain Object: the game checks those for null.
 		public static Object Blank(Type type, string name, string text)
 		{
-			if (type == null || type == typeof(Object) || type == typeof(TextAsset) || type == typeof(GameObject)
+			if (type == typeof(Object) || type == typeof(TextAsset) || type == typeof(GameObject)
 				|| typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
 			Object obj;
 			MethodInfo fromText = type.GetMethod("FromText", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);

@@ -8,10 +8,14 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(string className)
 		{
-			Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
-			var o = (ScriptableObject)Activator.CreateInstance(type);
+			var o = (ScriptableObject)Activator.CreateInstance(FindType(className));
 			o.name = className;
 			return o;
+		}
+
+		internal static Type FindType(string name)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Texture, Texture2D, TextureFormat and GUITexture: a blank image (nothing is rendered), encoded as a real PNG.
-using System;
 using System.IO;
 using System.IO.Compression;
 
@@ -12,23 +11,17 @@ namespace UnityEngine
 		public int width, height;
 	}
 
+	// Black all over: nothing else is ever written to it.
 	public class Texture2D : Texture
 	{
-		byte[] rgb; // 3 bytes a pixel, rows from the bottom
-
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width;
 			this.height = height;
-			rgb = new byte[width * height * 3];
 		}
 
-		// Copies the screen's pixels in source to (x, y): the screen is black, as nothing is drawn.
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-		{
-			for (int y = 0; y < (int)source.height && destY + y < height; y++)
-				Array.Clear(rgb, ((destY + y) * width + destX) * 3, Math.Min((int)source.width, width - destX) * 3);
-		}
+		// Copies the screen's pixels: the screen is black, as nothing is drawn, and so is the texture already.
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
 		// Uploads to the graphics card: there is none.
 		public void Apply() { }
@@ -36,12 +29,9 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			var raw = new MemoryStream();
+			var row = new byte[1 + width * 3]; // filter none, then black RGB pixels
 			using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-				for (int y = height - 1; y >= 0; y--)
-				{
-					z.WriteByte(0); // filter: none
-					z.Write(rgb, y * width * 3, width * 3);
-				}
+				for (int y = 0; y < height; y++) z.Write(row);
 			var png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
 			var header = new byte[13];

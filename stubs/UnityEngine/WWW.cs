@@ -63,38 +63,34 @@ namespace UnityEngine
 		{
 			try
 			{
-				if (address.StartsWith("file://"))
+				if (address.StartsWith("file://")) bytes = await File.ReadAllBytesAsync(address.Substring(7), cancel.Token);
+				else
 				{
-					bytes = await File.ReadAllBytesAsync(address.Substring(7), cancel.Token);
-					if (cacheFile != null) { Directory.CreateDirectory(Path.GetDirectoryName(cacheFile)); File.WriteAllBytes(cacheFile, bytes); } return;
-				}
-				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
-				if (postData != null)
-				{
-					request.Content = new ByteArrayContent(postData);
-					request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-				}
-				if (headers != null)
-				{
-					foreach (KeyValuePair<string, string> h in headers)
+					HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, address);
+					if (postData != null)
 					{
-						if (request.Headers.TryAddWithoutValidation(h.Key, h.Value)) continue;
-						request.Content.Headers.Remove(h.Key);
-						request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						request.Content = new ByteArrayContent(postData);
+						request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+					}
+					if (headers != null)
+					{
+						foreach (KeyValuePair<string, string> h in headers)
+						{
+							if (request.Headers.TryAddWithoutValidation(h.Key, h.Value)) continue;
+							request.Content.Headers.Remove(h.Key);
+							request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						}
+					}
+					using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
+					{
+						bytes = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+						if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
 				}
-				using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
+				if (cacheFile != null && error == null)
 				{
-					bytes = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-					if (!response.IsSuccessStatusCode)
-					{
-						error = (int)response.StatusCode + " " + response.ReasonPhrase;
-					}
-					else if (cacheFile != null)
-					{
-						Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
-						File.WriteAllBytes(cacheFile, bytes);
-					}
+					Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
+					File.WriteAllBytes(cacheFile, bytes);
 				}
 			}
 			catch (Exception e)

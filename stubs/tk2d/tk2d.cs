@@ -150,11 +150,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 public class tk2dCameraSettings
 {
-	public enum OrthographicType { PixelsPerMeter, OrthographicSize }
+	public enum OrthographicType { PixelsPerMeter }
 
 	public OrthographicType orthographicType = OrthographicType.PixelsPerMeter;
 	public float orthographicPixelsPerMeter = 100f;
-	public float orthographicSize = 1f;
 }
 
 public class tk2dCamera : MonoBehaviour
@@ -170,8 +169,7 @@ public class tk2dCamera : MonoBehaviour
 	{
 		get
 		{
-			float h = CameraSettings.orthographicType == tk2dCameraSettings.OrthographicType.PixelsPerMeter
-				? nativeResolutionHeight / CameraSettings.orthographicPixelsPerMeter : 2f * CameraSettings.orthographicSize;
+			float h = nativeResolutionHeight / CameraSettings.orthographicPixelsPerMeter;
 			float w = h * nativeResolutionWidth / nativeResolutionHeight;
 			return new Rect(-w / 2f, -h / 2f, w, h);
 		}

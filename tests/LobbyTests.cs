@@ -1,0 +1,238 @@
+// Issue 7: the lobby jobs (L1-L19) through the Player's scene files (Start, Lobby) and the game's network layer, with
+// the server stand-in as a process (StartSceneTests.Server); each logs in once with a new account and walks a few jobs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
+{
+	readonly StartSceneTests.Server server;
+	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
+	static int names;
+
+	public LobbyTests(StartSceneTests.Server server)
+	{
+		this.server = server;
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		PlayerStatusManager.Instance.deleteAllData();
+		foreach (string name in new[] { "Start", "Lobby" }) PlayerLoop.Scenes[name] = () => Load(name);
+		PlayerLoop.Scenes["Tutorial"] = PlayerLoop.Scenes["LoadPage"] = () => { };
+	}
+
+	// as the Player does: a live copy of the scene file, its root's children being the scene's root objects
+	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
+	{
+		if (!scenes.TryGetValue(name, out GameObject asset))
+			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
+		while (copy.childCount > 0) copy.GetChild(0).parent = null;
+		UnityEngine.Object.DestroyImmediate(copy.gameObject);
+	}
+
+	// a new account, past its tutorial, logs in and its lobby has had its load_event
+	LobbyScene Enter()
+	{
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		GameObject start = GameObject.Find("StartScene");
+		start.SendMessage("OnStartGameButtonClick");
+		GameObject.Find("UserName").GetComponent<UIInput>().value = "L" + ++names;
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
+		start.SendMessage("OnUserNameSendButtonClick");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && server.output.ToString().Contains("load_event user " + UserId + " "), 3000), log.ToString());
+		Frames(5);
+		return UnityEngine.Object.FindObjectOfType<LobbyScene>();
+	}
+
+	static int UserId { get { return PlayerBaseInformationManager.Instance.USER_ID; } }
+
+	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	static string Shown(string box = "UIMessageBox")
+	{
+		UIMessageBox b = GameObject.Find("UIPanelOpenManager/" + box).GetComponent<UIMessageBox>();
+		return b.checkShow() ? b.messageLabel.text : null;
+	}
+
+	JsonElement Post(string packet, string data = "{}")
+	{
+		string body = "{\"packet\":\"" + packet + "\",\"user_id\":" + UserId + ",\"data\":" + data + "}";
+		var reply = new HttpClient().PostAsync(server.Url + "game", new StringContent(body, Encoding.UTF8, "application/json")).Result;
+		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
+	}
+
+	static string Dump()
+	{
+		var sb = new StringBuilder();
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			UILabel l = go.GetComponent<UILabel>();
+			if (l != null && go.activeInHierarchy) sb.Append(go.name).Append(": ").Append(l.text).Append('\n');
+		}
+		return sb.ToString();
+	}
+
+	static T Find<T>(string path) where T : Component { return GameObject.Find("UIPanelOpenManager/" + path).GetComponent<T>(); }
+
+	static UIPanelOpenManager.panelOpenState State { get { return UIPanelOpenManager.getPanelOpenState(); } }
+
+	static bool Open(string path) { return GameObject.Find("UIPanelOpenManager/" + path) != null; }
+
+	// a network reply has come (the loading cover is off) after what came before
+	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
+
+	void Ok(string box = "UIMessageBox") { Find<UIMessageBox>(box).onOkButtonClick(); Reply(); }
+
+	static string Points(int n) { return CartonUnityHelper.SeperatedPointString(n); }
+
+	// a run as the server sees it: start_game then end_game with that score and gold
+	void Run(int difficulty, int score, int gold, int level = 0)
+	{
+		string key = Post("start_game", "{\"data\":[[0," + difficulty + "," + level + "],[],1]}").GetProperty("stage_key").GetString();
+		Post("stage_clear", "{\"data\":[\"" + key + "\",0," + difficulty + "," + level + ",0,0]}"); // the last level opens the next difficulty
+		Assert.Equal(0, Post("end_game", "{\"stage_data\":[" + score + "," + gold + ",0],\"stage_string\":\"" + key + "\"}").GetProperty("result").GetInt32());
+	}
+
+	[Fact]
+	public void L1_L2_L3_L4_L8_L20_HeaderNoticesPanelsCharactersEquipmentAndStorageSlots()
+	{
+		LobbyScene lobby = Enter();
+		JsonElement user = Post("load_user_info");
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == Points(user.GetProperty("gold").GetInt32())), Dump());
+		Assert.Equal(Points(user.GetProperty("cash").GetInt32()), Text("UIPanelOpenManager/Header/Cash"));
+		Assert.Contains("Attendance day 1: 1000 gold", Text("UIPanelOpenManager/LobbyPanel/Notice")); // L20: the server's notice
+		Assert.True(Open("UIMessageBoxImage/Panel")); // and the local notice, once in 6 h
+		Find<UIMessageBox>("UIMessageBoxImage").onCancelButtonClick();
+
+		// L3: the next character shows; not owned, it is the free-play one
+		UICharacterListManager.Instance.ChangeSelectedItemIndexBySlideTouch(true);
+		Assert.Equal("2 / 6", Text("UIPanelOpenManager/UICharacterListManager"));
+		Assert.Equal(Localization.Get(CharacterXml.getItems()[2].name), Text("UIPanelOpenManager/UIPlayerStatus/Name"));
+		Assert.Equal(2, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.freePlayCharId));
+
+		// L2 + L4: equipment opens; cleared, then left: save_user empties the slots; auto-equip puts the weapon back
+		int weapon = user.GetProperty("weapon_slots")[0].GetInt32();
+		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipment, State);
+		Assert.Equal(Localization.Get("ITEM_NAME_1000"), Text("UIPanelOpenManager/EquipmentPanel/WeaponSlot0"));
+		lobby.OnEquipClearButtonClick();
+		lobby.OnBackButtonClick();
+		Reply();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, State);
+		Assert.Equal(0, Post("load_user_info").GetProperty("weapon_slots")[0].GetInt32());
+		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
+		lobby.OnEquipAutoSettingButtonClick();
+		Assert.Equal(Localization.Get("ITEM_NAME_1000"), Text("UIPanelOpenManager/EquipmentPanel/WeaponSlot0"));
+		lobby.OnBackButtonClick();
+		Reply();
+		Assert.Equal(weapon, Post("load_user_info").GetProperty("weapon_slots")[0].GetInt32());
+
+		// L8: two expansions at 5 cash each, then too little cash: the add-cash box, nothing sent
+		for (int i = 1; i <= 2; i++)
+		{
+			lobby.onAddStorageSlotButtonClick();
+			Assert.Equal(string.Format(Localization.Get(LocalizationTag.SERVER_MESSAGE_20003), Constants.COUNT_ADDINVENSLOT), Shown("UIMessageBoxIconAmount"));
+			Ok("UIMessageBoxIconAmount");
+			Assert.Equal(20 + 5 * i, Post("load_inventory").GetProperty("max_count").GetInt32());
+		}
+		Assert.Equal(0, PlayerBaseInformationManager.Instance.cash);
+		lobby.onAddStorageSlotButtonClick();
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown());
+		Assert.Equal(30, Post("load_inventory").GetProperty("max_count").GetInt32());
+	}
+
+	[Fact]
+	public void L9_L11_L19_ArtifactSlotBoostersRandomItemAndTheStartOfAStage()
+	{
+		LobbyScene lobby = Enter();
+		// L9: slot 2 costs 50000 gold: refused on the gold, then bought once a run earned it
+		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
+		GameObject.Find("UIPanelOpenManager/EquipmentPanel/ArtifactSlot1/ArtifactLock1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
+		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
+		Run(0, 0, 60000);
+		PlayerBaseInformationManager.Instance.gold += 60000;
+		GameObject.Find("UIPanelOpenManager/EquipmentPanel/ArtifactSlot1/ArtifactLock1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		JsonElement user = Post("load_user_info");
+		Assert.Equal(0, user.GetProperty("artifact_slots")[1].GetInt32());
+		Assert.Equal(user.GetProperty("gold").GetInt32(), PlayerBaseInformationManager.Instance.gold);
+		lobby.OnBackButtonClick();
+		Reply();
+
+		// L19: play, scenario, the ready panel; hard is locked and refused by the server
+		Find<UIPanelOpen>("LobbyPanel/PlayButton").OnClick();
+		FindObjectOfType<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.readyGame, State);
+		Assert.True(Open("ReadyPanel/StartHard/Lock"));
+		Assert.False(Open("ReadyPanel/StartEasy/Lock"));
+		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartHard").SendMessage("OnClick");
+		Reply();
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20019), Shown());
+		Find<UIMessageBox>("UIMessageBox").messageBoxPanel.gameObject.SetActive(false);
+
+		// L11: the random lobby item is paid for and drawn; a booster is held back in gold, then paid by start_game
+		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
+		FindObjectOfType<UIRandomLobbyItem>().OnRandomLobbyItemButtonClick();
+		Reply();
+		Assert.Equal(gold - 500, Post("load_user_info").GetProperty("gold").GetInt32());
+		Assert.InRange(PlayerStatusManager.Instance.randomLobbyItemIndex, 0, 4);
+		Assert.NotEqual("", Text("UIPanelOpenManager/ReadyPanel/UIRandomLobbyItem"));
+		GameObject booster = GameObject.Find("UIPanelOpenManager/ReadyPanel/UILobbyItemListMananger/Booster0").transform.GetChild(0).gameObject;
+		booster.SendMessage("OnClick");
+		Assert.True(PlayerStatusManager.Instance.purchasedLobbyItems[0]);
+		Assert.Equal(gold - 500 - 2000, PlayerBaseInformationManager.Instance.gold);
+
+		// L19: easy starts: AP and the booster's gold taken, the stage key kept, LoadPage loads
+		int ap = Post("load_user_info").GetProperty("ap").GetInt32();
+		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "LoadPage", 3000), log.ToString());
+		user = Post("load_user_info");
+		Assert.Equal(ap - 1, user.GetProperty("ap").GetInt32());
+		Assert.Equal(gold - 500 - 2000, user.GetProperty("gold").GetInt32());
+		Assert.NotEmpty(PlayerBaseInformationManager.Instance.currentStageInfo.stageKey);
+	}
+
+	[Fact]
+	public void L12_TheWeeklyRankingPerDifficultyWithNoRecord()
+	{
+		Enter();
+		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		int me = UserId;
+		for (int i = 0; i < 3; i++) // three better players
+		{
+			PlayerBaseInformationManager.Instance.USER_ID = Post("create_account", "{\"user_name\":\"R" + names + "x" + i + "\"}").GetProperty("user_id").GetInt32();
+			Run(0, 900000 + i, 0);
+		}
+		PlayerBaseInformationManager.Instance.USER_ID = me;
+		Run(0, 5000, 0, 4);
+		Run(1, 3000, 0);
+		PlayerLoop.LoadScene("Lobby"); // the total tab, loaded again
+		Reply();
+		Assert.Equal("4", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
+		Assert.Equal(Points(8000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		UIRankingListManager ranking = FindObjectOfType<UIRankingListManager>();
+		ranking.RightSelectButtonClick(); // easy
+		Reply();
+		Assert.Equal("4", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
+		Assert.Equal(Points(5000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(900002, ranking.items[0].score);
+		ranking.RightSelectButtonClick(); // normal: first of one
+		Reply();
+		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		ranking.RightSelectButtonClick(); // hard: none
+		Reply();
+		Assert.Equal("-", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
+		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+	}
+
+	static T FindObjectOfType<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+}
