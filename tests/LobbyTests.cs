@@ -45,7 +45,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
 		start.SendMessage("OnUserNameSendButtonClick");
 		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && server.output.ToString().Contains("load_event user " + UserId + " "), 3000), log.ToString());
-		Frames(5);
+		Reply();
 		return UnityEngine.Object.FindObjectOfType<LobbyScene>();
 	}
 
@@ -128,6 +128,10 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
 		lobby.OnEquipAutoSettingButtonClick();
 		Assert.Equal(Localization.Get("ITEM_NAME_1000"), Text("UIPanelOpenManager/EquipmentPanel/WeaponSlot0"));
+		GameObject.Find("UIPanelOpenManager/EquipmentPanel/WeaponSlot0").SendMessage("OnClick"); // its menu: the weapon's card
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentItemMenu, State);
+		Assert.Equal("8", Text("UIPanelOpenManager/UIInventoryItemMenu/WeaponMenu/Attack")); // WeaponBaseInfoData 1000, grade 1
+		UIInventoryItemMenu.Instance.Hide();
 		lobby.OnBackButtonClick();
 		Reply();
 		Assert.Equal(weapon, Post("load_user_info").GetProperty("weapon_slots")[0].GetInt32());
@@ -201,6 +205,54 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
+	public void L10_L5_L6_L7_TwoDrawsThenLevelUpCompoundAndSellingTakeTheChosenItems()
+	{
+		LobbyScene lobby = Enter();
+		// L10: the first draw's shop screen is not in the first commit: its packet is sent as that screen would
+		var draw = new Dictionary<string, object> { { "buy_index", 102 } };
+		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
+		Reply();
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown()); // 30 cash, 10 held
+		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
+		string payload = Post("request_payload").GetProperty("payload").GetString();
+		PlayerBaseInformationManager.Instance.cash = Post("add_cash", "{\"order_id\":\"o" + UserId + "\",\"sku_id\":\"SHOP_NAME_302\",\"token\":\"t\",\"pl\":\"" + payload + "\"}").GetProperty("cash").GetInt32();
+		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
+		Reply();
+		Assert.True(Open("UIShopRandomEquipResult/Panel"));
+		InventoryGameItem first = PlayerBaseInformationManager.Instance.inventoryList[^1];
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_GAIN_WEAPON_DESCRIPTION), first.grade, first.name), Text("UIPanelOpenManager/UIShopRandomEquipResult/Panel/ItemInfo"));
+		FindObjectOfType<UIShopRandomEquipResult>().OnContinueDrawButtonClick(); // 103, 27 cash
+		Reply();
+		Assert.Equal(120 - 30 - 27, Post("load_user_info").GetProperty("cash").GetInt32());
+		Assert.Equal(3, Post("load_inventory").GetProperty("items").GetArrayLength());
+		FindObjectOfType<UIShopRandomEquipResult>().OnOkButtonClick();
+
+		// the storage holds the two drawn; the first one's menu, then level-up and compound with it
+		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
+		Transform storage = GameObject.Find("UIPanelOpenManager/EquipmentPanel/Storage").transform;
+		Assert.Equal(2, storage.childCount);
+		storage.GetChild(0).gameObject.SendMessage("OnClick");
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentItemMenu, State);
+		InventoryGameItem chosen = UIInventory.Instance.GetInventoryItemByUid(UIInventoryItemMenu.Instance.selectedItemUid);
+		lobby.OnOpenWeaponLevelupWithOneButtonClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentWeaponLevelup, State);
+		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventoryWeaponLevelup/Target"));
+		lobby.OnBackButtonClick();
+		storage.GetChild(0).gameObject.SendMessage("OnClick");
+		lobby.OnOpenWeaponCompoundWithOneButtonClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentWeaponCompound, State);
+		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventoryWeaponCompound/Item0"));
+		lobby.OnBackButtonClick();
+		// L7: selling takes the storage items clicked
+		lobby.OnOpenSellingButtonClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentSelling, State);
+		storage.GetChild(0).gameObject.SendMessage("OnClick");
+		storage.GetChild(1).gameObject.SendMessage("OnClick");
+		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventorySelling/Item0"));
+		Assert.NotEqual("", Text("UIPanelOpenManager/UIInventorySelling/Item1"));
+	}
+
+	[Fact]
 	public void L12_TheWeeklyRankingPerDifficultyWithNoRecord()
 	{
 		Enter();
@@ -231,6 +283,140 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Reply();
 		Assert.Equal("-", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
 		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+	}
+
+	[Fact]
+	public void L13_L17_TheAttendanceBoardOnANewDayAndNotAfterQuittingARun()
+	{
+		Enter();
+		Assert.True(Open("UIAttendanceBoardListBox/Panel"));
+		Assert.Equal("Day 1", Text("UIPanelOpenManager/UIAttendanceBoardListBox/Panel/Title"));
+		Assert.Equal(1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.attendanceDay));
+
+		// L17: back from a run left midway: exit_game; the same day's board stays shut, the day kept, the run closed
+		string key = Post("start_game", "{\"data\":[[0,0,0],[],1]}").GetProperty("stage_key").GetString();
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.exitGame);
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, State);
+		Assert.False(Open("UIAttendanceBoardListBox/Panel"));
+		Assert.Equal(1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.attendanceDay));
+		Assert.Equal(20020, Post("end_game", "{\"stage_data\":[1,1,0],\"stage_string\":\"" + key + "\"}").GetProperty("result").GetInt32());
+
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.lobby);
+		PlayerLoop.LoadScene("Lobby"); // the lobby again, the same day: load_event, no board
+		Reply();
+		Assert.False(Open("UIAttendanceBoardListBox/Panel"), Dump());
+	}
+
+	[Fact]
+	public void L14_KillsOfARunAreSentWithUpdateQuestAndTheQuestListShowsThem()
+	{
+		Enter();
+		QuestStepElement quest = QuestContainer.Instance.GetQuestStepElement(100001, 1);
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.easy, _level = 0 });
+		Recorder.In.setStageLevelInfo();
+		for (int i = 0; i < quest._value; i++) Recorder.In.Kill(QuestKillType.Total);
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		Assert.Equal(quest._value, Post("load_quest_info").GetProperty("quests")[0][2].GetInt32());
+		Assert.True(Open("UIAchievementCompleteBox/Panel"));
+		Assert.Equal(Localization.Get(quest._titleId), Text("UIPanelOpenManager/UIAchievementCompleteBox/Panel/Title"));
+		Find<UIPanelOpen>("LobbyPanel/QuestButton").OnClick();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.quest, State);
+		Assert.Contains("0: " + Localization.Get(quest._titleId) + "\nProgress: " + quest._value + " / " + quest._value + "\n", Dump());
+	}
+
+	[Fact]
+	public void L16_TheRewardAfterARunShowsWhatTheServerGaveAndTheLevelUp()
+	{
+		Enter();
+		string key = Post("start_game", "{\"data\":[[0,0,0],[],1]}").GetProperty("stage_key").GetString();
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.easy, _level = 0 });
+		PlayerBaseInformationManager.Instance.currentStageInfo.stageKey = key;
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.gameScore, new float[] { 12345f, 0f, 0f });
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.gameGold, 300);
+		Add<ScoreManager>("ScoreManager"); // the run's, which the lobby reads after it is gone
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.reward);
+		int items = Post("load_inventory").GetProperty("items").GetArrayLength();
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		Frames(60);
+		Assert.True(UIPanelOpenManager.panelOpenState.reward == State, log.ToString());
+		Assert.Equal("300", Text("UIPanelOpenManager/RewardPanel/Gold"));
+		Assert.Equal("123", Text("UIPanelOpenManager/RewardPanel/Exp"));
+		Assert.Equal(Points(12345), Text("UIPanelOpenManager/RewardPanel/TotalScore"));
+		Assert.True(Open("RewardPanel/NewRecord"));
+		JsonElement user = Post("load_user_info");
+		Assert.Equal(123, user.GetProperty("exp").GetInt32());
+		// the one item drawn from the stage's reward box: in the list, and in the inventory unless it was gold
+		RewardItemInformation won = Find<UIRewardItemListManager>("RewardPanel/RewardList").items.Find(x => true);
+		Assert.NotNull(won);
+		Assert.Equal(won.item.currentType == ItemType.etc ? items : items + 1, Post("load_inventory").GetProperty("items").GetArrayLength());
+		Assert.Equal(user.GetProperty("gold").GetInt32(), PlayerBaseInformationManager.Instance.gold);
+		Assert.True(Open("UIUserLevelUpBox/Panel"), Dump()); // 123 exp: level 2
+		Assert.Equal("2", Text("UIPanelOpenManager/UIUserLevelUpBox/Panel/Level"));
+
+		FindObjectOfType<LobbyScene>().OnRewardPointOkButtonClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, State);
+	}
+
+	[Fact]
+	public void L18_OptionsAreKeptAcrossARestart()
+	{
+		Enter();
+		Find<UIPanelOpen>("LobbyPanel/OptionButton").OnClick();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.option, State);
+		UIOption option = FindObjectOfType<UIOption>();
+		option.moveWeightSlider.value = 0.8f;
+		option.bgmVolumeSlider.value = 0.25f;
+		option.buttonPopupList.value = LocalizationTag.UI_MENU_DESCRIPTION_BUTTON_RIGHT.ToString();
+		Assert.Equal("1.3", Text("UIPanelOpenManager/UIOption/MoveWeight"));
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MENU_DESCRIPTION_BUTTON_RIGHT), Text("UIPanelOpenManager/UIOption/ButtonSide"));
+		FindObjectOfType<LobbyScene>().OnBackButtonClick();
+		PlayerLoop.Broadcast("OnApplicationQuit");
+
+		string saved = PlayerPrefs.GetString("SaveData"); // a restart: only what was saved is left
+		PlayerStatusManager.Instance.deleteAllData();
+		PlayerBaseInformationManager.Instance.reset();
+		PlayerPrefs.SetString("SaveData", saved);
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		GameObject.Find("StartScene").SendMessage("OnStartGameButtonClick");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby", 3000), log.ToString());
+		Reply();
+		Find<UIPanelOpen>("LobbyPanel/OptionButton").OnClick();
+		option = FindObjectOfType<UIOption>();
+		Assert.Equal(0.8f, option.moveWeightSlider.value, 3);
+		Assert.Equal(0.25f, option.bgmVolumeSlider.value, 3);
+		Assert.Equal(1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.optionButtonSelectionUI));
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MENU_DESCRIPTION_BUTTON_RIGHT), Text("UIPanelOpenManager/UIOption/ButtonSide"));
+	}
+
+	[Fact]
+	public void Rules_AutoEquipTakesTheBestIntoUsableSlotsAndAStageNeedsApAndFreeSlots()
+	{
+		LobbyScene lobby = Enter();
+		PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+		info.inventoryList.Clear();
+		foreach (int[] r in new[] { new[] { 1, 11, 1000, 1, 0 }, new[] { 1, 12, 1001, 2, 0 }, new[] { 1, 13, 1002, 2, 50 }, new[] { 2, 21, 3000, 1, 0 }, new[] { 2, 22, 3002, 3, 0 } })
+			info.inventoryList.Add(new InventoryGameItem(null, (ItemType)r[0], r[1], r[2], r[3], 1) { exp = r[4] });
+		info.artifactList = new List<int> { 0, -1, 0 }; // slot 1 sealed; slot 2 open but for level 20
+		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
+		lobby.OnEquipAutoSettingButtonClick(); // grade first, then exp
+		Assert.Equal(new[] { 13, 12 }, info.weaponList);
+		Assert.Equal(new[] { 22, -1, 0 }, info.artifactList);
+
+		UILobbyGameReady ready = FindObjectOfType<UILobbyGameReady>();
+		info.inventoryMaxCount = 9; // 4 free, a normal stage wants 5
+		ready.startGameProc(StageDifficulty.easy);
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_LACKOFINVENTORY_STARTGAME), 5), Shown());
+		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
+		info.AP = 0;
+		ready.startGameProc(StageDifficulty.easy);
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20018), Shown());
+		Assert.Equal("Lobby", Application.loadedLevelName);
 	}
 
 	static T FindObjectOfType<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

@@ -380,6 +380,15 @@ static class Handlers
 		return new[] { t, 0, index, grade, index == 4 ? a.ap : count };
 	}
 
+	// one item of a RandomBoxItem.xml box, drawn by its prob, granted
+	static int[] Draw(Account a, int boxIndex)
+	{
+		List<XElement> box = boxes.Where(e => (int)e.Element("index") == boxIndex).Elements("item").ToList();
+		int roll = Random.Shared.Next(box.Sum(e => (int)e.Element("prob")));
+		XElement item = box.First(e => (roll -= (int)e.Element("prob")) < 0);
+		return Grant(a, (string)item.Element("type"), (int)item.Element("item_index"), (int)item.Element("grade"), (int)item.Element("count"));
+	}
+
 	static void BuyItem(Account a, int index, Dictionary<string, object> r)
 	{
 		XElement e = shop.Find(x => (int)x.Element("index") == index) ?? throw new Refused(20027);
@@ -390,7 +399,8 @@ static class Handlers
 		// 601 (Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM): the game draws the lobby item itself
 		if (index != 601)
 		{
-			r["item"] = Grant(a, itemType, (int)e.Element("item_index"), (int)e.Element("item_grade"), (int)e.Element("item_count"));
+			// weapons and artifacts are draws: item_index is a box of RandomBoxItem.xml
+			r["item"] = itemType != "etc" ? Draw(a, (int)e.Element("item_index")) : Grant(a, itemType, (int)e.Element("item_index"), (int)e.Element("item_grade"), (int)e.Element("item_count"));
 		}
 		Money(r, a, "gold cash ap");
 	}
@@ -457,17 +467,10 @@ static class Handlers
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
 		a.stageKey = null;
-		// a run that scored draws one item from its stage's reward box (StageReward.xml reward_item, RandomBoxItem.xml by prob)
+		// a run that scored, with room in the inventory, draws one item from its stage's reward box (StageReward.xml reward_item)
 		List<int[]> won = new List<int[]>();
 		XElement reward = stageRewards.Find(e => (int)e.Attribute("stage_type") == a.stageType && (int)e.Attribute("stage_difficulty") == a.stageDifficulty && (int)e.Attribute("stage_level") == a.stageLevel);
-		List<XElement> box = reward == null ? new List<XElement>() : boxes.Where(e => (int)e.Element("index") == (int)reward.Attribute("reward_item")).Elements("item").ToList();
-		if (score > 0 && box.Count > 0)
-		{
-			int roll = Random.Shared.Next(box.Sum(e => (int)e.Element("prob")));
-			XElement item = box.First(e => (roll -= (int)e.Element("prob")) < 0);
-			string type = (string)item.Element("type");
-			if (type == "etc" || a.inventory.Count < a.maxCount) won.Add(Grant(a, type, (int)item.Element("item_index"), (int)item.Element("grade"), (int)item.Element("count")));
-		}
+		if (score > 0 && reward != null && a.inventory.Count < a.maxCount) won.Add(Draw(a, (int)reward.Attribute("reward_item")));
 		r["items"] = won;
 		Money(r, a, "gold exp");
 		r["reward_gold"] = gold;

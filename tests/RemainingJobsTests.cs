@@ -1,0 +1,290 @@
+// Issue 10: the tutorial (T1) and the jobs X1-X7 through the Player's scene files (Start, Lobby, Tutorial), the game's
+// network layer and the server stand-in as a process (StartSceneTests.Server). The ad, billing and sign-in stand-ins are
+// switched only by the tests' own calls, and switched back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server>
+{
+	readonly StartSceneTests.Server server;
+	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
+	static int names;
+
+	public RemainingJobsTests(StartSceneTests.Server server)
+	{
+		this.server = server;
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		PlayerStatusManager.Instance.deleteAllData();
+		foreach (string name in new[] { "Start", "Lobby", "Tutorial" }) PlayerLoop.Scenes[name] = () => Load(name);
+		PlayerLoop.Scenes["LoadPage"] = () => { };
+	}
+
+	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
+	{
+		if (!scenes.TryGetValue(name, out GameObject asset))
+			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
+		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
+		while (copy.childCount > 0) copy.GetChild(0).parent = null;
+		UnityEngine.Object.DestroyImmediate(copy.gameObject);
+	}
+
+	// a new account logs in: to the tutorial on its first run, else to the lobby once load_event is answered
+	void Enter(bool tutorial = false)
+	{
+		PlayerStatusManager.Instance.deleteAllData();
+		PlayerBaseInformationManager.Instance.reset();
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		Send("StartScene", "OnStartGameButtonClick");
+		GameObject.Find("UserName").GetComponent<UIInput>().value = "R" + ++names;
+		if (!tutorial) PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
+		Send("StartScene", "OnUserNameSendButtonClick");
+		if (tutorial) Assert.True(FramesUntil(() => Application.loadedLevelName == "Tutorial", 3000), log.ToString());
+		else Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && Sent("load_event"), 3000), log.ToString());
+		Reply();
+	}
+
+	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
+	bool Sent(string packet) { lock (server.output) return server.output.ToString().Contains(packet + " user " + PlayerBaseInformationManager.Instance.USER_ID + " "); }
+	static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); Frames(1); }
+	static void Click(string path) { Send("UIPanelOpenManager/" + path, "OnClick"); }
+	static void Escape() { Input.PressKey(KeyCode.Escape); Frames(3); }
+	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+	static bool Active(string path) { return GameObject.Find("UIPanelOpenManager/" + path) != null; }
+	static UIPanelOpenManager.panelOpenState State { get { return UIPanelOpenManager.getPanelOpenState(); } }
+	static string Box { get { UIMessageBox b = UnityEngine.Object.FindObjectOfType<UIMessageBox>(); return b.checkShow() ? b.messageLabel.text : null; } }
+
+	[Fact]
+	public void T1_TheTutorialTurnsItsPagesAndReturnsToTheSavedScene()
+	{
+		Enter(tutorial: true);
+		string step = "TutorialScene/Step", slide = "UISlideTouchTutorialPageChange";
+		Assert.Equal("1/8", Text(step));
+		Assert.Equal(Localization.Get("TUTORIAL_DESC_1"), Text("TutorialScene/Description"));
+		Send("TutorialScene", "OnPrevButtonClick"); // no page before the first
+		Assert.Equal("1/8", Text(step));
+		Send("TutorialScene", "OnNextButtonClick");
+		Assert.Equal("2/8", Text(step));
+		Send(slide, "OnDrag", new Vector2(-80, 0)); // a swipe to the left: the next page, once while it is held
+		Send(slide, "OnDrag", new Vector2(-80, 0));
+		Assert.Equal("3/8", Text(step));
+		Send(slide, "OnPress", false);
+		Send(slide, "OnDrag", new Vector2(80, 0));
+		Assert.Equal("2/8", Text(step));
+		for (int i = 2; i <= 8; i++) Send("TutorialScene", "OnNextButtonClick"); // past the last page: the saved scene
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && Sent("load_event"), 3000));
+		Reply();
+
+		Click("LobbyPanel/OptionButton");
+		Click("UIOption/TutorialButton");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Tutorial"));
+		Frames(2);
+		Assert.Equal("1/8", Text(step));
+		Escape(); // Escape skips
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && State == UIPanelOpenManager.panelOpenState.option, 3000));
+	}
+
+	[Fact]
+	public void X1_TheAdButtonFollowsAdCountAndOnlyATestWatchedAdIsProcessed()
+	{
+		Enter();
+		Assert.True(Active("AdvertisementManager/AdButton"));
+		Click("AdvertisementManager/AdButton"); // the stand-in's ad is skipped: nothing is sent
+		Reply();
+		Assert.False(Sent("process_ad"));
+		try
+		{
+			Advertisement.SetWatchedForTest(true);
+			Click("AdvertisementManager/AdButton");
+			Reply();
+		}
+		finally { Advertisement.SetWatchedForTest(false); }
+		Assert.True(Sent("process_ad"));
+		Assert.Equal(1, PlayerBaseInformationManager.Instance.adCount);
+		Assert.Equal("11", Text("UIPanelOpenManager/Header/AP"));
+		Assert.True(Active("AdvertisementManager/AdButton"));
+
+		// at the cap the button goes and a click does nothing
+		PlayerBaseInformationManager.Instance.adCount = Constants.COUNT_AD_MAX;
+		var ad = UnityEngine.Object.FindObjectOfType<AdvertisementManager>();
+		Assert.False(ad.CheckButtonEnable());
+		Assert.False(Active("AdvertisementManager/AdButton"));
+		ad.AdvertisementClick();
+		Assert.Equal(Constants.COUNT_AD_MAX, PlayerBaseInformationManager.Instance.adCount);
+	}
+
+	[Fact]
+	public void X2_APurchaseIsUnpaidUnlessATestPaysAndThePushIdIsRegistered()
+	{
+		Enter();
+		Assert.True(FramesUntil(() => Sent("regist_id")));
+		Assert.Contains(AndroidJavaObject.Log, c => c.EndsWith("currentActivity.requestRegisterApp()"));
+		GameObject eclipse = GameObject.Find("EclipseLibManager");
+		eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_301");
+		Reply();
+		Assert.True(Sent("request_payload"));
+		string buy = AndroidJavaObject.Log.Last(c => c.Contains(".InAppBuyItem_U("));
+		Assert.Matches(@"InAppBuyItem_U\(SHOP_NAME_301, [0-9a-f]{32}\)$", buy);
+		Assert.False(Sent("add_cash"));
+		Assert.Equal(10, PlayerBaseInformationManager.Instance.cash);
+		try
+		{
+			AndroidJavaObject.SetPaidForTest(true);
+			eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_301");
+			Reply();
+			Assert.True(Sent("add_cash"));
+			Assert.Equal(40, PlayerBaseInformationManager.Instance.cash);
+			Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_PURCHASECOMPLETE), Box);
+			UnityEngine.Object.FindObjectOfType<UIMessageBox>().onOkButtonClick();
+
+			eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_999"); // not a product: refused, no cash
+			Reply();
+		}
+		finally { AndroidJavaObject.SetPaidForTest(false); }
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20027), Box);
+		Assert.Equal(40, PlayerBaseInformationManager.Instance.cash);
+	}
+
+	[Fact]
+	public void X3_GooglePlayGamesIsSignedOutUntilATestSignsIn()
+	{
+		Enter();
+		var lobby = UnityEngine.Object.FindObjectOfType<LobbyScene>();
+		Assert.False(CartonGpgHelper.GetSignInState());
+		lobby.OnGooglePlayButtonClick();
+		Assert.False(Active("LobbyPanel/GpgMenu"));
+		Click("LobbyPanel/OptionButton");
+		Click("UIOption/CreditsButton");
+		Assert.Empty(PlayGamesPlatform.Instance.Achievements);
+		try
+		{
+			PlayGamesPlatform.SetSignedInForTest(true);
+			lobby.OnGooglePlayButtonClick();
+			Assert.True(CartonGpgHelper.GetSignInState());
+			Assert.True(Active("LobbyPanel/GpgMenu"));
+			Click("UIOption/CreditsButton");
+			CartonGpgHelper.IncrementingAchievement(GameAchievementType.K, 2, false);
+			lobby.OnGpgLeaderBoardButtonClick();
+			Assert.Equal(100d, PlayGamesPlatform.Instance.Achievements["Thanks"]);
+			Assert.Equal(2d, PlayGamesPlatform.Instance.Achievements["K"]);
+		}
+		finally { PlayGamesPlatform.SetSignedInForTest(false); PlayGamesPlatform.Instance.Achievements.Clear(); }
+	}
+
+	[Fact]
+	public void X4_FacebookSendsNothingSignedOutAndATestSignInLinksThenLoadsTheAccount()
+	{
+		string fb = "fb-" + Guid.NewGuid().ToString("N"), state = "UIPanelOpenManager/UIOption/FacebookButton/State";
+		Enter();
+		int first = PlayerBaseInformationManager.Instance.USER_ID;
+		Click("LobbyPanel/OptionButton");
+		Click("UIOption/FacebookButton");
+		Reply();
+		Assert.False(Sent("save_account"));
+		Assert.Equal("Sign in with Facebook", Text(state));
+		try
+		{
+			FB.SetAccountForTest(fb);
+			Click("UIOption/FacebookButton");
+			Reply();
+			Assert.True(Sent("save_account"));
+			Assert.Equal(first, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.facebookLinkedUserId));
+			Assert.Equal("Sign out with Facebook", Text(state));
+			FB.Logout();
+
+			Enter(); // another account signs in with the same Facebook user: the box offers the linked one
+			Click("LobbyPanel/OptionButton");
+			Click("UIOption/FacebookButton");
+			Reply();
+			var box = UnityEngine.Object.FindObjectOfType<UISignFacebookBox>();
+			Assert.True(box.IsShow(), server.output.ToString() + log);
+			Assert.Equal(first, box.infos[0].userId);
+			box.OkButtonClick(); // nothing chosen yet: stays
+			Assert.True(box.IsShow());
+			box.SetSelected(0);
+			box.OkButtonClick();
+			UnityEngine.Object.FindObjectOfType<UIMessageBox>().onOkButtonClick();
+			Reply();
+			Assert.True(Sent("load_account"));
+			Assert.True(FramesUntil(() => Application.loadedLevelName == "Start"));
+			Assert.Equal(first, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.userId));
+		}
+		finally { FB.Logout(); FB.SetAccountForTest(null); }
+	}
+
+	[Fact]
+	public void X5_TheCaptureIsWrittenAndHandedToTheShareIntent()
+	{
+		Enter();
+		int before = AndroidJavaObject.Log.Count;
+		Click("CapturePanel/ShareButton");
+		Frames(5);
+		string png = Directory.GetFiles(Persistent, "*.png").OrderBy(File.GetLastWriteTime).Last();
+		byte[] bytes = File.ReadAllBytes(png);
+		Assert.Equal(new byte[] { 137, 80, 78, 71 }, bytes.Take(4));
+		List<string> calls = AndroidJavaObject.Log.Skip(before).ToList();
+		Assert.Contains("android.net.Uri.parse(file://" + png + ")", calls);
+		Assert.Contains(calls, c => c.EndsWith("putExtra(android.content.Intent.EXTRA_STREAM, android.net.Uri.parse())"));
+		Assert.Contains(calls, c => c.EndsWith("currentActivity.startActivity(android.content.Intent)"));
+	}
+
+	[Fact]
+	public void X6_EscapeDoesWhatEachSceneSaysAndPauseSaves()
+	{
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		Escape();
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_GAMEQUIT), Box);
+		Escape(); // a second Escape only closes the box
+		Assert.Null(Box);
+		Assert.Equal("Start", Application.loadedLevelName);
+
+		Enter();
+		Click("LobbyPanel/OptionButton");
+		Click("UIOption/DoubleTap");
+		for (int i = 0; i < 5 && State != UIPanelOpenManager.panelOpenState.lobby; i++) Escape(); // boxes, then back
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, State);
+		Escape();
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_GAMEQUIT), Box);
+		Escape();
+		Assert.Null(Box);
+
+		PlayerLoop.Broadcast("OnApplicationPause", true);
+		PlayerLoop.Broadcast("OnApplicationPause", false); // resuming saves nothing more
+		Click("LobbyPanel/OptionButton");
+		Click("UIOption/DoubleTap");
+		PlayerLoop.Broadcast("OnApplicationPause", false);
+		var restarted = new PlayerStatusManager();
+		restarted.initialize();
+		restarted.LoadData();
+		Assert.True(restarted.getValue<bool>(PlayerStatusManager.PlayerStatus.optionUseSuperBurstByDoubleTapUI));
+	}
+
+	[Fact]
+	public void X7_LevelUpShowsTheBoxAndRefillsAp()
+	{
+		ExpContainer.Instance.ResetCheckEnvironment();
+		Enter();
+		PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+		info.AP = 4;
+		info.exp = 60; // no level crossed: no box
+		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.ap);
+		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
+		Assert.Equal("4", Text("UIPanelOpenManager/Header/AP"));
+		Assert.False(Active("UIUserLevelUpBox/Panel"), Text("UIPanelOpenManager/UIUserLevelUpBox/Panel/Level") + "|" + Text("UIPanelOpenManager/Header/Level") + log);
+		info.exp = 150;
+		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
+		Assert.Equal("2", Text("UIPanelOpenManager/Header/Level"));
+		Assert.Equal("2", Text("UIPanelOpenManager/UIUserLevelUpBox/Panel/Level"));
+		Assert.Equal(Constants.COUNT_AP_MAX, info.AP);
+		Assert.Equal("10", Text("UIPanelOpenManager/Header/AP"));
+		Escape(); // Escape closes the box first
+		Assert.False(Active("UIUserLevelUpBox/Panel"));
+	}
+}
