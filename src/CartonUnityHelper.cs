@@ -11,8 +11,8 @@ public static class CartonUnityHelper
 {
 	const string KEY_LANGUAGE = "Language";
 
-	public const int NICKNAME_LENGTH_MIN = 2;
-	public const int NICKNAME_LENGTH_MAX = 8;
+	const int NICKNAME_LENGTH_MIN = 2;
+	const int NICKNAME_LENGTH_MAX = 8;
 
 	// the game view in world coordinates
 	const float GAME_VIEW_LEFT = -17f;

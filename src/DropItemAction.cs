@@ -122,7 +122,7 @@ public class DropItemAction : RecycleObject
 
 	void OnTriggerEnter2D(Collider2D col)
 	{
-		if (col == null || !col.gameObject.CompareTag(c_gameTag.Player))
+		if (!col.gameObject.CompareTag(c_gameTag.Player))
 		{
 			return;
 		}

@@ -81,19 +81,16 @@ public class InGameScene : MonoBehaviour
     #region HUD
     public void UpdateUIGameScore(float score)
     {
-        if (gameScoreLabel == null) return;
         gameScoreLabel.text = CartonUnityHelper.SeperatedPointString(Mathf.FloorToInt(score));
     }
 
     public void UpdateUIGameGold(int gold)
     {
-        if (gameGoldLabel == null) return;
         gameGoldLabel.text = CartonUnityHelper.SeperatedPointString(gold);
     }
 
     public void UpdateUIGameComboBonusRate(float rate)
     {
-        if (gameComboBonusRateLabel == null) return;
         gameComboBonusRateLabel.text = string.Format("x{0:0.0}", rate);
     }
 
@@ -116,24 +113,16 @@ public class InGameScene : MonoBehaviour
     #region Panel
     public void PanelOpenIngame()
     {
-        if (panelOpenIngame == null) return;
         panelOpenIngame.OnClick();
     }
 
     public void PanelOpenIngameContinue()
     {
-        if (panelOpenIngameContinue == null) return;
         panelOpenIngameContinue.OnClick();
     }
     #endregion
 
     #region Pause
-    // 일시정지 버튼이 클릭되었을 때의 이벤트
-    public void OnPauseButtonClick()
-    {
-        PauseGame();
-    }
-
     void PauseGame()
     {
         if (_uiIngamePauseMenu == null) return;

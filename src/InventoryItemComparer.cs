@@ -45,10 +45,6 @@ public class InventoryItemComparer : IComparer<InventoryGameItem>
 
 	bool IsMaxLevel(InventoryGameItem item)
 	{
-		if (item.currentType != ItemType.weapon || WeaponLevelupContainer.Instance == null || EquipStoreContainer.Instance == null)
-		{
-			return false;
-		}
-		return WeaponLevelupContainer.Instance.GetLevel(item.exp) >= EquipStoreContainer.Instance.getLevelupMax(item.currentType, item.grade);
+		return item.currentType == ItemType.weapon && WeaponLevelupContainer.Instance.GetLevel(item.exp) >= EquipStoreContainer.Instance.getLevelupMax(item.currentType, item.grade);
 	}
 }

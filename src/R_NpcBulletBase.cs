@@ -24,10 +24,7 @@ public class R_NpcBulletBase : MonoBehaviour {
 
 		void OnDisable(){
 				// the coroutines stop with the object: let the manager go on to its next fire
-				if( 0 < firingCount ){
-						firingCount		= 0;
-						if( fireCompleteChecker != null ) fireCompleteChecker();
-				}
+				StopOrder();
 		}
 
 		public void setFireCompleteChecker( System.Action checker ){

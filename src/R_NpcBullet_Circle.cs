@@ -12,7 +12,6 @@ public class R_NpcBullet_Circle : R_NpcBulletBase {
 
 		protected override void fireOnce( R_BulletBaseData data, Vector3 position, int shot, float speed, float addAngle, float firstAim ){
 				R_BulletCircleData circle	= ( R_BulletCircleData )data;
-				if( circle.bulletCount <= 0 ) return;
 				float step					= 360f / circle.bulletCount;
 				float start					= circle.directionAngle + addAngle;
 				if( circle.circle_pattern == CIRCLE_STYLE.ODD_PATTERN && shot % 2 == 1 ) start += step * 0.5f;

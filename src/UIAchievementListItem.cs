@@ -5,10 +5,7 @@ using System.Collections.Generic;
 public class UIAchievementListItem : MonoBehaviour
 {
 	public UILabel titleLabel;
-	public UILabel descriptionLabel;
 	public UILabel progressLabel;
-	public UIProgressBar progressBar;
-	public UILabel rewardLabel;
 	public GameObject rewardReadyMark;
 	public GameObject completeMark;
 	public UIAchievementListManager manager;
@@ -17,11 +14,10 @@ public class UIAchievementListItem : MonoBehaviour
 	public void UpdateInformation(int newIndex)
 	{
 		index = newIndex;
-		if (manager == null || index >= manager.items.Count) { return; }
 
 		UIQuestState quest = manager.items[index];
 		List<QuestStepElement> steps = null;
-		if (!QuestContainer.Instance._StepTable.TryGetValue(quest.questId, out steps) || steps == null || steps.Count == 0) { return; }
+		if (!QuestContainer.Instance._StepTable.TryGetValue(quest.questId, out steps) || steps.Count == 0) { return; }
 
 		ProgressQuest progress = null;
 		Recorder.In.ProgressQuestList.TryGetValue(quest.questId, out progress);
@@ -34,14 +30,8 @@ public class UIAchievementListItem : MonoBehaviour
 
 		int shown = Mathf.Min(value, element._value);
 
-		if (titleLabel != null) { titleLabel.text = Localization.Get(element._titleId); }
-		if (descriptionLabel != null) { descriptionLabel.text = Localization.Get(element._descriptionId); }
-		if (progressLabel != null)
-		{
-			progressLabel.text = string.Format("{0} / {1}", CartonUnityHelper.SeperatedPointString(shown), CartonUnityHelper.SeperatedPointString(element._value));
-		}
-		if (progressBar != null) { progressBar.value = element._value > 0 ? (float)shown / element._value : 1f; }
-		if (rewardLabel != null) { rewardLabel.text = string.Format("x {0}", CartonUnityHelper.SeperatedPointString(element._rewardCount)); }
+		titleLabel.text = Localization.Get(element._titleId);
+		progressLabel.text = string.Format("{0} / {1}", CartonUnityHelper.SeperatedPointString(shown), CartonUnityHelper.SeperatedPointString(element._value));
 
 		NGUITools.SetActive(rewardReadyMark, quest.state == UIQuestState.State.rewardReady);
 		NGUITools.SetActive(completeMark, quest.state == UIQuestState.State.rewardcomplete);

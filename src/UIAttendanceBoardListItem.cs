@@ -6,19 +6,13 @@ public class UIAttendanceBoardListItem : MonoBehaviour
 	public UIEquipmentIcon equipmentIcon;
 	public UILabel dayLabel;
 	public GameObject stamp;
-	public Animation stampAni;
 	public UIAttendanceBoardListBox manager;
 	public int index = -1;
 	public InventoryGameItem item = null;
 
 	public void UpdateInformation()
 	{
-		if (dayLabel != null)
-		{
-			dayLabel.text = string.Format(Localization.Get(LocalizationTag.UI_ATTENDANCE_TITLE), index + 1);
-		}
-
-		if (equipmentIcon == null || item == null) { return; }
+		dayLabel.text = string.Format(Localization.Get(LocalizationTag.UI_ATTENDANCE_TITLE), index + 1);
 
 		UIAtlas uiAtlas = null;
 		string atlasName = string.Empty;
@@ -45,9 +39,5 @@ public class UIAttendanceBoardListItem : MonoBehaviour
 	public void AnimationPlay()
 	{
 		NGUITools.SetActive(stamp, true);
-		if (stampAni != null)
-		{
-			stampAni.Play();
-		}
 	}
 }

@@ -63,10 +63,7 @@ public class UICharacterListManager : MonoBehaviour
 
 	void updateUI()
 	{
-		if (indexLabel != null)
-		{
-			indexLabel.text = string.Format("{0} / {1}", _selectedIndex + 1, _items.Count);
-		}
+		indexLabel.text = string.Format("{0} / {1}", _selectedIndex + 1, _items.Count);
 		if (UIPlayerStatus.Instance != null)
 		{
 			UIPlayerStatus.Instance.UpdateCharacterStatus();

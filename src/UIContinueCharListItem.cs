@@ -13,8 +13,6 @@ public class UIContinueCharListItem : MonoBehaviour
     public void UpdateInformation(int newIndex)
     {
         index = newIndex;
-        if (manager == null || manager.items == null || manager.items.Count <= index) { return; }
-
         _charId = manager.items[index];
 
         // only an owned character not played yet in this run can continue it
@@ -28,15 +26,12 @@ public class UIContinueCharListItem : MonoBehaviour
             charIcon.SetUsed(!_usable);
         }
 
-        if (selectedMark != null)
-        {
-            NGUITools.SetActive(selectedMark, index == manager.selectedIdx);
-        }
+        NGUITools.SetActive(selectedMark, index == manager.selectedIdx);
     }
 
     public void OnClick()
     {
-        if (manager == null || !_usable) { return; }
+        if (!_usable) { return; }
 
         manager.selectedIdx = index;
         manager.clickedIdx = index;

@@ -42,7 +42,7 @@ public class UIEquipSlotSelect : MonoBehaviour
 		updateMarkers(weaponSlotMarkers, ItemType.weapon);
 		updateMarkers(artifactSlotMarkers, ItemType.artifact);
 
-		if (enable && panelOpen != null)
+		if (enable)
 		{
 			panelOpen.OnClick();
 		}
@@ -56,10 +56,6 @@ public class UIEquipSlotSelect : MonoBehaviour
 
 	void updateMarkers(GameObject[] markers, ItemType type)
 	{
-		if (markers == null)
-		{
-			return;
-		}
 		for (int i = 0; i < markers.Length; ++i)
 		{
 			bool show = _selectType == type && UIInventory.Instance != null && UIInventory.Instance.CanUseSlot(type, i);

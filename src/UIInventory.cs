@@ -56,16 +56,9 @@ public class UIInventory : MonoBehaviour
 
 	void addSlotClick(UIEquipmentIcon[] icons)
 	{
-		if (icons == null)
-		{
-			return;
-		}
 		foreach (UIEquipmentIcon icon in icons)
 		{
-			if (icon != null)
-			{
-				EventDelegate.Add(getButton(icon.gameObject).onClick, OnEquipSlotClick);
-			}
+			EventDelegate.Add(getButton(icon.gameObject).onClick, OnEquipSlotClick);
 		}
 	}
 
@@ -309,13 +302,9 @@ public class UIInventory : MonoBehaviour
 
 	int findSlot(UIEquipmentIcon[] icons, GameObject obj)
 	{
-		if (icons == null)
-		{
-			return -1;
-		}
 		for (int i = 0; i < icons.Length; ++i)
 		{
-			if (icons[i] != null && icons[i].gameObject == obj)
+			if (icons[i].gameObject == obj)
 			{
 				return i;
 			}
@@ -342,7 +331,7 @@ public class UIInventory : MonoBehaviour
 
 		updateSlotIcons(weaponSlotIcons, weapons);
 		updateSlotIcons(artifactSlotIcons, artifacts);
-		for (int i = 0; artifactSlotLocks != null && i < artifactSlotLocks.Length && i < artifacts.Count; ++i)
+		for (int i = 0; i < artifactSlotLocks.Length && i < artifacts.Count; ++i)
 		{
 			NGUITools.SetActive(artifactSlotLocks[i], artifacts[i] < 0);
 		}
@@ -356,15 +345,8 @@ public class UIInventory : MonoBehaviour
 		storage.items = PlayerBaseInformationManager.Instance.inventoryList.FindAll(x => !isEquiped(x.uid));
 		storage.items.Sort(new InventoryItemComparer(option));
 
-		if (storageCountLabel != null)
-		{
-			storageCountLabel.text = string.Format("{0} / {1}", PlayerBaseInformationManager.Instance.inventoryList.Count, storage.maxItemCount);
-		}
+		storageCountLabel.text = string.Format("{0} / {1}", PlayerBaseInformationManager.Instance.inventoryList.Count, storage.maxItemCount);
 
-		if (storageGrid == null)
-		{
-			return;
-		}
 		for (int i = 0; i < storage.items.Count || i < _storageObjects.Count; ++i)
 		{
 			if (i >= storage.items.Count)
@@ -387,30 +369,15 @@ public class UIInventory : MonoBehaviour
 
 	void updateStorageObject(GameObject obj, InventoryGameItem item)
 	{
-		UIEquipmentIcon icon = obj.GetComponent<UIEquipmentIcon>();
-		if (icon != null)
-		{
-			icon.UpdateIcon(item);
-		}
-		UIOnPressShowTooltip tooltip = obj.GetComponent<UIOnPressShowTooltip>();
-		if (tooltip != null)
-		{
-			tooltip.item = item;
-		}
+		obj.GetComponent<UIEquipmentIcon>().UpdateIcon(item);
+		obj.GetComponent<UIOnPressShowTooltip>().item = item;
 	}
 
 	void updateSlotIcons(UIEquipmentIcon[] icons, List<int> slots)
 	{
-		if (icons == null)
-		{
-			return;
-		}
 		for (int i = 0; i < icons.Length && i < slots.Count; ++i)
 		{
-			if (icons[i] != null)
-			{
-				icons[i].UpdateIcon(GetEquipmentItemByUid(slots[i]));
-			}
+			icons[i].UpdateIcon(GetEquipmentItemByUid(slots[i]));
 		}
 	}
 

@@ -51,23 +51,10 @@ public class UIInventoryItemMenu : MonoBehaviour
 		selectedItemUid = item.uid;
 
 		bool isWeapon = item.currentType == ItemType.weapon;
-		if (weaponMenu != null)
-		{
-			weaponMenu.ShowToolTip(isWeapon, isWeapon ? item : null);
-		}
-		if (commonMenu != null)
-		{
-			commonMenu.ShowToolTip(!isWeapon, isWeapon ? null : item);
-		}
-		if (showButton != null)
-		{
-			showButton.Show(type, item);
-		}
-
-		if (panelOpen != null)
-		{
-			panelOpen.OnClick();
-		}
+		weaponMenu.ShowToolTip(isWeapon, isWeapon ? item : null);
+		commonMenu.ShowToolTip(!isWeapon, isWeapon ? null : item);
+		showButton.Show(type, item);
+		panelOpen.OnClick();
 		_isShow = true;
 	}
 
@@ -79,14 +66,8 @@ public class UIInventoryItemMenu : MonoBehaviour
 		}
 		_isShow = false;
 
-		if (weaponMenu != null)
-		{
-			weaponMenu.ShowToolTip(false);
-		}
-		if (commonMenu != null)
-		{
-			commonMenu.ShowToolTip(false);
-		}
+		weaponMenu.ShowToolTip(false);
+		commonMenu.ShowToolTip(false);
 
 		if (UIPanelOpenManager.getPanelOpenState() == UIPanelOpenManager.panelOpenState.equipmentItemMenu)
 		{

@@ -7,7 +7,6 @@ public class UIInventorySelling : MonoBehaviour
 	public UIEquipmentIcon[] itemIcons;
 	public UILabel countLabel;
 	public UILabel priceLabel;
-	public GameObject sellButton;
 
 	private List<InventoryGameItem> _items = new List<InventoryGameItem>();
 
@@ -63,21 +62,11 @@ public class UIInventorySelling : MonoBehaviour
 
 	void updateUI()
 	{
-		for (int i = 0; itemIcons != null && i < itemIcons.Length; ++i)
+		for (int i = 0; i < itemIcons.Length; ++i)
 		{
-			if (itemIcons[i] != null)
-			{
-				itemIcons[i].UpdateIcon(i < _items.Count ? _items[i] : null);
-			}
+			itemIcons[i].UpdateIcon(i < _items.Count ? _items[i] : null);
 		}
-		if (countLabel != null)
-		{
-			countLabel.text = _items.Count.ToString();
-		}
-		if (priceLabel != null)
-		{
-			priceLabel.text = CartonUnityHelper.SeperatedPointString(GetPrice());
-		}
-		CartonUnityHelper.SetButtonEnable(sellButton, _items.Count > 0);
+		countLabel.text = _items.Count.ToString();
+		priceLabel.text = CartonUnityHelper.SeperatedPointString(GetPrice());
 	}
 }

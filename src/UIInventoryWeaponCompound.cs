@@ -5,11 +5,10 @@ using System.Collections.Generic;
 // for the compound price of their grade (EquipStoreData; 0 = the last grade, no compound).
 public class UIInventoryWeaponCompound : MonoBehaviour
 {
-	public const int COMPOUND_COUNT = 2;
+	const int COMPOUND_COUNT = 2;
 
 	public UIEquipmentIcon[] itemIcons;
 	public UILabel priceLabel;
-	public GameObject compoundButton;
 
 	private List<InventoryGameItem> _items = new List<InventoryGameItem>();
 	private Color _priceLabelColor = Color.white;
@@ -23,10 +22,7 @@ public class UIInventoryWeaponCompound : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		if (priceLabel != null)
-		{
-			_priceLabelColor = priceLabel.color;
-		}
+		_priceLabelColor = priceLabel.color;
 	}
 
 	void OnDestroy()
@@ -88,20 +84,13 @@ public class UIInventoryWeaponCompound : MonoBehaviour
 
 	void updateUI()
 	{
-		for (int i = 0; itemIcons != null && i < itemIcons.Length; ++i)
+		for (int i = 0; i < itemIcons.Length; ++i)
 		{
-			if (itemIcons[i] != null)
-			{
-				itemIcons[i].UpdateIcon(i < _items.Count ? _items[i] : null);
-			}
+			itemIcons[i].UpdateIcon(i < _items.Count ? _items[i] : null);
 		}
 
 		int price = GetPrice();
-		if (priceLabel != null)
-		{
-			priceLabel.text = CartonUnityHelper.SeperatedPointString(price);
-			priceLabel.color = PlayerBaseInformationManager.Instance.gold >= price ? _priceLabelColor : new Color(1f, 0f, 0f);
-		}
-		CartonUnityHelper.SetButtonEnable(compoundButton, _items.Count >= COMPOUND_COUNT);
+		priceLabel.text = CartonUnityHelper.SeperatedPointString(price);
+		priceLabel.color = PlayerBaseInformationManager.Instance.gold >= price ? _priceLabelColor : new Color(1f, 0f, 0f);
 	}
 }

@@ -6,14 +6,13 @@ using System.Collections.Generic;
 // each costs the level-up price of the target's level (WeaponLevelupData) in gold.
 public class UIInventoryWeaponLevelup : MonoBehaviour
 {
-	public const int MATERIAL_COUNT_MAX = 5;
+	const int MATERIAL_COUNT_MAX = 5;
 
 	public UIEquipmentIcon targetIcon;
 	public UIEquipmentIcon[] materialIcons;
 	public UILabel levelLabel;
 	public UILabel expLabel;
 	public UILabel priceLabel;
-	public GameObject levelupButton;
 
 	private InventoryGameItem _target;
 	private List<InventoryGameItem> _materials = new List<InventoryGameItem>();
@@ -28,10 +27,7 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		if (priceLabel != null)
-		{
-			_priceLabelColor = priceLabel.color;
-		}
+		_priceLabelColor = priceLabel.color;
 	}
 
 	void OnDestroy()
@@ -89,7 +85,7 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 		return WeaponLevelupContainer.Instance.GetLevelupPrice(_target.exp) * _materials.Count;
 	}
 
-	public int GetResultExp()
+	int getResultExp()
 	{
 		if (_target == null)
 		{
@@ -115,35 +111,19 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 
 	void updateUI()
 	{
-		if (targetIcon != null)
+		targetIcon.UpdateIcon(_target);
+		for (int i = 0; i < materialIcons.Length; ++i)
 		{
-			targetIcon.UpdateIcon(_target);
-		}
-		for (int i = 0; materialIcons != null && i < materialIcons.Length; ++i)
-		{
-			if (materialIcons[i] != null)
-			{
-				materialIcons[i].UpdateIcon(i < _materials.Count ? _materials[i] : null);
-			}
+			materialIcons[i].UpdateIcon(i < _materials.Count ? _materials[i] : null);
 		}
 
 		int price = GetPrice();
-		int resultExp = GetResultExp();
+		int resultExp = getResultExp();
 		bool enoughGold = PlayerBaseInformationManager.Instance.gold >= price;
 
-		if (levelLabel != null)
-		{
-			levelLabel.text = _target != null ? string.Format("Lv.{0} > Lv.{1} / {2}", getLevel(_target.exp), getLevel(resultExp), getLevelMax()) : string.Empty;
-		}
-		if (expLabel != null)
-		{
-			expLabel.text = _target != null ? string.Format("{0} > {1}", CartonUnityHelper.SeperatedPointString(_target.exp), CartonUnityHelper.SeperatedPointString(resultExp)) : string.Empty;
-		}
-		if (priceLabel != null)
-		{
-			priceLabel.text = CartonUnityHelper.SeperatedPointString(price);
-			priceLabel.color = enoughGold ? _priceLabelColor : new Color(1f, 0f, 0f);
-		}
-		CartonUnityHelper.SetButtonEnable(levelupButton, _materials.Count > 0);
+		levelLabel.text = _target != null ? string.Format("Lv.{0} > Lv.{1} / {2}", getLevel(_target.exp), getLevel(resultExp), getLevelMax()) : string.Empty;
+		expLabel.text = _target != null ? string.Format("{0} > {1}", CartonUnityHelper.SeperatedPointString(_target.exp), CartonUnityHelper.SeperatedPointString(resultExp)) : string.Empty;
+		priceLabel.text = CartonUnityHelper.SeperatedPointString(price);
+		priceLabel.color = enoughGold ? _priceLabelColor : new Color(1f, 0f, 0f);
 	}
 }

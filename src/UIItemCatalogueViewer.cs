@@ -2,14 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // The item catalogue: the items of a type in the item table, one at a time, marked when the player owns one.
-// markers: one a type (weapon, artifact), on for the type shown.
 public class UIItemCatalogueViewer : MonoBehaviour
 {
 	public GameObject group;
-	public GameObject[] markers;
 	public GameObject ownedMarker;
 	public UIEquipmentIcon icon;
-	public UILabel descriptionLabel;
 	public UILabel pageLabel;
 
 	private List<int> _indexes = new List<int>();
@@ -26,10 +23,6 @@ public class UIItemCatalogueViewer : MonoBehaviour
 		_isShow = true;
 
 		NGUITools.SetActive(group, true);
-		for (int i = 0; markers != null && i < markers.Length; ++i)
-		{
-			NGUITools.SetActive(markers[i], i == (int)type - 1);
-		}
 		updateUI();
 	}
 
@@ -63,23 +56,8 @@ public class UIItemCatalogueViewer : MonoBehaviour
 			item = new InventoryGameItem(baseItem, _type, 0, index, 1, 1);
 		}
 
-		if (icon != null)
-		{
-			icon.UpdateIcon(item);
-		}
-		if (descriptionLabel != null)
-		{
-			string name = string.Empty, description = string.Empty, attack = string.Empty;
-			if (item != null)
-			{
-				CartonUnityHelper.GetItemTooltipString(item, out name, out description, out attack);
-			}
-			descriptionLabel.text = description;
-		}
-		if (pageLabel != null)
-		{
-			pageLabel.text = string.Format("{0} / {1}", _page + 1, _indexes.Count);
-		}
+		icon.UpdateIcon(item);
+		pageLabel.text = string.Format("{0} / {1}", _page + 1, _indexes.Count);
 		NGUITools.SetActive(ownedMarker, item != null && PlayerBaseInformationManager.Instance.inventoryList.Exists(x => x.index == item.index));
 	}
 
@@ -98,10 +76,6 @@ public class UIItemCatalogueViewer : MonoBehaviour
 	{
 		_isShow = false;
 		_type = ItemType.none;
-		for (int i = 0; markers != null && i < markers.Length; ++i)
-		{
-			NGUITools.SetActive(markers[i], false);
-		}
 		NGUITools.SetActive(ownedMarker, false);
 		NGUITools.SetActive(group, false);
 	}

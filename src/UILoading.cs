@@ -7,56 +7,23 @@ using UnityEngine;
 /// </summary>
 public class UILoading : MonoBehaviour
 {
-	public GameObject loadingObject;
-
-	private static UILoading instance;
 	private static bool _isShow;
 	private static bool _untilHide;
 	private static float _hideTime;
 
 	private const float showTime = 1f;
 
-	void Awake()
-	{
-		instance = this;
-		NGUITools.SetActive(loadingObject, IsShow());
-	}
-
-	void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
-
-	void Update()
-	{
-		if (loadingObject != null && loadingObject.activeSelf != IsShow())
-		{
-			NGUITools.SetActive(loadingObject, IsShow());
-		}
-	}
-
 	public static void Show(bool untilHide = false)
 	{
 		_isShow = true;
 		_untilHide = _untilHide || untilHide;
 		_hideTime = Time.time + showTime;
-		if (instance != null)
-		{
-			NGUITools.SetActive(instance.loadingObject, true);
-		}
 	}
 
 	public static void Hide()
 	{
 		_isShow = false;
 		_untilHide = false;
-		if (instance != null)
-		{
-			NGUITools.SetActive(instance.loadingObject, false);
-		}
 	}
 
 	public static bool IsShow()

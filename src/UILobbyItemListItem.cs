@@ -17,10 +17,7 @@ public class UILobbyItemListItem : MonoBehaviour
 	public void SetCount(int count)
 	{
 		_count = count;
-		if (countLabel != null)
-		{
-			countLabel.text = _count > 0 ? string.Format("x {0}", _count) : string.Empty;
-		}
+		countLabel.text = _count > 0 ? string.Format("x {0}", _count) : string.Empty;
 	}
 
 	public void SetIcon(ImageTag imageTag)
@@ -31,10 +28,7 @@ public class UILobbyItemListItem : MonoBehaviour
 	public void SetPrice(int price)
 	{
 		_price = price;
-		if (priceLabel != null)
-		{
-			priceLabel.text = CartonUnityHelper.SeperatedPointString(_price);
-		}
+		priceLabel.text = CartonUnityHelper.SeperatedPointString(_price);
 	}
 
 	// init: shows the state kept from before, without describing it as the chosen item

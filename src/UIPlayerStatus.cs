@@ -5,7 +5,6 @@ public class UIPlayerStatus : MonoBehaviour
 {
 	public UICharIcon charIcon;
 	public UILabel nameLabel;
-	public UILabel descriptionLabel;
 	public UILabel hpLabel;
 	public UILabel attackLabel;
 	public UILabel priceLabel;
@@ -39,31 +38,12 @@ public class UIPlayerStatus : MonoBehaviour
 		PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(id, out owned);
 		int level = owned ? PlayerStatusManager.Instance.GetCharacterLevel(id) : 1;
 
-		if (charIcon != null)
-		{
-			charIcon.UpdateIcon(id, level);
-		}
-		if (nameLabel != null)
-		{
-			nameLabel.text = Localization.Get(character.name);
-		}
-		if (descriptionLabel != null)
-		{
-			descriptionLabel.text = Localization.Get(character.description);
-		}
+		charIcon.UpdateIcon(id, level);
+		nameLabel.text = Localization.Get(character.name);
 
 		CharacterLevelUpInformation levelInfo = CharacterLevelUpXml.getCharacterLevelUp(id, level);
-		if (hpLabel != null)
-		{
-			hpLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.healthPoint) : string.Empty;
-		}
-		if (attackLabel != null)
-		{
-			attackLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.attackPower) : string.Empty;
-		}
-		if (priceLabel != null)
-		{
-			priceLabel.text = owned ? string.Empty : string.Format("{0} {1}", CartonUnityHelper.SeperatedPointString(character.priceValue), character.priceType == PriceType.gold ? "GOLD" : "RUBY");
-		}
+		hpLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.healthPoint) : string.Empty;
+		attackLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.attackPower) : string.Empty;
+		priceLabel.text = owned ? string.Empty : string.Format("{0} {1}", CartonUnityHelper.SeperatedPointString(character.priceValue), character.priceType == PriceType.gold ? "GOLD" : "RUBY");
 	}
 }

@@ -12,7 +12,7 @@ public class UIRewardItem : MonoBehaviour
 	public void UpdateInformation(int newIndex)
 	{
 		index = newIndex;
-		_info = (manager != null && newIndex < manager.items.Count) ? manager.items[newIndex] : null;
+		_info = manager.items[newIndex];
 		if (_info == null) { return; }
 
 		bool open = _info.open;
@@ -46,8 +46,6 @@ public class UIRewardItem : MonoBehaviour
 	void updateUI(bool open)
 	{
 		NGUITools.SetActive(closedGroup, !open);
-
-		if (equipmentIcon == null) { return; }
 
 		UIAtlas uiAtlas = null;
 		string atlasName = string.Empty;

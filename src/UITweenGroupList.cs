@@ -12,10 +12,6 @@ public class UITweenGroupList : MonoBehaviour
 
 		foreach (UITweener tween in tweens)
 		{
-			if (tween == null)
-			{
-				continue;
-			}
 			tween.ResetToBeginning();
 			tween.PlayForward();
 		}
@@ -25,10 +21,7 @@ public class UITweenGroupList : MonoBehaviour
 	{
 		foreach (UITweener tween in tweens)
 		{
-			if (tween != null)
-			{
-				tween.enabled = false;
-			}
+			tween.enabled = false;
 		}
 
 		NGUITools.SetActive(gameObject, false);

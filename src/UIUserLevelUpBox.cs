@@ -6,14 +6,9 @@ public class UIUserLevelUpBox : MonoBehaviour
 	public UIPanel panel;
 	public UILabel levelLabel;
 	public UILabel descriptionLabel;
-	public Animation openAni;
 
 	public bool IsShow()
 	{
-		if (panel == null)
-		{
-			return false;
-		}
 		return NGUITools.GetActive(panel.gameObject);
 	}
 
@@ -29,23 +24,12 @@ public class UIUserLevelUpBox : MonoBehaviour
 			descriptionLabel.text = description;
 		}
 
-		if (panel != null)
-		{
-			NGUITools.SetActive(panel.gameObject, true);
-		}
-
-		if (openAni != null)
-		{
-			openAni.Play();
-		}
+		NGUITools.SetActive(panel.gameObject, true);
 	}
 
 	public void OnOkButtonClick()
 	{
-		if (panel != null)
-		{
-			NGUITools.SetActive(panel.gameObject, false);
-		}
+		NGUITools.SetActive(panel.gameObject, false);
 	}
 
 	public bool CheckAndHide()

@@ -44,10 +44,7 @@ public class UiInventoryTooltip : MonoBehaviour
 			sb.Append(description);
 		}
 
-		if (instance.textLabel != null)
-		{
-			instance.textLabel.text = sb.ToString();
-		}
+		instance.textLabel.text = sb.ToString();
 		NGUITools.SetActive(instance.group, true);
 	}
 

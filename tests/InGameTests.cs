@@ -47,13 +47,17 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 	static bool loaded;
 	Stage Play(StageType type = StageType.normal, int level = 0, int character = 1)
 	{
-		if (!loaded) { PlayerLoop.LoadScene("CARTONScene"); Assert.True(Reaches("Start"), log.ToString()); loaded = true; }
 		PlayerLoop.Scenes["Lobby"] = () => { };
+		if (!loaded) { PlayerLoop.LoadScene("CARTONScene"); Assert.True(Reaches("Start"), log.ToString()); loaded = true; }
+		SceneManager.LoadScene(SceneNames.Lobby); // the Lobby's tables
+		Frames(1);
+		PlayerBaseInformationManager.Instance.characterLevels[character] = 1;
 		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.characterId, character);
 		SceneManager.LoadStageInfo(new StageLevelInfo { _type = type, _difficulty = StageDifficulty.easy, _level = level });
 		PlayerLoop.LoadScene("LoadPage");
 		Assert.True(Reaches("InGame"), log.ToString());
 		Frames(3);
+		Assert.False(log.ToString().Contains("Exception"), log.ToString());
 		return Find<Stage>();
 	}
 
@@ -119,5 +123,229 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Find<Stage>().stageEnd(false);
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
+	}
+
+	[Fact]
+	public void G4_TouchesAndDragsMoveThePlayerAndItStaysOnTheScreen()
+	{
+		Play();
+		Transform player = Player.transform;
+		Rect view = Find<PlayerMove>().getCameraView();
+		Vector3 start = player.position;
+		Input.Drag(360, 640, 460, 540);
+		Frames(15);
+		Assert.True(player.position.x > start.x + 1 && player.position.y < start.y - 1, player.position.ToString());
+		for (int i = 0; i < 15; i++) { Input.Drag(200, 300, 600, 1000); Frames(15); }
+		Assert.True(player.position.x < (view.x + view.width) && player.position.y < (view.y + view.height), player.position + " " + view);
+		Assert.True(player.position.x > (view.x + view.width) - 2 && player.position.y > 15, player.position + " " + view);
+		for (int i = 0; i < 15; i++) { Input.Drag(600, 1000, 200, 300); Frames(15); }
+		Assert.True(player.position.x > view.x && player.position.y > view.y, player.position + " " + view);
+	}
+
+	[Fact]
+	public void G5_EachCharactersGunHitsNpcs()
+	{
+		for (int character = 1; character <= 6; character++)
+		{
+			Play(character: character);
+			CharacterGunBase gun = Find<CharacterGunBase>();
+			Assert.True(gun != null, "no gun for " + character);
+			Assert.True(FramesUntil(() => GameObject.FindGameObjectsWithTag("PlayerBullet").Length > 0, 120), "no bullets from " + gun);
+			Assert.True(FramesUntil(() => Score > 0, 900), "no hit by " + gun); // each hit scores
+		}
+	}
+
+	[Fact]
+	public void G5_AWeaponsDamageGrowsByItsLevelAndHurtTakesItFromTheNpc()
+	{
+		Play();
+		int weapon = ItemContainer.Instance.GetItemIndexList(ItemType.weapon)[0], grade = 1;
+		weaponBaseInfo info = WeaponBaseInfoContainer.Instance.getWeaponBaseInfo(weapon, grade);
+		float perLevel = WeaponLevelDamageContainer.Instance.getDamagePerLevel(weapon, grade);
+		int max = EquipStoreContainer.Instance.getLevelupMax(ItemType.weapon, grade);
+		MethodInfo damage = typeof(CharacterWeaponBase).GetMethod("getDamage", BindingFlags.NonPublic | BindingFlags.Instance);
+		var w = new GameObject("weapon").AddComponent<CharacterWeaponBase>();
+		foreach (int exp in new[] { 0, 1000, 100000000 })
+		{
+			w.settingWeapon(gameTag.Player, 0, new PlayerInventory { index = weapon, exp = exp, equipmentGrade = grade }, info);
+			int level = Math.Min(WeaponLevelupContainer.Instance.GetLevel(exp), max);
+			Assert.Equal(CartonUnityHelper.Round(info.bulletDamage + perLevel * (level - 1)), (float)damage.Invoke(w, null));
+		}
+		Assert.True(perLevel > 0 && WeaponLevelupContainer.Instance.GetLevel(100000000) > 1);
+
+		Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectsOfType<R_NpcStatus>().Length > 0, 900));
+		R_NpcStatus npc = UnityEngine.Object.FindObjectsOfType<R_NpcStatus>()[0];
+		float hp = (float)Field(npc, "hpCur");
+		npc.Hurt(7, weapon, grade);
+		Assert.Equal(hp - 7, (float)Field(npc, "hpCur"));
+		npc.Hurt(hp);
+		Assert.False(npc.gameObject.activeSelf); // dead: back to the pool
+	}
+
+	[Fact]
+	public void G8_KillsScoreByGradeWithTheComboBonusEveryTenKillsAndAddGold()
+	{
+		Play();
+		Transform t = Player.transform;
+		float score = Score;
+		int gold = int.Parse(Text("UI/Hud/Gold"));
+		for (int i = 0; i < 10; i++) ScoreManager.AddMonsterKill(NpcGrade.Small, t, 1);
+		Assert.Equal(score + 10 * 1000, Score); // easy: x1, the tenth kill still at x1.0
+		Assert.Equal("x1.1", Text("UI/Hud/ComboBonus"));
+		ScoreManager.AddMonsterKill(NpcGrade.Small, t, 2); // a weapon's kill weight counts too
+		Assert.Equal(score + 10 * 1000 + 2 * 1000 * 1.1f, Score, 1);
+		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)Score), Text("UI/Hud/Score"));
+		GoldManager.AddMonsterKill(NpcGrade.Small);
+		Assert.True(int.Parse(Text("UI/Hud/Gold")) > gold);
+	}
+
+	[Fact]
+	public void G10_EscapePausesResumeCountsDownAndQuitGoesToTheLobby()
+	{
+		Play();
+		Input.PressKey(KeyCode.Escape);
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.inGamePause, UIPanelOpenManager.getPanelOpenState());
+		Assert.Equal(0f, Time.timeScale);
+		Vector3 npcs = Find<Stage>().transform.position;
+		UIIngamePauseMenu menu = Find<UIIngamePauseMenu>();
+		menu.OnResumeGameButtonClick();
+		Frames(2);
+		Assert.Equal("3", Text("UI/UIIngamePauseMenu/Pause/ResumeCountGroup/Count"));
+		Assert.True(FramesUntil(() => Time.timeScale == 1, 400));
+		Assert.Equal(UIPanelOpenManager.panelOpenState.inGame, UIPanelOpenManager.getPanelOpenState());
+
+		Input.PressKey(KeyCode.Escape);
+		Frames(2);
+		menu.OnQuitGameButtonClick();
+		menu.OnQuitYesButtonClick();
+		Assert.True(Reaches("Lobby", 600), log.ToString());
+		Assert.Equal(LobbyScene.LoadState.exitGame, PlayerStatusManager.Instance.getValue<LobbyScene.LoadState>(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState));
+	}
+
+	[Fact]
+	public void G3_NpcBulletsFlyTheirPatternsAndAreRemovedOffScreenOrOnHit()
+	{
+		Play();
+		Player.noDie = true;
+		Rect view = Find<PlayerMove>().getCameraView();
+		view = new Rect(view.x - 3, view.y - 7, view.width + 6, view.height + 14); // the screen, where npcs fire from, a bullet's size
+		var tracked = new Dictionary<R_Bullet, Vector3>();
+		int removed = 0, most = 0;
+		for (int f = 0; f < 1500; f++)
+		{
+			PlayerLoop.Frame();
+			R_Bullet[] live = UnityEngine.Object.FindObjectsOfType<R_Bullet>();
+			most = Math.Max(most, live.Length);
+			removed += tracked.Keys.Except(live).Count();
+			tracked.Clear();
+			foreach (R_Bullet b in live) Assert.True(view.Contains(b.transform.position), "a bullet left on screen at " + b.transform.position);
+			foreach (R_Bullet b in live) tracked[b] = b.transform.position;
+		}
+		Assert.True(removed > 20 && most >= 8, removed + " removed, at most " + most + " at once"); // an 8-way circle
+	}
+
+	[Fact]
+	public void G9_HitsTakeHpAShieldStopsOneDeathOffersAContinueAndDecliningEndsTheRun()
+	{
+		LogInAndStart();
+		Assert.True(Reaches("InGame"), log.ToString());
+		Frames(5);
+		pveCharacterHp hp = Player;
+		float full = hp.PlayerHpCur;
+		Assert.True(FramesUntil(() => { hp.Hurt(15); return hp.PlayerHpCur < full; }, 600), "no hurt: " + log); // unhurt for a while at the start
+		Assert.Equal(full - 15, hp.PlayerHpCur);
+		hp.Hurt(15); // hit again while still blinking: nothing
+		Assert.Equal(full - 15, hp.PlayerHpCur);
+		Frames(90);
+		BuffManager.setShieldBuff(1, 10);
+		BuffManager.ApplyBuff(BuffType.shieldBuff);
+		hp.Hurt(15);
+		Assert.Equal(full - 15, hp.PlayerHpCur);
+
+		// death: the continue panel, time stopped; another character goes on for 500 gold
+		Frames(90);
+		hp.PlayerHpCur = 1;
+		hp.Hurt(15);
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.inGameContiue, UIPanelOpenManager.getPanelOpenState());
+		Assert.Equal(0f, Time.timeScale);
+		UIContinueCharListManager list = Find<UIContinueCharListManager>();
+		if (list.selectedIdx < 0) list.selectedIdx = 0; // a new account owns no other character: one as if bought
+		int gold = PlayerBaseInformationManager.Instance.gold, next = list.GetSelectedCharId();
+		PlayerBaseInformationManager.Instance.characterLevels[next] = 1;
+		list.OnContinueGameButtonClick();
+		Assert.True(FramesUntil(() => Time.timeScale == 1, 3000), server.Output);
+		Assert.True(Sent("continue_game"));
+		Assert.Equal(gold - 500, PlayerBaseInformationManager.Instance.gold);
+		Assert.Equal(next, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.characterId));
+		Assert.True(FramesUntil(() => Player.PlayerHpCur > 0, 120), "hp " + Player.PlayerHpCur + log);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.inGame, UIPanelOpenManager.getPanelOpenState());
+
+		// the next death: declining ends the run, the Lobby shows its reward (end_game)
+		Assert.True(FramesUntil(() => { Player.PlayerHpCur = 1; Player.Hurt(15); return Player.PlayerHpCur <= 0; }, 600)); // past its entrance
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.inGameContiue, UIPanelOpenManager.getPanelOpenState());
+		Find<UIContinueCharListManager>().OnEndGameButtonClick();
+		Assert.True(Reaches("Lobby"), log.ToString());
+		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
+	}
+
+	[Fact]
+	public void G6_SoulsFillTheBurstGaugeAFullGaugeGivesASuperBurstAndBurstsFire()
+	{
+		Play();
+		PlayerBurstModeChecker checker = Find<PlayerBurstModeChecker>();
+		float before = checker.burstProgressBar.value;
+		PlayerBurstModeChecker.addSoul(1);
+		int souls = 1;
+		while (checker.superBurstProgressBar.value == 0 && souls < 1000) { PlayerBurstModeChecker.addSoul(1); souls++; } // full: it starts over, the super burst gauge rises
+		Assert.InRange(souls, 1, (int)CharacterXml.getCharacter(1).burstGageMax);
+		Assert.True(checker.burstProgressBar.value < 0.01f);
+		Frames(2);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<CharacterBurstAction>()); // and the burst fires
+		Frames(600);
+
+		PlayerBurstModeChecker.addBurst();
+		Frames(2);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<CharacterBurstAction>());
+
+		int count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount);
+		while (PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount) == 0) PlayerBurstModeChecker.addSoul(souls);
+		count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount);
+		Assert.Equal(count.ToString(), checker.superBurstCountLabel.text);
+		checker.onSuperBurstModeButtonClick();
+		Frames(10);
+		Assert.Equal(count - 1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name.StartsWith("SuperBurstUnit"));
+	}
+
+	[Fact]
+	public void G7_ADroppedAttackItemIsDrawnToThePlayerAndItsBuffLastsItsTime()
+	{
+		Play();
+		Frames(30);
+		CharacterGunBase gun = Find<CharacterGunBase>();
+		var prefab = (DropItemAction)ManagedAssetManager.getAsset(ManagedAssetNames.BuffItem, typeof(DropItemAction));
+		prefab.Spawn(Player.transform.position + new Vector3(4, 8, 0)).Action(DropItemKind.atk);
+		Assert.True(FramesUntil(() => (float)Field(gun, "buffAttackDamageWeight") > 0, 300), "not picked up");
+		Assert.Equal(0.2f, (float)Field(gun, "buffAttackDamageWeight"), 3); // 20 %
+		int frames = 0;
+		while ((float)Field(gun, "buffAttackDamageWeight") > 0 && frames < 600) { PlayerLoop.Frame(); frames++; }
+		Assert.InRange(frames / 60f, 4.8f, 5.2f); // for 5 s
+	}
+
+	[Fact]
+	public void G12_TheSpecialStageShowsItsTimerAndEndsWhenItRunsOut()
+	{
+		Play(StageType.special);
+		Assert.Matches("01:[23]", Text("UI/UIIngameSpecialStageTimer/Timer")); // easy: 1'30"
+		UIIngameSpecialStageTimer timer = Find<UIIngameSpecialStageTimer>();
+		Frames(2);
+		typeof(UIIngameSpecialStageTimer).GetField("_endTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(timer, DateTime.UtcNow.AddHours(9).AddSeconds(1.5));
+		Frames(2);
+		Assert.Equal("00:01", Text("UI/UIIngameSpecialStageTimer/Timer"));
+		for (int i = 0; i < 600 && Application.loadedLevelName == "InGame"; i++) { System.Threading.Thread.Sleep(10); PlayerLoop.Frame(); }
+		Assert.True(Reaches("Lobby", 600), log.ToString());
 	}
 }

@@ -20,6 +20,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		this.server = server;
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		PlayerStatusManager.Instance.deleteAllData();
+		ExpContainer.Instance.ResetCheckEnvironment(); // as a new start of the game: the next account's level is taken as it is
 		foreach (string name in new[] { "Start", "Lobby" }) PlayerLoop.Scenes[name] = () => Load(name);
 		PlayerLoop.Scenes["Tutorial"] = PlayerLoop.Scenes["LoadPage"] = () => { };
 	}
@@ -205,7 +206,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
-	public void L10_L5_L6_L7_TwoDrawsThenLevelUpCompoundAndSellingTakeTheChosenItems()
+	public void L10_L5_L6_L7_TwoDrawsThenLevelUpSellingAndCompoundTakeTheChosenItems()
 	{
 		LobbyScene lobby = Enter();
 		// L10: the first draw's shop screen is not in the first commit: its packet is sent as that screen would
@@ -220,6 +221,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Reply();
 		Assert.True(Open("UIShopRandomEquipResult/Panel"));
 		InventoryGameItem first = PlayerBaseInformationManager.Instance.inventoryList[^1];
+		Assert.Equal(Localization.Get(ItemContainer.Instance._itemTable[first.index]._name), first.name);
 		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_GAIN_WEAPON_DESCRIPTION), first.grade, first.name), Text("UIPanelOpenManager/UIShopRandomEquipResult/Panel/ItemInfo"));
 		FindObjectOfType<UIShopRandomEquipResult>().OnContinueDrawButtonClick(); // 103, 27 cash
 		Reply();
@@ -241,7 +243,10 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		storage.GetChild(0).gameObject.SendMessage("OnClick");
 		lobby.OnOpenWeaponCompoundWithOneButtonClick();
 		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentWeaponCompound, State);
-		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventoryWeaponCompound/Item0"));
+		// a new weapon (level 1) is not taken: it must be at its highest level, and its grade compoundable
+		Assert.Contains(Shown(), new[] { Localization.Get(LocalizationTag.UI_LEVEL_LACK), Localization.Get(LocalizationTag.SERVER_MESSAGE_20016) });
+		Assert.Equal("", Text("UIPanelOpenManager/UIInventoryWeaponCompound/Item0"));
+		Find<UIMessageBox>("UIMessageBox").onOkButtonClick();
 		lobby.OnBackButtonClick();
 		// L7: selling takes the storage items clicked
 		lobby.OnOpenSellingButtonClick();
@@ -249,7 +254,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		storage.GetChild(0).gameObject.SendMessage("OnClick");
 		storage.GetChild(1).gameObject.SendMessage("OnClick");
 		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventorySelling/Item0"));
-		Assert.NotEqual("", Text("UIPanelOpenManager/UIInventorySelling/Item1"));
+		Assert.Equal("2", Text("UIPanelOpenManager/UIInventorySelling/Count"));
 	}
 
 	[Fact]

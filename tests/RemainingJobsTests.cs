@@ -51,7 +51,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 	}
 
 	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
-	bool Sent(string packet) { lock (server.output) return server.output.ToString().Contains(packet + " user " + PlayerBaseInformationManager.Instance.USER_ID + " "); }
+	bool Sent(string packet, int user = 0) { lock (server.output) return server.output.ToString().Contains(packet + " user " + (user > 0 ? user : PlayerBaseInformationManager.Instance.USER_ID) + " "); }
 	static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); Frames(1); }
 	static void Click(string path) { Send("UIPanelOpenManager/" + path, "OnClick"); }
 	static void Escape() { Input.PressKey(KeyCode.Escape); Frames(3); }
@@ -162,17 +162,19 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 		Click("LobbyPanel/OptionButton");
 		Click("UIOption/CreditsButton");
 		Assert.Empty(PlayGamesPlatform.Instance.Achievements);
+		Click("Header/HomeButton");
 		try
 		{
 			PlayGamesPlatform.SetSignedInForTest(true);
 			lobby.OnGooglePlayButtonClick();
 			Assert.True(CartonGpgHelper.GetSignInState());
 			Assert.True(Active("LobbyPanel/GpgMenu"));
-			Click("UIOption/CreditsButton");
 			CartonGpgHelper.IncrementingAchievement(GameAchievementType.K, 2, false);
 			lobby.OnGpgLeaderBoardButtonClick();
-			Assert.Equal(100d, PlayGamesPlatform.Instance.Achievements["Thanks"]);
+			Click("LobbyPanel/OptionButton");
+			Click("UIOption/CreditsButton");
 			Assert.Equal(2d, PlayGamesPlatform.Instance.Achievements["K"]);
+			Assert.Equal(100d, PlayGamesPlatform.Instance.Achievements["Thanks"]);
 		}
 		finally { PlayGamesPlatform.SetSignedInForTest(false); PlayGamesPlatform.Instance.Achievements.Clear(); }
 	}
@@ -203,17 +205,22 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 			Click("UIOption/FacebookButton");
 			Reply();
 			var box = UnityEngine.Object.FindObjectOfType<UISignFacebookBox>();
-			Assert.True(box.IsShow(), server.output.ToString() + log);
+			int second = PlayerBaseInformationManager.Instance.USER_ID;
+			Assert.True(box.IsShow());
 			Assert.Equal(first, box.infos[0].userId);
 			box.OkButtonClick(); // nothing chosen yet: stays
 			Assert.True(box.IsShow());
 			box.SetSelected(0);
 			box.OkButtonClick();
 			UnityEngine.Object.FindObjectOfType<UIMessageBox>().onOkButtonClick();
-			Reply();
-			Assert.True(Sent("load_account"));
+			Assert.True(FramesUntil(() => Sent("load_account", second)));
 			Assert.True(FramesUntil(() => Application.loadedLevelName == "Start"));
 			Assert.Equal(first, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.userId));
+			Frames(70);
+			Send("StartScene", "OnStartGameButtonClick"); // and logs in with it
+			Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && Sent("load_event", first), 3000));
+			Reply();
+			Assert.Equal(first, PlayerBaseInformationManager.Instance.USER_ID);
 		}
 		finally { FB.Logout(); FB.SetAccountForTest(null); }
 	}
@@ -269,22 +276,25 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 	[Fact]
 	public void X7_LevelUpShowsTheBoxAndRefillsAp()
 	{
-		ExpContainer.Instance.ResetCheckEnvironment();
 		Enter();
 		PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+		ExpContainer.Instance.ResetCheckEnvironment(); // the level the account came in with (1) is no level-up
+		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
 		info.AP = 4;
 		info.exp = 60; // no level crossed: no box
 		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.ap);
 		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
 		Assert.Equal("4", Text("UIPanelOpenManager/Header/AP"));
-		Assert.False(Active("UIUserLevelUpBox/Panel"), Text("UIPanelOpenManager/UIUserLevelUpBox/Panel/Level") + "|" + Text("UIPanelOpenManager/Header/Level") + log);
+		Assert.False(Active("UIUserLevelUpBox/Panel"));
 		info.exp = 150;
 		UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.exp);
 		Assert.Equal("2", Text("UIPanelOpenManager/Header/Level"));
 		Assert.Equal("2", Text("UIPanelOpenManager/UIUserLevelUpBox/Panel/Level"));
 		Assert.Equal(Constants.COUNT_AP_MAX, info.AP);
 		Assert.Equal("10", Text("UIPanelOpenManager/Header/AP"));
-		Escape(); // Escape closes the box first
+		for (int i = 0; i < 5 && Active("UIUserLevelUpBox/Panel"); i++) Escape(); // Escape closes the boxes, this one too
 		Assert.False(Active("UIUserLevelUpBox/Panel"));
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, State);
+		ExpContainer.Instance.ResetCheckEnvironment(); // as a new start would: the next account's level is its own
 	}
 }

@@ -443,7 +443,7 @@ namespace NetworkModule
             }
 
             int[] values = toInts(reply["item"]);
-            InventoryGameItem item = new InventoryGameItem(null, (ItemType)values[0], values[1], values[2], values[3], values[4]);
+            InventoryGameItem item = new InventoryGameItem(baseItem(values[2]), (ItemType)values[0], values[1], values[2], values[3], values[4]);
             PlayerBaseInformationManager.Instance.inventoryList.Add(item);
 
             UIShopRandomEquipResult result = FindObjectOfType<UIShopRandomEquipResult>();
@@ -451,6 +451,12 @@ namespace NetworkModule
             {
                 result.Show(item, buyIndex);
             }
+        }
+
+        // an item got in the lobby carries its name at once (the result and reward screens show it)
+        static InventoryBaseItem baseItem(int index)
+        {
+            return UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(index) : null;
         }
 
         void recvQuests(Dictionary<string, object> reply)
@@ -476,7 +482,7 @@ namespace NetworkModule
                 int[] values = toInts(row);
                 if (values[1] > 0)
                 {
-                    PlayerBaseInformationManager.Instance.inventoryList.Add(new InventoryGameItem(null, (ItemType)values[0], values[1], values[2], values[3], values[4]));
+                    PlayerBaseInformationManager.Instance.inventoryList.Add(new InventoryGameItem(baseItem(values[2]), (ItemType)values[0], values[1], values[2], values[3], values[4]));
                 }
                 if (lobby != null && lobby.uiRewardItemListMgr != null)
                 {
