@@ -39,7 +39,12 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 	static bool Reaches(string scene, int max = 3000) { return FramesUntil(() => Application.loadedLevelName == scene, max); }
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
-	static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy).GetValue(o); }
+	static object Field(object o, string name)
+	{
+		Type t = o.GetType();
+		while (t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null) t = t.BaseType;
+		return t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+	}
 	static float Score { get { return (float)typeof(ScoreManager).GetField("_playData_score", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<ScoreManager>()); } }
 	static pveCharacterHp Player { get { return Find<pveCharacterHp>(); } }
 
@@ -79,6 +84,15 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
 		Assert.True(Reaches("LoadPage"), log.ToString());
+	}
+
+	// a last hit (unless the game's own bullets made it already): the continue panel is open
+	static bool Dies()
+	{
+		if (UIPanelOpenManager.getPanelOpenState() == UIPanelOpenManager.panelOpenState.inGameContiue) return true;
+		Player.PlayerHpCur = 1;
+		Player.Hurt(15);
+		return false;
 	}
 
 	bool Sent(string packet) { return server.Output.Contains(packet + " user " + PlayerBaseInformationManager.Instance.USER_ID); }
@@ -264,11 +278,7 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(full - 15, hp.PlayerHpCur);
 
 		// death: the continue panel, time stopped; another character goes on for 500 gold
-		Frames(90);
-		hp.PlayerHpCur = 1;
-		hp.Hurt(15);
-		Frames(2);
-		Assert.Equal(UIPanelOpenManager.panelOpenState.inGameContiue, UIPanelOpenManager.getPanelOpenState());
+		Assert.True(FramesUntil(() => Dies(), 600));
 		Assert.Equal(0f, Time.timeScale);
 		UIContinueCharListManager list = Find<UIContinueCharListManager>();
 		if (list.selectedIdx < 0) list.selectedIdx = 0; // a new account owns no other character: one as if bought
@@ -283,9 +293,7 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(UIPanelOpenManager.panelOpenState.inGame, UIPanelOpenManager.getPanelOpenState());
 
 		// the next death: declining ends the run, the Lobby shows its reward (end_game)
-		Assert.True(FramesUntil(() => { Player.PlayerHpCur = 1; Player.Hurt(15); return Player.PlayerHpCur <= 0; }, 600)); // past its entrance
-		Frames(2);
-		Assert.Equal(UIPanelOpenManager.panelOpenState.inGameContiue, UIPanelOpenManager.getPanelOpenState());
+		Assert.True(FramesUntil(() => Dies(), 600)); // past its entrance's blinking
 		Find<UIContinueCharListManager>().OnEndGameButtonClick();
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
@@ -296,28 +304,29 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 	{
 		Play();
 		PlayerBurstModeChecker checker = Find<PlayerBurstModeChecker>();
-		float before = checker.burstProgressBar.value;
-		PlayerBurstModeChecker.addSoul(1);
-		int souls = 1;
-		while (checker.superBurstProgressBar.value == 0 && souls < 1000) { PlayerBurstModeChecker.addSoul(1); souls++; } // full: it starts over, the super burst gauge rises
-		Assert.InRange(souls, 1, (int)CharacterXml.getCharacter(1).burstGageMax);
-		Assert.True(checker.burstProgressBar.value < 0.01f);
-		Frames(2);
-		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<CharacterBurstAction>()); // and the burst fires
-		Frames(600);
-
-		PlayerBurstModeChecker.addBurst();
-		Frames(2);
+		int max = (int)CharacterXml.getCharacter(1).burstGageMax;
+		Func<PlayerStatusManager.PlayerStatus, float> saved = v => PlayerStatusManager.Instance.getValue<float>(v);
+		float gauge = saved(PlayerStatusManager.PlayerStatus.burstGage);
+		PlayerBurstModeChecker.addSoul(1); // a soul: one point of the character's gauge
+		Assert.Equal(gauge + 1, saved(PlayerStatusManager.PlayerStatus.burstGage));
+		Frames(10);
+		Assert.Equal((gauge + 1) / max, checker.burstProgressBar.value, 3);
+		Assert.Equal(0f, saved(PlayerStatusManager.PlayerStatus.superBurstGage));
+		PlayerBurstModeChecker.addSoul(max - (int)gauge - 1); // full: the burst fires, the gauge starts over, the super burst gauge rises
+		Assert.Equal(0f, saved(PlayerStatusManager.PlayerStatus.burstGage));
+		Assert.Equal(1f, saved(PlayerStatusManager.PlayerStatus.superBurstGage));
+		Frames(10);
+		Assert.Equal(0f, checker.burstProgressBar.value, 3);
+		Assert.Equal(0.5f, checker.superBurstProgressBar.value, 3);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<CharacterBurstAction>());
 
+		PlayerBurstModeChecker.addSoul(max); // the second full gauge gives a super burst
 		int count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount);
-		while (PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount) == 0) PlayerBurstModeChecker.addSoul(souls);
-		count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount);
+		Assert.Equal(1, count);
 		Assert.Equal(count.ToString(), checker.superBurstCountLabel.text);
 		checker.onSuperBurstModeButtonClick();
-		Frames(10);
-		Assert.Equal(count - 1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount));
-		Assert.Contains(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name.StartsWith("SuperBurstUnit"));
+		Assert.Equal((count - 1).ToString(), checker.superBurstCountLabel.text);
+		Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectsOfType<SuperBurstUnit>().Length > 0, 120));
 	}
 
 	[Fact]

@@ -88,6 +88,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 		Assert.Equal("1/8", Text(step));
 		Escape(); // Escape skips
 		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && State == UIPanelOpenManager.panelOpenState.option, 3000));
+		Reply(); // no packet left on its way
 	}
 
 	[Fact]
