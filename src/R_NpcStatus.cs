@@ -97,7 +97,7 @@ public class R_NpcStatus : RecycleObject
     void Update()
     {
         // 화면 아래로 벗어난 npc는 회수
-        if (_transform.position.y < outViewLine)
+        if (_transform.position.y <= outViewLine)
         {
             Close();
         }

@@ -27,6 +27,7 @@ public abstract class GameTest
 	{
 		PlayerPrefs.DeleteAll();
 		PlayerBaseInformationManager.Instance.reset();
+		UILoading.Hide();
 		Console.SetOut(log);
 		Scene("Start", () => { });
 	}

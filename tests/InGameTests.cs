@@ -357,4 +357,17 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		for (int i = 0; i < 600 && Application.loadedLevelName == "InGame"; i++) { System.Threading.Thread.Sleep(10); PlayerLoop.Frame(); }
 		Assert.True(Reaches("Lobby", 600), log.ToString());
 	}
+
+	[Fact]
+	public void ProbeStuck()
+	{
+		Play();
+		Frames(60 * 14);
+		var sb = new System.Text.StringBuilder();
+		foreach (var n in UnityEngine.Object.FindObjectsOfType<R_NpcStatus>())
+		{
+			sb.Append(n.name + " " + n.transform.position + " dead=" + Field(n, "isDead") + " parent=" + (n.transform.parent ? n.transform.parent.name + "@" + n.transform.parent.position : "-") + " comps=" + string.Join(",", ((System.Collections.IEnumerable)Field(n.gameObject, "components")).Cast<object>().Select(c => c.GetType().Name)) + "\n");
+		}
+		File.WriteAllText("/tmp/gt/probe.txt", sb + "\n" + log);
+	}
 }
