@@ -26,6 +26,10 @@ public class InGameScene : MonoBehaviour
         _uiSpecialStageTimer = FindObjectOfType<UIIngameSpecialStageTimer>();
         _pveCharHp = FindObjectOfType<pveCharacterHp>();
 
+        UIOption uiOption = FindObjectOfType<UIOption>();
+        if (uiOption != null)
+            uiOption.Initialize();
+
         StageLevelInfo levelInfo = SceneManager.getStageLevelInfo();
         _isSpecialStage = levelInfo != null && levelInfo._type == StageType.special;
     }

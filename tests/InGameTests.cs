@@ -111,17 +111,32 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		var seen = new List<string>();
 		var moved = new HashSet<string>();
 		var first = new Dictionary<R_NpcStatus, Vector3>();
+		var below = new Dictionary<R_NpcStatus, int>();
+		R_BackgroundManager background = Find<R_BackgroundManager>();
+		Transform ground = null;
+		float y = 0;
 		int frames = 0;
 		string score = null, gold = null;
 		while (Application.loadedLevelName == "InGame" && frames++ < 4000)
 		{
+			if (frames == 1) // R_BackgroundManager scrolls the stage's landforms or, on a one-map stage, its background
+			{
+				ground = ((List<Transform>)Field(background, "landformTransformList") ?? (List<Transform>)Field(background, "backgroundTransformList"))[0];
+				y = ground.localPosition.y;
+			}
+			if (frames == 240) Assert.True(ground.localPosition.y < y - 1, "the ground did not scroll");
 			score = Text("UI/Hud/Score");
 			gold = Text("UI/Hud/Gold");
 			PlayerLoop.Frame();
 			if (stage.curStagePieceName != null && (seen.Count == 0 || seen[seen.Count - 1] != stage.curStagePieceName)) seen.Add(stage.curStagePieceName);
 			foreach (R_NpcStatus npc in UnityEngine.Object.FindObjectsOfType<R_NpcStatus>())
+			{
 				if (!first.ContainsKey(npc)) first[npc] = npc.transform.position;
 				else if (Vector3.Distance(first[npc], npc.transform.position) > 3) moved.Add(npc.loadNpcName);
+				// one gone below the screen is taken back to the pool
+				if (npc.transform.position.y >= -12) below.Remove(npc);
+				else Assert.True((below[npc] = below.GetValueOrDefault(npc) + 1) < 300, npc.name + " left below the screen at " + npc.transform.position);
+			}
 		}
 		Assert.Equal(pieces.Select(p => p.stagePieceName), seen);
 		Assert.True(moved.Count >= 2, string.Join(",", moved));
@@ -156,6 +171,29 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.True(player.position.x > view.x && player.position.y > view.y, player.position + " " + view);
 	}
 
+	// the options saved in the Lobby (UIOption): the move's sensitivity, and the super burst by double tap (off by default)
+	[Fact]
+	public void G4_G6_TheOptionsSensitivityAndDoubleTapApplyInTheStage()
+	{
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.optionPlayerMoveWeightUI, 0f); // the slowest: x0.5
+		Play();
+		Transform player = Player.transform;
+		float x = player.position.x;
+		Input.Drag(360, 640, 460, 640);
+		Frames(15);
+		float slow = player.position.x - x;
+		Find<PlayerMove>().moveWeight = 1;
+		Input.Drag(360, 640, 460, 640);
+		Frames(15);
+		Assert.Equal(2 * slow, player.position.x - x - slow, 2);
+
+		PlayerBurstModeChecker checker = Find<PlayerBurstModeChecker>();
+		for (int i = 0; i < 2; i++) PlayerBurstModeChecker.addSoul((int)CharacterXml.getCharacter(1).burstGageMax); // a super burst ready
+		Assert.Equal("1", checker.superBurstCountLabel.text);
+		checker.UseSuperBurstByDoubleTap();
+		Assert.Equal("1", checker.superBurstCountLabel.text);
+	}
+
 	[Fact]
 	public void G5_EachCharactersGunHitsNpcs()
 	{
@@ -165,7 +203,21 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 			CharacterGunBase gun = Find<CharacterGunBase>();
 			Assert.True(gun != null, "no gun for " + character);
 			Assert.True(FramesUntil(() => GameObject.FindGameObjectsWithTag("PlayerBullet").Length > 0, 120), "no bullets from " + gun);
-			Assert.True(FramesUntil(() => Score > 0, 900), "no hit by " + gun); // each hit scores
+			// its bullets hit npcs (Physics2D triggers): each hit takes the gun's damage from the npc's hp
+			float damage = (float)typeof(CharacterGunBase).GetMethod("getDamage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gun, null);
+			var hp = new Dictionary<R_NpcStatus, float>();
+			var drops = new List<float>();
+			Assert.True(FramesUntil(() =>
+			{
+				foreach (R_NpcStatus npc in UnityEngine.Object.FindObjectsOfType<R_NpcStatus>())
+				{
+					float now = (float)Field(npc, "hpCur");
+					if (hp.TryGetValue(npc, out float was) && now < was) drops.Add(was - now);
+					hp[npc] = now;
+				}
+				return drops.Count >= 3;
+			}, 900), "no hit by " + gun);
+			Assert.True(damage > 0 && drops.All(d => Math.Abs(d / damage - Mathf.Round(d / damage)) < 0.01f), gun + " " + damage + ": " + string.Join(",", drops));
 		}
 	}
 
@@ -221,7 +273,6 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Frames(2);
 		Assert.Equal(UIPanelOpenManager.panelOpenState.inGamePause, UIPanelOpenManager.getPanelOpenState());
 		Assert.Equal(0f, Time.timeScale);
-		Vector3 npcs = Find<Stage>().transform.position;
 		UIIngamePauseMenu menu = Find<UIIngamePauseMenu>();
 		menu.OnResumeGameButtonClick();
 		Frames(2);
@@ -244,18 +295,34 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Player.noDie = true;
 		Rect view = Find<PlayerMove>().getCameraView();
 		view = new Rect(view.x - 3, view.y - 7, view.width + 6, view.height + 14); // the screen, where npcs fire from, a bullet's size
-		var tracked = new Dictionary<R_Bullet, Vector3>();
+		var seen = new Dictionary<R_Bullet, Vector3>();
+		var fresh = new List<R_Bullet>();
+		var volleys = new List<string>();
 		int removed = 0, most = 0;
 		for (int f = 0; f < 1500; f++)
 		{
 			PlayerLoop.Frame();
 			R_Bullet[] live = UnityEngine.Object.FindObjectsOfType<R_Bullet>();
 			most = Math.Max(most, live.Length);
-			removed += tracked.Keys.Except(live).Count();
-			tracked.Clear();
-			foreach (R_Bullet b in live) Assert.True(view.Contains(b.transform.position), "a bullet left on screen at " + b.transform.position);
-			foreach (R_Bullet b in live) tracked[b] = b.transform.position;
+			removed += seen.Keys.Except(live).Count();
+			// last frame's new bullets, by origin: how many, how fast, the angles between them
+			foreach (var volley in fresh.Where(live.Contains).GroupBy(b => Mathf.RoundToInt(seen[b].x) + "," + Mathf.RoundToInt(seen[b].y)))
+			{
+				var v = volley.Select(b => (b.transform.position - seen[b]) / Time.deltaTime).ToList();
+				var angles = v.Select(d => Math.Atan2(d.y, d.x) * 180 / Math.PI).OrderBy(x => x).ToList();
+				volleys.Add(v.Count + "x" + Mathf.RoundToInt(v.Average(d => d.magnitude)) + "/" + (v.Count > 1 ? (int)Math.Round(angles[1] - angles[0]) : 0));
+			}
+			fresh = live.Where(b => !seen.ContainsKey(b)).ToList();
+			seen.Clear();
+			foreach (R_Bullet b in live)
+			{
+				Assert.True(view.Contains(b.transform.position), "a bullet kept off the screen at " + b.transform.position);
+				seen[b] = b.transform.position;
+			}
 		}
+		string all = string.Join(" ", volleys);
+		Assert.True(volleys.Contains("8x8/45"), all); // attack_circle_8: 8 bullets at speed 8, 45 degrees apart
+		Assert.True(volleys.Contains("3x10/15"), all); // attack_nway_3: 3 at speed 10, 15 degrees apart
 		Assert.True(removed > 20 && most >= 8, removed + " removed, at most " + most + " at once"); // an 8-way circle
 	}
 
@@ -276,6 +343,12 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		BuffManager.ApplyBuff(BuffType.shieldBuff);
 		hp.Hurt(15);
 		Assert.Equal(full - 15, hp.PlayerHpCur);
+
+		BuffManager.setReviveBuff(1, 50); // a revive: the lethal hit leaves half the hp
+		BuffManager.ApplyBuff(BuffType.reviveBuff);
+		hp.PlayerHpCur = 1;
+		Assert.True(FramesUntil(() => { hp.Hurt(15); return hp.PlayerHpCur != 1; }, 600));
+		Assert.Equal(full / 2, hp.PlayerHpCur);
 
 		// death: the continue panel, time stopped; another character goes on for 500 gold
 		Assert.True(FramesUntil(() => Dies(), 600));
@@ -345,6 +418,39 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
+	public void G7_NpcsDropSoulsByGradeThatFillTheGaugeAndAScoreBonusLastsItsTime()
+	{
+		Play();
+		Player.noDie = true; // a dead player scores nothing
+		Frames(30);
+		int souls = ((int[])Field(Find<DropItemManager>(), "soulDropTable"))[(int)NpcGrade.Large];
+		float gauge = PlayerStatusManager.Instance.getValue<float>(PlayerStatusManager.PlayerStatus.burstGage);
+		var before = UnityEngine.Object.FindObjectsOfType<DropItemAction>();
+		var npc = new GameObject("npc").transform;
+		npc.position = new Vector3(5, 20, 0);
+		foreach (NpcGrade grade in new[] { NpcGrade.Large, NpcGrade.RandomItem }) // souls, then a random buff
+		{
+			DropItemManager.DropItems(grade, npc);
+			var dropped = UnityEngine.Object.FindObjectsOfType<DropItemAction>().Except(before).ToList();
+			Assert.Equal(grade == NpcGrade.Large ? souls : 1, dropped.Count);
+			Assert.True(FramesUntil(() => dropped.All(d => !d.gameObject.activeSelf), 300), "not all picked up"); // drawn to the player
+			if (grade == NpcGrade.Large) Assert.True(PlayerStatusManager.Instance.getValue<float>(PlayerStatusManager.PlayerStatus.burstGage) >= gauge + souls); // (the gun's kills drop souls too)
+			before = UnityEngine.Object.FindObjectsOfType<DropItemAction>();
+		}
+
+		BuffManager buffs = Find<BuffManager>();
+		int rate = (int)Field(buffs, "buff_scoreBonusValue");
+		float time = (float)Field(buffs, "buff_scoreBonusLiveTime"), score = Score;
+		BuffManager.ApplyBuff(BuffType.ScoreBonusBuff);
+		ScoreManager.AddMonsterKill(NpcGrade.Small, npc, 1);
+		Assert.Equal(score + 1000 * rate, Score);
+		Frames((int)(time * 60) + 2);
+		score = Score;
+		ScoreManager.AddMonsterKill(NpcGrade.Small, npc, 1);
+		Assert.Equal(score + 1000, Score);
+	}
+
+	[Fact]
 	public void G12_TheSpecialStageShowsItsTimerAndEndsWhenItRunsOut()
 	{
 		Play(StageType.special);
@@ -356,18 +462,5 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal("00:01", Text("UI/UIIngameSpecialStageTimer/Timer"));
 		for (int i = 0; i < 600 && Application.loadedLevelName == "InGame"; i++) { System.Threading.Thread.Sleep(10); PlayerLoop.Frame(); }
 		Assert.True(Reaches("Lobby", 600), log.ToString());
-	}
-
-	[Fact]
-	public void ProbeStuck()
-	{
-		Play();
-		Frames(60 * 14);
-		var sb = new System.Text.StringBuilder();
-		foreach (var n in UnityEngine.Object.FindObjectsOfType<R_NpcStatus>())
-		{
-			sb.Append(n.name + " " + n.transform.position + " dead=" + Field(n, "isDead") + " parent=" + (n.transform.parent ? n.transform.parent.name + "@" + n.transform.parent.position : "-") + " comps=" + string.Join(",", ((System.Collections.IEnumerable)Field(n.gameObject, "components")).Cast<object>().Select(c => c.GetType().Name)) + "\n");
-		}
-		File.WriteAllText("/tmp/gt/probe.txt", sb + "\n" + log);
 	}
 }
