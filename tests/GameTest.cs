@@ -3,6 +3,7 @@
 // PlayerPrefs and player state before each test, scenes built by the test, frames, and the log (Debug output) of the test.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -26,6 +27,8 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		PlayerPrefs.DeleteAll();
+		// a new PlayerStatusManager (boosters bought, continues used ... are not left by an earlier test)
+		typeof(PlayerStatusManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		PlayerBaseInformationManager.Instance.reset();
 		UILoading.Hide();
 		Console.SetOut(log);
