@@ -27,8 +27,10 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		PlayerPrefs.DeleteAll();
-		// a new PlayerStatusManager (boosters bought, continues used ... are not left by an earlier test)
+		// a new PlayerStatusManager and ExpContainer, as at a start of the game (boosters bought, continues used, the
+		// level last seen ... are not left by an earlier test)
 		typeof(PlayerStatusManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(ExpContainer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		PlayerBaseInformationManager.Instance.reset();
 		UILoading.Hide();
 		Console.SetOut(log);

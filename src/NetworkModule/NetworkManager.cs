@@ -577,7 +577,8 @@ namespace NetworkModule
             {
                 return;
             }
-            if (stage.checkNextStage() == true)
+            // a special stage (a dungeon of the boss raid list) is a run of its own; normal stages go on to the next level
+            if (SceneManager.getStageLevelInfo()._type != StageType.special && stage.checkNextStage() == true)
             {
                 stage.enterNextStage();
             }
