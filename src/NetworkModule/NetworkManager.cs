@@ -13,12 +13,10 @@ namespace NetworkModule
     /// </summary>
     public class NetworkManager : MonoBehaviour
     {
-        public const string defaultServerUrl = "http://127.0.0.1:8580/";
-
         private static NetworkManager instance;
 
         // the request that failed last, for retrySendData
-        private PacketInfo _retryPacket = PacketInfo.none;
+        private PacketInfo _retryPacket;
         private Dictionary<string, object> _retryData;
         private bool _retryShowLoading;
 
@@ -33,16 +31,6 @@ namespace NetworkModule
                     instance = obj.AddComponent<NetworkManager>();
                 }
                 return instance;
-            }
-        }
-
-        // GAME_SERVER_URL overrides the address (it ends with '/')
-        public static string serverUrl
-        {
-            get
-            {
-                string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-                return string.IsNullOrEmpty(url) ? defaultServerUrl : url;
             }
         }
 
@@ -65,7 +53,8 @@ namespace NetworkModule
                 UILoading.Show(true);
             }
 
-            WWW www = new WWW(serverUrl + "game", Encoding.UTF8.GetBytes(JsonWriter.Serialize(request)), headers);
+            // GAME_SERVER_URL overrides the address (it ends with '/')
+            WWW www = new WWW((Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8580/") + "game", Encoding.UTF8.GetBytes(JsonWriter.Serialize(request)), headers);
             yield return www;
 
             if (showLoading == true)
@@ -85,24 +74,21 @@ namespace NetworkModule
                 }
             }
 
-            if (reply == null)
-            {
-                Debug.Log("NetworkManager: " + packet + " failed: " + www.error);
-                _retryPacket = packet;
-                _retryData = data;
-                _retryShowLoading = showLoading;
-                alertNetworkError();
-                yield break;
-            }
-
-            int result = getInt(reply, "result");
+            int result = reply == null ? -1 : getInt(reply, "result");
             if (result != 0)
             {
-                Debug.Log("NetworkManager: " + packet + " refused: " + result);
+                Debug.Log("NetworkManager: " + packet + " failed: " + (reply == null ? www.error : result.ToString()));
                 _retryPacket = packet;
                 _retryData = data;
                 _retryShowLoading = showLoading;
-                alertServerMessage(result);
+                if (reply == null)
+                {
+                    alertNetworkError();
+                }
+                else
+                {
+                    alertServerMessage(result);
+                }
                 yield break;
             }
 
@@ -112,10 +98,6 @@ namespace NetworkModule
 
         public void retrySendData()
         {
-            if (_retryPacket == PacketInfo.none)
-            {
-                return;
-            }
             StartCoroutine(sendData(_retryPacket, _retryData, _retryShowLoading));
         }
 
@@ -127,7 +109,12 @@ namespace NetworkModule
                 startScene.AlertNetworkError();
                 return;
             }
-            UIMessageBox.showOkCanel(Localization.Get(LocalizationTag.UI_MESSAGE_RECONNECT), Localization.Get(LocalizationTag.UI_MENU_RETRY), Localization.Get(LocalizationTag.UI_MENU_END), UIMessageBox.networkErrorRetry, UIMessageBox.networkErrorExit);
+            showRetryBox(Localization.Get(LocalizationTag.UI_MESSAGE_RECONNECT));
+        }
+
+        static void showRetryBox(string message)
+        {
+            UIMessageBox.showOkCanel(message, Localization.Get(LocalizationTag.UI_MENU_RETRY), Localization.Get(LocalizationTag.UI_MENU_END), UIMessageBox.networkErrorRetry, UIMessageBox.networkErrorExit);
         }
 
         void alertServerMessage(int result)
@@ -147,7 +134,7 @@ namespace NetworkModule
                     UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK));
                     break;
                 default:
-                    UIMessageBox.showOkCanel(message, Localization.Get(LocalizationTag.UI_MENU_RETRY), Localization.Get(LocalizationTag.UI_MENU_END), UIMessageBox.networkErrorRetry, UIMessageBox.networkErrorExit);
+                    showRetryBox(message);
                     break;
             }
         }
@@ -254,21 +241,24 @@ namespace NetworkModule
             StartCoroutine(sendData(PacketInfo.create_account, data));
         }
 
-        void recvCreateAccount(Dictionary<string, object> reply)
+        // the account that create_account / load_account answered, kept for the next log-in
+        static void saveAccount(Dictionary<string, object> reply)
         {
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.userId, getInt(reply, "user_id"));
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.uniqueId, getString(reply, "unique_id"));
             PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.publicKey, getString(reply, "public_key"));
             PlayerStatusManager.Instance.SaveData();
             PlayerPrefs.Save();
+        }
+
+        void recvCreateAccount(Dictionary<string, object> reply)
+        {
+            saveAccount(reply);
 
             // logs in as the start button does, with the saved account
             StartScene startScene = FindObjectOfType<StartScene>();
-            if (startScene != null)
-            {
-                NGUITools.SetActive(startScene.userNameInputPanel, false);
-                startScene.OnStartGameButtonClick();
-            }
+            NGUITools.SetActive(startScene.userNameInputPanel, false);
+            startScene.OnStartGameButtonClick();
         }
 
         void recvLogin(Dictionary<string, object> reply)
@@ -283,8 +273,6 @@ namespace NetworkModule
         {
             PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
             info.USER_NAME = getString(reply, "user_name");
-            setConnectionState(LocalizationTag.UI_MESSAGE_USERINFO_COMPLETE);
-            setConnectionState(LocalizationTag.UI_MESSAGE_AP_COMPLETE);
 
             info.playerCharacList.Clear();
             info.characterLevels.Clear();
@@ -547,13 +535,8 @@ namespace NetworkModule
 
         void recvLoadAccount(Dictionary<string, object> reply)
         {
-            int userId = getInt(reply, "user_id");
-            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.userId, userId);
-            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.uniqueId, getString(reply, "unique_id"));
-            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.publicKey, getString(reply, "public_key"));
-            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.facebookLinkedUserId, userId);
-            PlayerStatusManager.Instance.SaveData();
-            PlayerPrefs.Save();
+            PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.facebookLinkedUserId, getInt(reply, "user_id"));
+            saveAccount(reply);
 
             // back to the start, which logs in with the loaded account
             PlayerBaseInformationManager.Instance.reset();
@@ -573,10 +556,6 @@ namespace NetworkModule
         void recvStageClear()
         {
             Stage stage = FindObjectOfType<Stage>();
-            if (stage == null)
-            {
-                return;
-            }
             // a special stage (a dungeon of the boss raid list) is a run of its own; normal stages go on to the next level
             if (SceneManager.getStageLevelInfo()._type != StageType.special && stage.checkNextStage() == true)
             {
@@ -596,21 +575,15 @@ namespace NetworkModule
         static int getInt(Dictionary<string, object> dic, string key)
         {
             object value;
-            if (dic == null || dic.TryGetValue(key, out value) == false || value == null)
-            {
-                return 0;
-            }
+            dic.TryGetValue(key, out value);
             return Convert.ToInt32(value);
         }
 
         static string getString(Dictionary<string, object> dic, string key)
         {
             object value;
-            if (dic == null || dic.TryGetValue(key, out value) == false || value == null)
-            {
-                return string.Empty;
-            }
-            return value.ToString();
+            dic.TryGetValue(key, out value);
+            return Convert.ToString(value);
         }
 
         static object[] getArray(Dictionary<string, object> dic, string key)

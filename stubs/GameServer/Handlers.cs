@@ -68,9 +68,8 @@ static class Handlers
 		{
 			JsonElement request = JsonDocument.Parse(body).RootElement;
 			packet = request.GetProperty("packet").GetString();
-			userId = request.TryGetProperty("user_id", out JsonElement u) ? Int(u) : 0;
-			JsonElement data = request.TryGetProperty("data", out JsonElement d) ? d : default;
-			Handle(packet, userId, data, r);
+			userId = Int(request.GetProperty("user_id"));
+			Handle(packet, userId, request.GetProperty("data"), r);
 		}
 		catch (Refused e)
 		{
@@ -86,7 +85,7 @@ static class Handlers
 	}
 
 	// AES-256-CBC, PKCS7; text = Base64(IV 16 bytes || ciphertext), key = the 32 characters as UTF-8 bytes
-	public static string Decrypt(string text, string key)
+	static string Decrypt(string text, string key)
 	{
 		byte[] bytes = Convert.FromBase64String(text);
 		using (Aes aes = Aes.Create())
@@ -186,7 +185,7 @@ static class Handlers
 			case "purchase_inventory":
 				if (a.maxCount >= InventoryMax) throw new Refused(20028);
 				Pay(a, 2, 5);	// Constants.PRICE_CASH_ADDINVENSLOT
-				a.maxCount = Math.Min(InventoryMax, a.maxCount + 5);
+				a.maxCount += 5;
 				Money(r, a, "cash");
 				r["max_count"] = a.maxCount;
 				break;
@@ -235,7 +234,6 @@ static class Handlers
 				r["attendance_day"] = a.attendanceDay;	// the lobby shows the board when it is a new day
 				break;
 			case "continue_game":
-				if (a.stageKey == null) throw new Refused(20020);
 				if (a.continues >= ContinuePrices.GetLength(0)) throw new Refused(20053);
 				Pay(a, ContinuePrices[a.continues, 0], ContinuePrices[a.continues, 1]);
 				a.continues++;
@@ -257,7 +255,7 @@ static class Handlers
 			case "add_cash":
 				string order = data.GetProperty("order_id").GetString();
 				if (orders.Contains(order)) throw new Refused(20036);
-				if (a.payload == null || data.GetProperty("pl").GetString() != a.payload) throw new Refused(20035);
+				if (data.GetProperty("pl").GetString() != a.payload) throw new Refused(20035);
 				string sku = data.GetProperty("sku_id").GetString();
 				XElement product = shop.Find(e => (string)e.Element("name") == sku) ?? throw new Refused(20027);
 				orders.Add(order);
@@ -287,7 +285,7 @@ static class Handlers
 
 	static string FreeName(JsonElement data)
 	{
-		string name = (data.GetProperty("user_name").GetString() ?? "").Trim();
+		string name = data.GetProperty("user_name").GetString().Trim();
 		if (name.Length < 2 || name.Length > 8) throw new Refused(20007);
 		if (accounts.Exists(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase))) throw new Refused(20006);
 		return name;
@@ -393,7 +391,6 @@ static class Handlers
 	{
 		XElement e = shop.Find(x => (int)x.Element("index") == index) ?? throw new Refused(20027);
 		string priceType = (string)e.Element("price_type"), itemType = (string)e.Element("item_type");
-		if (priceType == "krw") throw new Refused(20027);	// bought through billing: add_cash
 		if (index != 601 && itemType != "etc" && a.inventory.Count >= a.maxCount) throw new Refused(20029);
 		Pay(a, priceType == "gold" ? 1 : 2, (int)e.Element("price_value"));
 		// 601 (Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM): the game draws the lobby item itself
@@ -407,26 +404,19 @@ static class Handlers
 
 	static void SaveEquipment(Account a, int[] weapons, int[] artifacts)
 	{
-		for (int i = 0; i < 2; i++)
+		foreach (int uid in weapons.Concat(artifacts))
 		{
-			if (weapons[i] != 0 && EquipItem(a, weapons[i])[0] != 1) throw new Refused(20033);
+			if (uid > 0 && !a.inventory.Exists(x => x[1] == uid)) throw new Refused(20013);
 		}
 		for (int i = 0; i < 3; i++)
 		{
-			if (artifacts[i] <= 0) continue;
-			if (a.artifactSlots[i] == -1) throw new Refused(20032);
-			if (EquipItem(a, artifacts[i])[0] != 2) throw new Refused(20033);
+			if (artifacts[i] > 0 && a.artifactSlots[i] == -1) throw new Refused(20032);
 		}
 		a.weaponSlots = new[] { weapons[0], weapons[1] };
 		for (int i = 0; i < 3; i++)
 		{
 			if (a.artifactSlots[i] != -1) a.artifactSlots[i] = Math.Max(0, artifacts[i]);
 		}
-	}
-
-	static int[] EquipItem(Account a, int uid)
-	{
-		return a.inventory.Find(x => x[1] == uid) ?? throw new Refused(20013);
 	}
 
 	// data: [[stage_type, difficulty, level], [lobby item indexes], character_id]; a lobby item held is used up, else paid in gold
@@ -461,8 +451,6 @@ static class Handlers
 		if (a.stageKey == null || data.GetProperty("stage_string").GetString() != a.stageKey) throw new Refused(20020);
 		JsonElement stage = data.GetProperty("stage_data");
 		int score = Int(stage[0]), gold = Int(stage[1]);
-		if (score < 0) throw new Refused(20072);
-		if (gold < 0) throw new Refused(20073);
 		a.gold += gold;
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
