@@ -1,12 +1,15 @@
 using UnityEngine;
 using System.Collections.Generic;
+using NetworkModule;
 
 // Selling: items of the storage (equipped ones are not there) for the sell price of their type and grade (EquipStoreData).
+// The sell button sends sell_item.
 public class UIInventorySelling : MonoBehaviour
 {
 	public UIEquipmentIcon[] itemIcons;
 	public UILabel countLabel;
 	public UILabel priceLabel;
+	public UIButton sellButton;
 
 	private List<InventoryGameItem> _items = new List<InventoryGameItem>();
 
@@ -19,6 +22,10 @@ public class UIInventorySelling : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		if (sellButton != null)
+		{
+			sellButton.onClick.Add(new EventDelegate(this, "OnSellButtonClick"));
+		}
 	}
 
 	void OnDestroy()
@@ -48,6 +55,20 @@ public class UIInventorySelling : MonoBehaviour
 			_items.Add(item);
 		}
 		updateUI();
+	}
+
+	// refused here: nothing chosen
+	public void OnSellButtonClick()
+	{
+		if (_items.Count <= 0)
+		{
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Localization.Get(LocalizationTag.UI_MENU_OK), null);
+			return;
+		}
+
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("items", _items.ConvertAll(x => x.uid).ToArray());
+		UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.sell_item, data);
 	}
 
 	public int GetPrice()

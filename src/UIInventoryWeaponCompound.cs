@@ -1,14 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
+using NetworkModule;
 
 // Compound: two items of the storage of the same type and grade, at their level max, make one of the next grade
-// for the compound price of their grade (EquipStoreData; 0 = the last grade, no compound).
+// for the compound price of their grade (EquipStoreData; 0 = the last grade, no compound). The compound button sends compound_item.
 public class UIInventoryWeaponCompound : MonoBehaviour
 {
 	const int COMPOUND_COUNT = 2;
 
 	public UIEquipmentIcon[] itemIcons;
 	public UILabel priceLabel;
+	public UIButton compoundButton;
 
 	private List<InventoryGameItem> _items = new List<InventoryGameItem>();
 	private Color _priceLabelColor = Color.white;
@@ -23,6 +25,10 @@ public class UIInventoryWeaponCompound : MonoBehaviour
 	{
 		instance = this;
 		_priceLabelColor = priceLabel.color;
+		if (compoundButton != null)
+		{
+			compoundButton.onClick.Add(new EventDelegate(this, "OnCompoundButtonClick"));
+		}
 	}
 
 	void OnDestroy()
@@ -75,6 +81,25 @@ public class UIInventoryWeaponCompound : MonoBehaviour
 			return false;
 		}
 		return WeaponLevelupContainer.Instance.GetLevel(item.exp) >= EquipStoreContainer.Instance.getLevelupMax(item.currentType, item.grade);
+	}
+
+	// refused here: fewer than two items, gold
+	public void OnCompoundButtonClick()
+	{
+		if (_items.Count < COMPOUND_COUNT)
+		{
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Localization.Get(LocalizationTag.UI_MENU_OK), null);
+			return;
+		}
+		if (PlayerBaseInformationManager.Instance.gold < GetPrice())
+		{
+			UIMessageBox.showAddGold();
+			return;
+		}
+
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("items", _items.ConvertAll(x => x.uid).ToArray());
+		UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.compound_item, data);
 	}
 
 	public int GetPrice()

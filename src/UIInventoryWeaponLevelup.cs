@@ -1,9 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
+using NetworkModule;
 
 // Weapon level-up: a target weapon (from the item menu or the first storage click) fed with weapons of the storage.
 // Each material gives the feed exp of its grade (EquipStoreData) up to the target's level max;
-// each costs the level-up price of the target's level (WeaponLevelupData) in gold.
+// each costs the level-up price of the target's level (WeaponLevelupData) in gold. The level-up button sends levelup_item.
 public class UIInventoryWeaponLevelup : MonoBehaviour
 {
 	const int MATERIAL_COUNT_MAX = 5;
@@ -13,6 +14,7 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 	public UILabel levelLabel;
 	public UILabel expLabel;
 	public UILabel priceLabel;
+	public UIButton levelupButton;
 
 	private InventoryGameItem _target;
 	private List<InventoryGameItem> _materials = new List<InventoryGameItem>();
@@ -28,6 +30,10 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 	{
 		instance = this;
 		_priceLabelColor = priceLabel.color;
+		if (levelupButton != null)
+		{
+			levelupButton.onClick.Add(new EventDelegate(this, "OnLevelupButtonClick"));
+		}
 	}
 
 	void OnDestroy()
@@ -74,6 +80,31 @@ public class UIInventoryWeaponLevelup : MonoBehaviour
 			_materials.Add(item);
 		}
 		updateUI();
+	}
+
+	// the target and its materials go to the server (after the equipment, when it changed); refused here: no target, no material, gold
+	public void OnLevelupButtonClick()
+	{
+		if (_target == null)
+		{
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_SELECT_WEAPON_LEVELUP), Localization.Get(LocalizationTag.UI_MENU_OK), null);
+			return;
+		}
+		if (_materials.Count <= 0)
+		{
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_SELECT_WEAPON_MATERIAL), Localization.Get(LocalizationTag.UI_MENU_OK), null);
+			return;
+		}
+		if (PlayerBaseInformationManager.Instance.gold < GetPrice())
+		{
+			UIMessageBox.showAddGold();
+			return;
+		}
+
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("target", _target.uid);
+		data.Add("materials", _materials.ConvertAll(x => x.uid).ToArray());
+		UIInventory.Instance.CheckSaveEquipAndSendData(PacketInfo.levelup_item, data);
 	}
 
 	public int GetPrice()

@@ -7,6 +7,7 @@ public class UILobbyGameReady : MonoBehaviour
 {
     public UIButton stageTypeScenarioModeButton;
     public UIButton stageTypeSpecialDungeonButton;
+    public UIButton stageTypeFreePlayButton;
 
     public UILobbyGameStartButton[] uiLobbyGameStartButtons;
 
@@ -33,6 +34,11 @@ public class UILobbyGameReady : MonoBehaviour
         {
             stageTypeSpecialDungeonButton.onClick.Add(new EventDelegate(this, "StageTypeSpecialDungeonButtonClick"));
         }
+
+        if(stageTypeFreePlayButton != null)
+        {
+            stageTypeFreePlayButton.onClick.Add(new EventDelegate(this, "StageTypeFreePlayButtonClick"));
+        }
     }
 
     public void SetStageDiff(StageDifficulty diff)
@@ -51,6 +57,14 @@ public class UILobbyGameReady : MonoBehaviour
     public void StageTypeScenarioModeButtonClick()
     {
         _stageType = StageType.normal;
+        _stageLevel = 0;
+        openGameReadyPanel(panelOpenGameReadyStageType);
+    }
+
+    // an unowned character (freePlayCharId) plays the scenario stages, with no reward
+    public void StageTypeFreePlayButtonClick()
+    {
+        _stageType = StageType.freePlay;
         _stageLevel = 0;
         openGameReadyPanel(panelOpenGameReadyStageType);
     }
@@ -172,6 +186,9 @@ public class UILobbyGameReady : MonoBehaviour
                 break;
             case StageType.special:
                 readyGameTitleLabel.text = _gameReadyTitle;
+                break;
+            case StageType.freePlay:
+                readyGameTitleLabel.text = Localization.Get(LocalizationTag.UI_MENU_FREEPLAY);
                 break;
         }
     }

@@ -1,6 +1,10 @@
 using UnityEngine;
+using System.Collections.Generic;
+using NetworkModule;
 
 // The status of the character chosen in the lobby: name, level, HP and attack at that level, its price if not owned yet.
+// Not owned: the buy button (buy_character, its price in gold or cash from Character data) and free play (UILobbyGameReady);
+// owned: the level-up button (levelup_character, the price of its grade and level from CharacterLevelUpPrice data).
 public class UIPlayerStatus : MonoBehaviour
 {
 	public UICharIcon charIcon;
@@ -8,6 +12,9 @@ public class UIPlayerStatus : MonoBehaviour
 	public UILabel hpLabel;
 	public UILabel attackLabel;
 	public UILabel priceLabel;
+	public UIButton buyButton;
+	public UIButton levelupButton;
+	public GameObject freePlayButton;
 
 	private static UIPlayerStatus instance;
 	public static UIPlayerStatus Instance
@@ -18,6 +25,14 @@ public class UIPlayerStatus : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		if (buyButton != null)
+		{
+			buyButton.onClick.Add(new EventDelegate(this, "OnBuyButtonClick"));
+		}
+		if (levelupButton != null)
+		{
+			levelupButton.onClick.Add(new EventDelegate(this, "OnLevelupButtonClick"));
+		}
 	}
 
 	void OnDestroy()
@@ -45,5 +60,70 @@ public class UIPlayerStatus : MonoBehaviour
 		hpLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.healthPoint) : string.Empty;
 		attackLabel.text = levelInfo != null ? CartonUnityHelper.SeperatedPointString(levelInfo.attackPower) : string.Empty;
 		priceLabel.text = owned ? string.Empty : string.Format("{0} {1}", CartonUnityHelper.SeperatedPointString(character.priceValue), character.priceType == PriceType.gold ? "GOLD" : "RUBY");
+
+		if (buyButton != null)
+		{
+			NGUITools.SetActive(buyButton.gameObject, !owned);
+		}
+		if (levelupButton != null)
+		{
+			NGUITools.SetActive(levelupButton.gameObject, owned);
+		}
+		NGUITools.SetActive(freePlayButton, !owned);
+	}
+
+	// refused here: owned, not enough gold or cash (the add-gold / add-cash boxes)
+	public void OnBuyButtonClick()
+	{
+		int id = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.lobbySelectedCharId);
+		CharacterInformation character = CharacterXml.getCharacter(id);
+		bool owned = false;
+		PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(id, out owned);
+		if (character == null || owned)
+		{
+			return;
+		}
+		if (character.priceType == PriceType.gold && PlayerBaseInformationManager.Instance.gold < character.priceValue)
+		{
+			UIMessageBox.showAddGold();
+			return;
+		}
+		if (character.priceType == PriceType.cash && PlayerBaseInformationManager.Instance.cash < character.priceValue)
+		{
+			UIMessageBox.showAddCash();
+			return;
+		}
+		sendData(PacketInfo.buy_character, id);
+	}
+
+	// refused here: not owned, the last level (no price), not enough gold
+	public void OnLevelupButtonClick()
+	{
+		int id = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.lobbySelectedCharId);
+		bool owned = false;
+		PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(id, out owned);
+		if (!owned)
+		{
+			return;
+		}
+		CharacterLevelUpPriceInformation price = CharacterLevelUpPriceXml.getCharacterLevelUpPrice(CharacterXml.getCharacter(id).grade, PlayerStatusManager.Instance.GetCharacterLevel(id));
+		if (price == null)
+		{
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.SERVER_MESSAGE_20025), Localization.Get(LocalizationTag.UI_MENU_OK), null);
+			return;
+		}
+		if (PlayerBaseInformationManager.Instance.gold < price.price)
+		{
+			UIMessageBox.showAddGold();
+			return;
+		}
+		sendData(PacketInfo.levelup_character, id);
+	}
+
+	void sendData(PacketInfo packet, int id)
+	{
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("character", id);
+		StartCoroutine(NetworkManager.Instance.sendData(packet, data, true));
 	}
 }

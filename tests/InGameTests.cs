@@ -66,8 +66,9 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		return Find<Stage>();
 	}
 
-	// a new account logs in and starts the first easy stage from the Lobby's ready panel (L19)
-	void LogInAndStart()
+	// a new account logs in and starts the first easy stage from the Lobby's ready panel (L19), or in free play (L3) with
+	// the next character, not owned
+	void LogInAndStart(bool freePlay = false)
 	{
 		PlayerLoop.LoadScene("CARTONScene");
 		Assert.True(Reaches("Start"), log.ToString());
@@ -80,8 +81,17 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		start.SendMessage("OnUserNameSendButtonClick");
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Frames(60);
-		GameObject.Find("UIPanelOpenManager/LobbyPanel/PlayButton").GetComponent<UIPanelOpen>().OnClick();
-		Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		if (freePlay)
+		{
+			GameObject.Find("UIPanelOpenManager/UICharacterListManager").SendMessage("OnDrag", new Vector2(-80, 0));
+			GameObject.Find("UIPanelOpenManager/UIPlayerStatus/FreePlayButton").SendMessage("OnClick");
+			Assert.Equal(Localization.Get(LocalizationTag.UI_MENU_FREEPLAY), Text("UIPanelOpenManager/ReadyPanel/Title"));
+		}
+		else
+		{
+			GameObject.Find("UIPanelOpenManager/LobbyPanel/PlayButton").GetComponent<UIPanelOpen>().OnClick();
+			Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		}
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
 		Assert.True(Reaches("LoadPage"), log.ToString());
 	}
@@ -370,6 +380,28 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Find<UIContinueCharListManager>().OnEndGameButtonClick();
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
+	}
+
+	[Fact]
+	public void L3_AnUnownedCharacterPlaysAtLevel60InFreePlayAndTheRunEndsInTheLobbyWithNoReward()
+	{
+		LogInAndStart(true);
+		Assert.True(Reaches("InGame"), log.ToString());
+		Frames(120); // it shoots
+		Assert.False(log.ToString().Contains("Exception"), log.ToString());
+		Assert.Equal(StageType.freePlay, SceneManager.getStageLevelInfo()._type);
+		Assert.NotNull(GameObject.Find("Player/Character_Princess(Clone)"));
+		Assert.Equal(CharacterLevelUpXml.getCharacterLevelUp(2, 60).healthPoint, Player.HpMax);
+		int gold = PlayerBaseInformationManager.Instance.gold;
+
+		// a death ends it: no continue, the Lobby by exitFreePlay, nothing sent for a reward or an exit
+		Assert.True(FramesUntil(() => { if (Player != null && !Player.IsDead()) Dies(); return Application.loadedLevelName != "InGame"; }, 3000), log.ToString());
+		Assert.True(Reaches("Lobby"), log.ToString());
+		Frames(60);
+		Assert.Equal(LobbyScene.LoadState.exitFreePlay, PlayerStatusManager.Instance.getValue<LobbyScene.LoadState>(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState));
+		Assert.False(Sent("continue_game") || Sent("end_game") || Sent("exit_game"), server.Output);
+		Assert.Equal(gold, PlayerBaseInformationManager.Instance.gold);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.lobby, UIPanelOpenManager.getPanelOpenState());
 	}
 
 	[Fact]

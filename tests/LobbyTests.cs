@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Linq;
 using System.Text;
 using System.Text.Json;
 using UnityEngine;
@@ -100,7 +101,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
-	public void L1_L2_L3_L4_L8_L20_HeaderNoticesPanelsCharactersEquipmentAndStorageSlots()
+	public void L1_L2_L4_L8_L20_HeaderNoticesPanelsEquipmentAndStorageSlots()
 	{
 		LobbyScene lobby = Enter();
 		JsonElement user = Post("load_user_info");
@@ -109,12 +110,6 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Contains("Attendance day 1: 1000 gold", Text("UIPanelOpenManager/LobbyPanel/Notice")); // L20: the server's notice
 		Assert.True(Open("UIMessageBoxImage/Panel")); // and the local notice, once in 6 h
 		Find<UIMessageBox>("UIMessageBoxImage").onCancelButtonClick();
-
-		// L3: the next character shows; not owned, it is the free-play one
-		UICharacterListManager.Instance.ChangeSelectedItemIndexBySlideTouch(true);
-		Assert.Equal("2 / 6", Text("UIPanelOpenManager/UICharacterListManager"));
-		Assert.Equal(Localization.Get(CharacterXml.getItems()[2].name), Text("UIPanelOpenManager/UIPlayerStatus/Name"));
-		Assert.Equal(2, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.freePlayCharId));
 
 		// L2 + L4: equipment opens; cleared, then left: save_user empties the slots; auto-equip puts the weapon back
 		int weapon = user.GetProperty("weapon_slots")[0].GetInt32();
@@ -206,7 +201,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
-	public void L10_L5_L6_L7_TwoDrawsThenLevelUpSellingAndCompoundTakeTheChosenItems()
+	public void L10_TwoDrawsTheSecondFromTheResultScreen()
 	{
 		LobbyScene lobby = Enter();
 		// L10: the first draw's shop screen is not in the first commit: its packet is sent as that screen would
@@ -228,33 +223,146 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(120 - 30 - 27, Post("load_user_info").GetProperty("cash").GetInt32());
 		Assert.Equal(3, Post("load_inventory").GetProperty("items").GetArrayLength());
 		FindObjectOfType<UIShopRandomEquipResult>().OnOkButtonClick();
+	}
 
-		// the storage holds the two drawn; the first one's menu, then level-up and compound with it
+	[Fact]
+	public void L3_TheSlideShowsAnUnownedCharacterWhichIsBoughtThenLevelledUp()
+	{
+		Enter();
+		GameObject slide = GameObject.Find("UIPanelOpenManager/UICharacterListManager");
+		slide.SendMessage("OnDrag", new Vector2(-80, 0));
+		slide.SendMessage("OnPress", false);
+		Assert.Equal("2 / 6", Text("UIPanelOpenManager/UICharacterListManager"));
+		Assert.Equal(Localization.Get(CharacterXml.getItems()[2].name), Text("UIPanelOpenManager/UIPlayerStatus/Name"));
+		Assert.Equal(2, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.freePlayCharId));
+		Assert.Equal("5,000 GOLD", Text("UIPanelOpenManager/UIPlayerStatus/Price"));
+		Assert.True(Open("UIPlayerStatus/FreePlayButton"));
+
+		// 5000 gold, 2000 held: the add-gold box, nothing sent; bought once a run earned it
+		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
+		GameObject.Find("UIPanelOpenManager/UIPlayerStatus/BuyButton").SendMessage("OnClick");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
+		Assert.DoesNotContain("buy_character user " + UserId + " ", server.Output);
+		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
+		Run(0, 0, 10000);
+		PlayerBaseInformationManager.Instance.gold += 10000;
+		GameObject.Find("UIPanelOpenManager/UIPlayerStatus/BuyButton").SendMessage("OnClick");
+		Reply();
+		JsonElement user = Post("load_user_info");
+		Assert.Equal("[[1,1],[2,1]]", user.GetProperty("characters").GetRawText());
+		Assert.Equal(gold + 10000 - 5000, user.GetProperty("gold").GetInt32());
+		Assert.Equal(user.GetProperty("gold").GetInt32(), PlayerBaseInformationManager.Instance.gold);
+		Assert.True(PlayerStatusManager.Instance.lobbyCharacterBuyStates[2]);
+		Assert.Equal(2, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.characterId));
+		Assert.Equal("", Text("UIPanelOpenManager/UIPlayerStatus/Price"));
+		Assert.False(Open("UIPlayerStatus/BuyButton") || Open("UIPlayerStatus/FreePlayButton"));
+
+		// level 1 to 2 of grade 1: 500 gold (CharacterLevelUpPrice); the status shows level 2's HP and attack
+		GameObject.Find("UIPanelOpenManager/UIPlayerStatus/CharacterLevelupButton").SendMessage("OnClick");
+		Reply();
+		user = Post("load_user_info");
+		Assert.Equal("[[1,1],[2,2]]", user.GetProperty("characters").GetRawText());
+		Assert.Equal(gold + 10000 - 5000 - 500, user.GetProperty("gold").GetInt32());
+		Assert.Equal("Lv.2", Text("UIPanelOpenManager/UIPlayerStatus/Level"));
+		Assert.Equal(Points(CharacterLevelUpXml.getCharacterLevelUp(2, 2).healthPoint), Text("UIPanelOpenManager/UIPlayerStatus/HP"));
+		Assert.Equal(Points(CharacterLevelUpXml.getCharacterLevelUp(2, 2).attackPower), Text("UIPanelOpenManager/UIPlayerStatus/Attack"));
+	}
+
+	[Fact]
+	public void L5_L6_L7_LevelUpCompoundAndSellTakeTheItemsAndChangeTheGold()
+	{
+		Enter();
+		// the server side: gold by a run, two weapon draws (101) and artifact draws (201) till two of grade 1 (the shop
+		// screen is not this test's); then a restart, which loads them
+		Func<List<int[]>> items = () => Post("load_inventory").GetProperty("items").EnumerateArray().Select(x => x.EnumerateArray().Select(v => v.GetInt32()).ToArray()).ToList();
+		Run(0, 0, 200000);
+		Post("buy_item", "{\"buy_index\":101}");
+		Post("buy_item", "{\"buy_index\":101}");
+		for (int i = 0; i < 15 && items().Count(x => x[0] == 2 && x[3] == 1) < 2; i++) Post("buy_item", "{\"buy_index\":201}");
+		PlayerLoop.LoadScene("Start");
+		Frames(70);
+		GameObject.Find("StartScene").SendMessage("OnStartGameButtonClick");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby", 3000), log.ToString());
+		Reply();
+		LobbyScene lobby = FindObjectOfType<LobbyScene>();
+		Transform storage = null;
+		Action<Predicate<InventoryGameItem>, int> pick = (which, count) =>
+		{
+			for (int i = 0; i < storage.childCount && count > 0; i++)
+			{
+				GameObject icon = storage.GetChild(i).gameObject;
+				if (icon.activeSelf && which(icon.GetComponent<UIOnPressShowTooltip>().item) && count-- > 0) icon.SendMessage("OnClick");
+			}
+		};
+		Func<string, bool> sent = packet => server.Output.Contains(packet + " user " + UserId + " ");
+
+		// L5: the equipped weapon's menu opens its level-up; refused with no material, then with too little gold
+		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
-		Transform storage = GameObject.Find("UIPanelOpenManager/EquipmentPanel/Storage").transform;
-		Assert.Equal(2, storage.childCount);
-		storage.GetChild(0).gameObject.SendMessage("OnClick");
-		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentItemMenu, State);
-		InventoryGameItem chosen = UIInventory.Instance.GetInventoryItemByUid(UIInventoryItemMenu.Instance.selectedItemUid);
+		storage = GameObject.Find("UIPanelOpenManager/EquipmentPanel/Storage").transform;
+		GameObject.Find("UIPanelOpenManager/EquipmentPanel/WeaponSlot0").SendMessage("OnClick");
+		int target = UIInventoryItemMenu.Instance.selectedItemUid;
 		lobby.OnOpenWeaponLevelupWithOneButtonClick();
-		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentWeaponLevelup, State);
-		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventoryWeaponLevelup/Target"));
+		GameObject levelup = GameObject.Find("UIPanelOpenManager/UIInventoryWeaponLevelup/LevelupNowButton");
+		levelup.SendMessage("OnClick");
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_SELECT_WEAPON_MATERIAL), Shown());
+		Ok();
+		List<InventoryGameItem> weapons = storage.GetComponentsInChildren<UIOnPressShowTooltip>().Select(x => x.item).Where(x => x.currentType == ItemType.weapon).Take(2).ToList();
+		pick(x => weapons.Contains(x), 2);
+		int exp = weapons.Sum(x => EquipStoreContainer.Instance.getFeedExp(x.currentType, x.grade));
+		PlayerBaseInformationManager.Instance.gold = 199;
+		levelup.SendMessage("OnClick");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
+		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
+		Assert.False(sent("levelup_item"));
+		PlayerBaseInformationManager.Instance.gold = gold;
+		levelup.SendMessage("OnClick"); // 100 gold a material at level 1
+		Reply();
+		List<int[]> now = items();
+		Assert.Equal(exp, now.Find(x => x[1] == target)[5]);
+		Assert.DoesNotContain(now, x => weapons.Exists(w => w.uid == x[1]));
+		Assert.Equal(exp, UIInventory.Instance.GetEquipmentItemByUid(target).exp);
+		Assert.Equal(string.Format("{0} > {0}", exp), Text("UIPanelOpenManager/UIInventoryWeaponLevelup/Exp"));
+		Assert.Equal(gold - 200, Post("load_user_info").GetProperty("gold").GetInt32());
+		Assert.Equal(gold - 200, PlayerBaseInformationManager.Instance.gold);
+
+		// L6: two artifacts of grade 1 (level max 1) make one of grade 2 for 2000 gold; refused with fewer
 		lobby.OnBackButtonClick();
-		storage.GetChild(0).gameObject.SendMessage("OnClick");
-		lobby.OnOpenWeaponCompoundWithOneButtonClick();
-		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentWeaponCompound, State);
-		// a new weapon (level 1) is not taken: it must be at its highest level, and its grade compoundable
-		Assert.Contains(Shown(), new[] { Localization.Get(LocalizationTag.UI_LEVEL_LACK), Localization.Get(LocalizationTag.SERVER_MESSAGE_20016) });
-		Assert.Equal("", Text("UIPanelOpenManager/UIInventoryWeaponCompound/Item0"));
-		Find<UIMessageBox>("UIMessageBox").onOkButtonClick();
+		lobby.OnOpenWeaponCompoundButtonClick();
+		GameObject compound = GameObject.Find("UIPanelOpenManager/UIInventoryWeaponCompound/CompoundNowButton");
+		compound.SendMessage("OnClick");
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Shown());
+		Ok();
+		Assert.False(sent("compound_item"));
+		List<int[]> pair = now.Where(x => x[0] == 2 && x[3] == 1).Take(2).ToList();
+		pick(x => x.uid == pair[0][1] || x.uid == pair[1][1], 2);
+		compound.SendMessage("OnClick");
+		Reply();
+		now = items();
+		int[] made = now[now.Count - 1];
+		Assert.DoesNotContain(now, x => x[1] == pair[0][1] || x[1] == pair[1][1]);
+		Assert.Equal(new[] { 2, 2 }, new[] { made[0], made[3] });
+		Assert.Contains(made[2], new[] { pair[0][2], pair[1][2] });
+		Assert.Equal(gold - 200 - 2000, PlayerBaseInformationManager.Instance.gold);
+		Assert.Equal(now.Count, PlayerBaseInformationManager.Instance.inventoryList.Count);
+
+		// L7: nothing chosen is refused; the new artifact sells for 600 (grade 2)
 		lobby.OnBackButtonClick();
-		// L7: selling takes the storage items clicked
 		lobby.OnOpenSellingButtonClick();
-		Assert.Equal(UIPanelOpenManager.panelOpenState.equipmentSelling, State);
-		storage.GetChild(0).gameObject.SendMessage("OnClick");
-		storage.GetChild(1).gameObject.SendMessage("OnClick");
-		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventorySelling/Item0"));
-		Assert.Equal("2", Text("UIPanelOpenManager/UIInventorySelling/Count"));
+		GameObject sell = GameObject.Find("UIPanelOpenManager/UIInventorySelling/SellNowButton");
+		sell.SendMessage("OnClick");
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Shown());
+		Ok();
+		Assert.False(sent("sell_item"));
+		pick(x => x.uid == made[1], 1);
+		Assert.Equal("600", Text("UIPanelOpenManager/UIInventorySelling/Price"));
+		sell.SendMessage("OnClick");
+		Reply();
+		Assert.DoesNotContain(items(), x => x[1] == made[1]);
+		Assert.Equal(gold - 200 - 2000 + 600, Post("load_user_info").GetProperty("gold").GetInt32());
+		Assert.Equal(gold - 200 - 2000 + 600, PlayerBaseInformationManager.Instance.gold);
+		Assert.Equal("0", Text("UIPanelOpenManager/UIInventorySelling/Count"));
+		Assert.Null(UIInventory.Instance.GetInventoryItemByUid(made[1]));
 	}
 
 	[Fact]

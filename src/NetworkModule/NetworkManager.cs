@@ -217,6 +217,11 @@ namespace NetworkModule
                 case PacketInfo.load_ranking: recvLoadRanking(reply); break;
                 case PacketInfo.buy_item: recvBuyItem(data, reply); break;
                 case PacketInfo.purchase_inventory: PlayerBaseInformationManager.Instance.inventoryMaxCount = getInt(reply, "max_count"); break;
+                case PacketInfo.levelup_item: recvLevelupItem(data, reply); break;
+                case PacketInfo.compound_item: recvCompoundItem(data, reply); break;
+                case PacketInfo.sell_item: recvSellItem(data); break;
+                case PacketInfo.buy_character:
+                case PacketInfo.levelup_character: recvCharacter(reply); break;
                 case PacketInfo.update_quest: recvQuests(reply); break;
                 case PacketInfo.start_game: recvStartGame(reply); break;
                 case PacketInfo.stage_clear: recvStageClear(); break;
@@ -445,6 +450,65 @@ namespace NetworkModule
         static InventoryBaseItem baseItem(int index)
         {
             return UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(index) : null;
+        }
+
+        // the materials are gone, the target has its new exp; the panel keeps the target for more
+        void recvLevelupItem(Dictionary<string, object> data, Dictionary<string, object> reply)
+        {
+            removeItems(toInts(data["materials"]));
+            int[] values = toInts(reply["item"]);
+            InventoryGameItem target = PlayerBaseInformationManager.Instance.inventoryList.Find(x => x.uid == values[1]);
+            target.exp = values[5];
+            if (UIInventoryWeaponLevelup.Instance != null)
+            {
+                UIInventoryWeaponLevelup.Instance.UpdateItemIcon(target, true);
+            }
+        }
+
+        // the two items are gone, the one of the next grade is in the storage
+        void recvCompoundItem(Dictionary<string, object> data, Dictionary<string, object> reply)
+        {
+            removeItems(toInts(data["items"]));
+            int[] values = toInts(reply["item"]);
+            PlayerBaseInformationManager.Instance.inventoryList.Add(new InventoryGameItem(baseItem(values[2]), (ItemType)values[0], values[1], values[2], values[3], values[4]));
+            if (UIInventoryWeaponCompound.Instance != null)
+            {
+                UIInventoryWeaponCompound.Instance.Clear();
+            }
+        }
+
+        void recvSellItem(Dictionary<string, object> data)
+        {
+            removeItems(toInts(data["items"]));
+            if (UIInventorySelling.Instance != null)
+            {
+                UIInventorySelling.Instance.Clear();
+            }
+        }
+
+        static void removeItems(int[] uids)
+        {
+            PlayerBaseInformationManager.Instance.inventoryList.RemoveAll(x => Array.IndexOf(uids, x.uid) >= 0);
+        }
+
+        // a character bought (then owned and played) or levelled up: [id, level]
+        void recvCharacter(Dictionary<string, object> reply)
+        {
+            PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
+            int[] values = toInts(reply["character"]);
+            if (info.characterLevels.ContainsKey(values[0]) == false)
+            {
+                PlayerCharacter character = new PlayerCharacter();
+                character.index = values[0];
+                info.playerCharacList.Add(character);
+                PlayerStatusManager.Instance.lobbyCharacterBuyStates[values[0]] = true;
+                PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.characterId, values[0]);
+            }
+            info.characterLevels[values[0]] = values[1];
+            if (UIPlayerStatus.Instance != null)
+            {
+                UIPlayerStatus.Instance.UpdateCharacterStatus();
+            }
         }
 
         void recvQuests(Dictionary<string, object> reply)

@@ -46,7 +46,7 @@ static class Handlers
 	static readonly Dictionary<string, int> facebook = new Dictionary<string, int>();	// facebook id -> user id
 	static readonly HashSet<string> orders = new HashSet<string>();
 	static int lastUid;
-	static List<XElement> shop, attendance, stageRewards, boxes;
+	static List<XElement> shop, attendance, stageRewards, boxes, equipStore, weaponLevels, characters, characterPrices;
 	static List<int> specialLevels;
 
 	public static void Load(string data)
@@ -55,6 +55,10 @@ static class Handlers
 		attendance = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Event/AttendanceEvent.xml")).Descendants("item").ToList();
 		stageRewards = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/StageReward.xml")).Root.Elements().ToList();
 		boxes = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/RandomBoxItem.xml")).Root.Elements().ToList();
+		equipStore = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/EquipStoreData.xml")).Root.Elements().ToList();
+		weaponLevels = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/WeaponLevelupData.xml")).Root.Elements().ToList();
+		characters = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Character.xml")).Root.Elements().ToList();
+		characterPrices = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/CharacterLevelUpPrice.xml")).Root.Elements().ToList();
 		specialLevels = XDocument.Load(Path.Combine(data, "AssetDatas/Xmls/Managed/SpecialStageAssetBundle.xml")).Root.Elements()
 			.Where(e => (string)e.Element("type") == "special").Select(e => (int)e.Element("level")).Distinct().ToList();
 	}
@@ -197,6 +201,40 @@ static class Handlers
 				a.artifactSlots[slot] = 0;
 				Money(r, a, "gold cash");
 				r["artifact_slots"] = a.artifactSlots;
+				break;
+			case "levelup_item":
+				LevelupItem(a, Int(data.GetProperty("target")), Ints(data.GetProperty("materials")), r);
+				break;
+			case "compound_item":
+				CompoundItem(a, Ints(data.GetProperty("items")), r);
+				break;
+			case "sell_item":
+				int[] sold = Ints(data.GetProperty("items"));
+				if (sold.Length == 0 || sold.Distinct().Count() != sold.Length) throw new Refused(20010);
+				a.gold += StorageItems(a, sold).Sum(x => (int)Store(x).Attribute("sell_price"));
+				a.inventory.RemoveAll(x => sold.Contains(x[1]));
+				Money(r, a, "gold");
+				break;
+			case "buy_character":
+				int buyId = Int(data.GetProperty("character"));
+				XElement bought = characters.Find(e => (int)e.Attribute("id") == buyId) ?? throw new Refused(20022);
+				if (a.characters.Exists(x => x[0] == buyId)) throw new Refused(20023);
+				Pay(a, (string)bought.Attribute("priceType") == "gold" ? 1 : 2, (int)bought.Attribute("priceValue"));
+				r["character"] = new[] { buyId, 1 };
+				a.characters.Add((int[])r["character"]);
+				Money(r, a, "gold cash");
+				break;
+			case "levelup_character":
+				int levelId = Int(data.GetProperty("character"));
+				int[] owned = a.characters.Find(x => x[0] == levelId) ?? throw new Refused(20024);
+				int grade = (int)characters.Find(e => (int)e.Attribute("id") == levelId).Attribute("grade");
+				// CharacterLevelUpPrice.xml: the price from a level to the next; a level with none is the last
+				XElement levelPrice = characterPrices.Find(e => (int)e.Attribute("grade") == grade && (int)e.Attribute("level") == owned[1]) ?? throw new Refused(20025);
+				if (a.gold < (int)levelPrice.Attribute("price")) throw new Refused(20026);
+				a.gold -= (int)levelPrice.Attribute("price");
+				owned[1]++;
+				r["character"] = owned;
+				Money(r, a, "gold");
 				break;
 			case "save_user":
 				SaveEquipment(a, Ints(data.GetProperty("weapon_slots")), Ints(data.GetProperty("artifact_slots")));
@@ -417,6 +455,66 @@ static class Handlers
 		{
 			if (a.artifactSlots[i] != -1) a.artifactSlots[i] = Math.Max(0, artifacts[i]);
 		}
+	}
+
+	// EquipStoreData.xml's row of the item's type and grade
+	static XElement Store(int[] item)
+	{
+		return equipStore.Find(e => (string)e.Attribute("type") == ItemTypes[item[0]] && (int)e.Attribute("grade") == item[3]) ?? throw new Refused(20013);
+	}
+
+	// WeaponLevelupData.xml: the highest level whose exp is reached, its exp and its level-up price
+	static XElement WeaponLevel(int exp)
+	{
+		return weaponLevels.Where(e => (int)e.Element("_exp") <= exp).OrderBy(e => (int)e.Element("_level")).Last();
+	}
+
+	static int LevelOf(int exp)
+	{
+		return (int)WeaponLevel(exp).Element("_level");
+	}
+
+	// the items owned and not equipped (20014)
+	static List<int[]> StorageItems(Account a, int[] uids)
+	{
+		List<int[]> items = uids.Select(uid => a.inventory.Find(x => x[1] == uid) ?? throw new Refused(20013)).ToList();
+		if (items.Any(x => a.weaponSlots.Contains(x[1]) || a.artifactSlots.Contains(x[1]))) throw new Refused(20014);
+		return items;
+	}
+
+	// the target (equipped or not) takes the feed exp of each material up to its level max, for the level-up price of its level each
+	static void LevelupItem(Account a, int target, int[] materials, Dictionary<string, object> r)
+	{
+		int[] item = a.inventory.Find(x => x[1] == target) ?? throw new Refused(20013);
+		if (materials.Length == 0 || materials.Contains(target) || materials.Distinct().Count() != materials.Length) throw new Refused(20010);
+		int max = (int)Store(item).Attribute("levelup_max");
+		if (LevelOf(item[5]) >= max) throw new Refused(20015);
+		List<int[]> feed = StorageItems(a, materials);
+		int price = (int)WeaponLevel(item[5]).Element("_levelupPrice") * feed.Count;
+		if (a.gold < price) throw new Refused(20026);
+		a.gold -= price;
+		int maxExp = (int)weaponLevels.Find(e => (int)e.Element("_level") == max).Element("_exp");
+		item[5] = Math.Min(item[5] + feed.Sum(x => (int)Store(x).Attribute("feed_exp")), maxExp);
+		a.inventory.RemoveAll(x => materials.Contains(x[1]));
+		r["item"] = item;
+		Money(r, a, "gold");
+	}
+
+	// two items of one type and grade, both at their level max, make one of the next grade (the first one's index)
+	static void CompoundItem(Account a, int[] uids, Dictionary<string, object> r)
+	{
+		if (uids.Length != 2 || uids[0] == uids[1]) throw new Refused(20010);
+		List<int[]> items = StorageItems(a, uids);
+		if (items[0][0] != items[1][0] || items[0][3] != items[1][3]) throw new Refused(20017);
+		XElement store = Store(items[0]);
+		if ((int)store.Attribute("compound_price") <= 0) throw new Refused(20016);
+		if (items.Any(x => LevelOf(x[5]) < (int)store.Attribute("levelup_max"))) throw new Refused(20010);
+		Pay(a, 1, (int)store.Attribute("compound_price"));
+		a.inventory.RemoveAll(x => uids.Contains(x[1]));
+		int[] made = { items[0][0], ++lastUid, items[0][2], items[0][3] + 1, 1, 0 };
+		a.inventory.Add(made);
+		r["item"] = made;
+		Money(r, a, "gold");
 	}
 
 	// data: [[stage_type, difficulty, level], [lobby item indexes], character_id]; a lobby item held is used up, else paid in gold
