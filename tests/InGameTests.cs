@@ -4,41 +4,21 @@
 // from the Lobby's ready panel. Plus the rules: damage by weapon level, score with combo, buff timing, burst gauge.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
+public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 {
-	readonly StartSceneTests.Server server;
-	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
-	static int names;
-
-	public InGameTests(StartSceneTests.Server server)
+	public InGameTests(Server server)
 	{
-		this.server = server;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://bundles.example/=" + server.Url + "cdn/");
-		PlayerStatusManager.Instance.deleteAllData();
+		Connect(server, "CARTONScene", "Start", "Lobby", "LoadPage", "InGame");
 		Time.timeScale = 1;
-		foreach (string name in new[] { "CARTONScene", "Start", "Lobby", "LoadPage", "InGame" }) PlayerLoop.Scenes[name] = () => Load(name);
-		PlayerLoop.Scenes["Tutorial"] = () => { };
-	}
-
-	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
-	{
-		if (!scenes.TryGetValue(name, out GameObject asset))
-			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
-		while (copy.childCount > 0) copy.GetChild(0).parent = null;
-		UnityEngine.Object.DestroyImmediate(copy.gameObject);
 	}
 
 	static bool Reaches(string scene, int max = 3000) { return FramesUntil(() => Application.loadedLevelName == scene, max); }
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 	static object Field(object o, string name)
 	{
 		Type t = o.GetType();
@@ -72,14 +52,7 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		PlayerLoop.LoadScene("CARTONScene");
 		Assert.True(Reaches("Start"), log.ToString());
 		loaded = true;
-		Frames(70);
-		GameObject start = GameObject.Find("StartScene");
-		start.SendMessage("OnStartGameButtonClick");
-		GameObject.Find("UserName").GetComponent<UIInput>().value = "G" + ++names;
-		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
-		start.SendMessage("OnUserNameSendButtonClick");
-		Assert.True(Reaches("Lobby"), log.ToString());
-		Frames(60);
+		Enter();
 		GameObject.Find("UIPanelOpenManager/LobbyPanel/PlayButton").GetComponent<UIPanelOpen>().OnClick();
 		Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
@@ -94,8 +67,6 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Player.Hurt(15);
 		return false;
 	}
-
-	bool Sent(string packet) { return server.Output.Contains(packet + " user " + PlayerBaseInformationManager.Instance.USER_ID); }
 
 	[Fact]
 	public void G1_G2_G8_G11_TheStageLoadsComesPieceByPieceInDataOrderIsClearedAndGoesOnThenBackToTheLobby()

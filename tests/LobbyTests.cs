@@ -1,70 +1,23 @@
 // Issue 7: the lobby jobs (L1-L19) through the Player's scene files (Start, Lobby) and the game's network layer, with
-// the server stand-in as a process (StartSceneTests.Server); each logs in once with a new account and walks a few jobs.
-using System;
+// the server stand-in as a process (GameTest.Server); each logs in once with a new account and walks a few jobs.
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
+public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 {
-	readonly StartSceneTests.Server server;
-	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
-	static int names;
-
-	public LobbyTests(StartSceneTests.Server server)
+	public LobbyTests(Server server)
 	{
-		this.server = server;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		PlayerStatusManager.Instance.deleteAllData();
+		Connect(server, "Start", "Lobby");
 		ExpContainer.Instance.ResetCheckEnvironment(); // as a new start of the game: the next account's level is taken as it is
-		foreach (string name in new[] { "Start", "Lobby" }) PlayerLoop.Scenes[name] = () => Load(name);
-		PlayerLoop.Scenes["Tutorial"] = PlayerLoop.Scenes["LoadPage"] = () => { };
 	}
-
-	// as the Player does: a live copy of the scene file, its root's children being the scene's root objects
-	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
-	{
-		if (!scenes.TryGetValue(name, out GameObject asset))
-			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
-		while (copy.childCount > 0) copy.GetChild(0).parent = null;
-		UnityEngine.Object.DestroyImmediate(copy.gameObject);
-	}
-
-	// a new account, past its tutorial, logs in and its lobby has had its load_event
-	LobbyScene Enter()
-	{
-		PlayerLoop.LoadScene("Start");
-		Frames(70);
-		GameObject start = GameObject.Find("StartScene");
-		start.SendMessage("OnStartGameButtonClick");
-		GameObject.Find("UserName").GetComponent<UIInput>().value = "L" + ++names;
-		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
-		start.SendMessage("OnUserNameSendButtonClick");
-		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && server.output.ToString().Contains("load_event user " + UserId + " "), 3000), log.ToString());
-		Reply();
-		return UnityEngine.Object.FindObjectOfType<LobbyScene>();
-	}
-
-	static int UserId { get { return PlayerBaseInformationManager.Instance.USER_ID; } }
-
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	static string Shown(string box = "UIMessageBox")
 	{
 		UIMessageBox b = GameObject.Find("UIPanelOpenManager/" + box).GetComponent<UIMessageBox>();
 		return b.checkShow() ? b.messageLabel.text : null;
-	}
-
-	JsonElement Post(string packet, string data = "{}")
-	{
-		string body = "{\"packet\":\"" + packet + "\",\"user_id\":" + UserId + ",\"data\":" + data + "}";
-		var reply = new HttpClient().PostAsync(server.Url + "game", new StringContent(body, Encoding.UTF8, "application/json")).Result;
-		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
 	}
 
 	static string Dump()
@@ -83,9 +36,6 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	static UIPanelOpenManager.panelOpenState State { get { return UIPanelOpenManager.getPanelOpenState(); } }
 
 	static bool Open(string path) { return GameObject.Find("UIPanelOpenManager/" + path) != null; }
-
-	// a network reply has come (the loading cover is off) after what came before
-	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
 
 	void Ok(string box = "UIMessageBox") { Find<UIMessageBox>(box).onOkButtonClick(); Reply(); }
 

@@ -1,5 +1,5 @@
 // Issue 10: the tutorial (T1) and the jobs X1-X7 through the Player's scene files (Start, Lobby, Tutorial), the game's
-// network layer and the server stand-in as a process (StartSceneTests.Server). The ad, billing and sign-in stand-ins are
+// network layer and the server stand-in as a process (GameTest.Server). The ad, billing and sign-in stand-ins are
 // switched only by the tests' own calls, and switched back.
 using System;
 using System.Collections.Generic;
@@ -10,52 +10,16 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server>
+public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 {
-	readonly StartSceneTests.Server server;
-	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
-	static int names;
-
-	public RemainingJobsTests(StartSceneTests.Server server)
+	public RemainingJobsTests(Server server)
 	{
-		this.server = server;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		PlayerStatusManager.Instance.deleteAllData();
-		foreach (string name in new[] { "Start", "Lobby", "Tutorial" }) PlayerLoop.Scenes[name] = () => Load(name);
-		PlayerLoop.Scenes["LoadPage"] = () => { };
+		Connect(server, "Start", "Lobby", "Tutorial");
 	}
 
-	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
-	{
-		if (!scenes.TryGetValue(name, out GameObject asset))
-			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
-		while (copy.childCount > 0) copy.GetChild(0).parent = null;
-		UnityEngine.Object.DestroyImmediate(copy.gameObject);
-	}
-
-	// a new account logs in: to the tutorial on its first run, else to the lobby once load_event is answered
-	void Enter(bool tutorial = false)
-	{
-		PlayerStatusManager.Instance.deleteAllData();
-		PlayerBaseInformationManager.Instance.reset();
-		PlayerLoop.LoadScene("Start");
-		Frames(70);
-		Send("StartScene", "OnStartGameButtonClick");
-		GameObject.Find("UserName").GetComponent<UIInput>().value = "R" + ++names;
-		if (!tutorial) PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
-		Send("StartScene", "OnUserNameSendButtonClick");
-		if (tutorial) Assert.True(FramesUntil(() => Application.loadedLevelName == "Tutorial", 3000), log.ToString());
-		else Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && Sent("load_event"), 3000), log.ToString());
-		Reply();
-	}
-
-	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
-	bool Sent(string packet, int user = 0) { lock (server.output) return server.output.ToString().Contains(packet + " user " + (user > 0 ? user : PlayerBaseInformationManager.Instance.USER_ID) + " "); }
 	static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); Frames(1); }
 	static void Click(string path) { Send("UIPanelOpenManager/" + path, "OnClick"); }
 	static void Escape() { Input.PressKey(KeyCode.Escape); Frames(3); }
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 	static bool Active(string path) { return GameObject.Find("UIPanelOpenManager/" + path) != null; }
 	static UIPanelOpenManager.panelOpenState State { get { return UIPanelOpenManager.getPanelOpenState(); } }
 	static string Box { get { UIMessageBox b = UnityEngine.Object.FindObjectOfType<UIMessageBox>(); return b.checkShow() ? b.messageLabel.text : null; } }

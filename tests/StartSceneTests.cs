@@ -2,96 +2,22 @@
 // with the server stand-in (stubs/GameServer, built with the tests) as a process on a free loopback port; and the rules
 // they rest on: AES as the server decrypts it, a refusal's code shown as its text, retry resending the same request.
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
 using NetworkModule;
 using UnityEngine;
 using Xunit;
 
-public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
+public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 {
-	// The server stand-in: its build output beside this one (OBJ_ROOT/GameServer or stubs/GameServer), its output kept.
-	public class Server : IDisposable
-	{
-		public readonly int port;
-		public readonly StringBuilder output = new StringBuilder();
-		Process process;
-
-		public Server()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			Start();
-		}
-
-		public string Url { get { return "http://127.0.0.1:" + port + "/"; } }
-		public string Output { get { lock (output) return output.ToString(); } }
-
-		public void Start()
-		{
-			var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')); // <root>/<project>/bin/<configuration>/<tfm>
-			string root = bin.Parent.Parent.Parent.Parent.FullName, tail = Path.Combine("bin", bin.Parent.Name, bin.Name, "GameServer.dll");
-			string dll = Path.Combine(root, "GameServer", tail);
-			if (!File.Exists(dll)) dll = Path.Combine(root, "stubs", "GameServer", tail);
-			var listening = new ManualResetEventSlim();
-			process = new Process { StartInfo = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false } };
-			foreach (string a in new[] { dll, port.ToString(), Application.dataPath }) process.StartInfo.ArgumentList.Add(a);
-			process.OutputDataReceived += (s, e) =>
-			{
-				lock (output) output.AppendLine(e.Data);
-				if (e.Data != null && e.Data.Contains("listening")) listening.Set();
-			};
-			process.Start();
-			process.BeginOutputReadLine();
-			Assert.True(listening.Wait(30000), "no server: " + dll + "\n" + output);
-		}
-
-		public void Stop()
-		{
-			process.Kill(true);
-			process.WaitForExit();
-		}
-
-		public void Dispose() { Stop(); }
-	}
-
-	readonly Server server;
 	UIMessageBox box;
 
 	public StartSceneTests(Server server)
 	{
-		this.server = server;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://bundles.example/=" + server.Url + "cdn/");
-		PlayerStatusManager.Instance.deleteAllData(); // a fresh install: nothing saved, in memory either
-		foreach (string name in new[] { "CARTONScene", "Start" })
-		{
-			string file = Path.Combine(Path.GetDirectoryName(Here()), "..", "stubs", "Player", "Scenes", name + ".prefab");
-			PlayerLoop.Scenes[name] = () => Load(name, file);
-		}
-		PlayerLoop.Scenes["Lobby"] = PlayerLoop.Scenes["Tutorial"] = () => { };
-	}
-
-	static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
-
-	// as the Player does: a live copy of the scene file's objects, the children of its root being the scene's root objects
-	static readonly System.Collections.Generic.Dictionary<string, GameObject> scenes = new System.Collections.Generic.Dictionary<string, GameObject>();
-	static void Load(string name, string file)
-	{
-		if (!scenes.TryGetValue(name, out GameObject asset)) scenes[name] = asset = Prefab.Build(name, File.ReadAllText(file));
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
-		while (copy.childCount > 0) copy.GetChild(0).parent = null;
-		UnityEngine.Object.DestroyImmediate(copy.gameObject);
+		Connect(server, "CARTONScene", "Start"); // a fresh install: nothing saved, in memory either
 	}
 
 	// the Start scene, its first second past (the loading cover of its start is gone)
@@ -239,13 +165,6 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	static string Login(int id, string encrypted) { return "{\"data\":[" + id + ",\"" + encrypted + "\"]}"; }
-
-	JsonElement Post(string packet, string data, int userId = 0)
-	{
-		string body = "{\"packet\":\"" + packet + "\",\"user_id\":" + userId + ",\"data\":" + data + "}";
-		var reply = new HttpClient().PostAsync(server.Url + "game", new StringContent(body, Encoding.UTF8, "application/json")).Result;
-		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
-	}
 
 	[Fact]
 	public void ARefusalShowsTheTextOfItsCodeAndRetrySendsTheSameRequestAgain()
