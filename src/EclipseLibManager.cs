@@ -121,9 +121,11 @@ class EclipseLibManager : MonoBehaviour {
 			break;
 
 		case (-1005):	// 결제진행 중이 아닌데, 결제실패(유저 캔슬)가 발생했으면.
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_BUY_STOP), Localization.Get(LocalizationTag.UI_MENU_OK));
 			break;
 
 		default: //실패
+			UIMessageBox.showOk(Localization.Get(LocalizationTag.UI_MESSAGE_BUY_STOP), Localization.Get(LocalizationTag.UI_MENU_OK));
 			break;
 		}
 	}

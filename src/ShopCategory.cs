@@ -1,4 +1,9 @@
 public enum ShopCategory
 {
 	etc,
+	equipment,
+	cash,
+	gold,
+	ap,
+	package,
 }

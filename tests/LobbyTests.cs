@@ -209,16 +209,20 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	public void L10_L5_L6_L7_TwoDrawsThenLevelUpSellingAndCompoundTakeTheChosenItems()
 	{
 		LobbyScene lobby = Enter();
-		// L10: the first draw's shop screen is not in the first commit: its packet is sent as that screen would
-		var draw = new Dictionary<string, object> { { "buy_index", 102 } };
-		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
-		Reply();
-		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown()); // 30 cash, 10 held
+		// L10: the lobby's button opens the equipment shop; its premium weapon draw costs 30 cash, 10 held: the add-cash box
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopEquipment, State);
+		Assert.Equal(Localization.Get("SHOP_NAME_102"), Text("UIPanelOpenManager/EquipmentShopPanel/1"));
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown());
+		Assert.DoesNotContain("buy_item user " + UserId + " ", server.Output);
 		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
 		string payload = Post("request_payload").GetProperty("payload").GetString();
 		PlayerBaseInformationManager.Instance.cash = Post("add_cash", "{\"order_id\":\"o" + UserId + "\",\"sku_id\":\"SHOP_NAME_302\",\"token\":\"t\",\"pl\":\"" + payload + "\"}").GetProperty("cash").GetInt32();
-		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
-		Reply();
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
 		Assert.True(Open("UIShopRandomEquipResult/Panel"));
 		InventoryGameItem first = PlayerBaseInformationManager.Instance.inventoryList[^1];
 		Assert.Equal(Localization.Get(ItemContainer.Instance._itemTable[first.index]._name), first.name);
@@ -228,6 +232,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(120 - 30 - 27, Post("load_user_info").GetProperty("cash").GetInt32());
 		Assert.Equal(3, Post("load_inventory").GetProperty("items").GetArrayLength());
 		FindObjectOfType<UIShopRandomEquipResult>().OnOkButtonClick();
+		lobby.OnBackButtonClick();
 
 		// the storage holds the two drawn; the first one's menu, then level-up and compound with it
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
@@ -255,6 +260,59 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		storage.GetChild(1).gameObject.SendMessage("OnClick");
 		Assert.Equal(chosen.name, Text("UIPanelOpenManager/UIInventorySelling/Item0"));
 		Assert.Equal("2", Text("UIPanelOpenManager/UIInventorySelling/Count"));
+	}
+
+	[Fact]
+	public void L10_TooLittleGoldOrCashOpensTheirShopsApIsBoughtWithCashAndGoldDraws()
+	{
+		Enter();
+		// the weapon draw costs 3000 gold, 2000 held: the add-gold box, nothing sent; its yes opens the gold shop
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
+		Ok();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopGold, State);
+		Assert.Equal(Localization.Get("SHOP_NAME_402"), Text("UIPanelOpenManager/GoldShopPanel/1"));
+		Assert.Equal("50", Text("UIPanelOpenManager/GoldShopPanel/1/Price"));
+		Assert.Equal("x 60,000", Text("UIPanelOpenManager/GoldShopPanel/1/Amount"));
+		Assert.Equal(Localization.Get("SHOP_DESCRIPTION_402"), Text("UIPanelOpenManager/GoldShopPanel/1/Description"));
+		// 60000 gold for 50 cash, 10 held: the add-cash box, nothing sent; its yes opens the cash shop, priced in won
+		GameObject.Find("UIPanelOpenManager/GoldShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown());
+		Ok();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopCash, State);
+		Assert.Equal("\u20a93,300", Text("UIPanelOpenManager/CashShopPanel/0/Price"));
+		Assert.DoesNotContain("buy_item user " + UserId + " ", server.Output);
+
+		// 5 AP for 5 cash: the header shows the AP and cash the server holds
+		Find<UIPanelOpen>("Header/AddApButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/ApShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		JsonElement user = Post("load_user_info");
+		Assert.Equal(15, user.GetProperty("ap").GetInt32());
+		Assert.Equal("15", Text("UIPanelOpenManager/Header/AP"));
+		Assert.False(Open("UIShopRandomEquipResult/Panel")); // AP is no item: no draw result
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Cash") == Points(user.GetProperty("cash").GetInt32())), Dump());
+
+		// with the gold of a run the weapon draw is bought: its weapon in the result box, which has no draw again for gold
+		Run(0, 0, 1000);
+		PlayerBaseInformationManager.Instance.gold += 1000;
+		Find<UIPanelOpen>("Header/HomeButton").OnClick();
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.True(Open("UIShopRandomEquipResult/Panel"));
+		Assert.False(Open("UIShopRandomEquipResult/Panel/ContinueDrawButton"));
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_GAIN_WEAPON_DESCRIPTION), PlayerBaseInformationManager.Instance.inventoryList[^1].grade, PlayerBaseInformationManager.Instance.inventoryList[^1].name), Text("UIPanelOpenManager/UIShopRandomEquipResult/Panel/ItemInfo"));
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == "0"), Dump());
+		Assert.Equal(2, Post("load_inventory").GetProperty("items").GetArrayLength());
 	}
 
 	[Fact]

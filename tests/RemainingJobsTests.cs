@@ -121,35 +121,51 @@ public class RemainingJobsTests : GameTest, IClassFixture<StartSceneTests.Server
 	}
 
 	[Fact]
-	public void X2_APurchaseIsUnpaidUnlessATestPaysAndThePushIdIsRegistered()
+	public void X2_AShopPurchaseIsUnpaidUnlessATestPaysAPackageOnceADayAndThePushIdIsRegistered()
 	{
 		Enter();
 		Assert.True(FramesUntil(() => Sent("regist_id")));
 		Assert.Contains(AndroidJavaObject.Log, c => c.EndsWith("currentActivity.requestRegisterApp()"));
-		GameObject eclipse = GameObject.Find("EclipseLibManager");
-		eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_301");
+		// the cash shop's 30 cash, priced in won, goes to billing, which the stand-in leaves unpaid
+		Click("Header/AddCashButton");
+		Frames(2);
+		Click("CashShopPanel/0");
+		Send("UIMessageBoxIconAmount", "onOkButtonClick");
 		Reply();
 		Assert.True(Sent("request_payload"));
 		string buy = AndroidJavaObject.Log.Last(c => c.Contains(".InAppBuyItem_U("));
 		Assert.Matches(@"InAppBuyItem_U\(SHOP_NAME_301, [0-9a-f]{32}\)$", buy);
 		Assert.False(Sent("add_cash"));
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_BUY_STOP), Box);
+		Send("UIMessageBox", "onOkButtonClick");
 		Assert.Equal(10, PlayerBaseInformationManager.Instance.cash);
 		try
 		{
 			AndroidJavaObject.SetPaidForTest(true);
-			eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_301");
+			Click("CashShopPanel/0");
+			Send("UIMessageBoxIconAmount", "onOkButtonClick");
 			Reply();
 			Assert.True(Sent("add_cash"));
 			Assert.Equal(40, PlayerBaseInformationManager.Instance.cash);
 			Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_PURCHASECOMPLETE), Box);
 			UnityEngine.Object.FindObjectOfType<UIMessageBox>().onOkButtonClick();
 
-			eclipse.SendMessage("InAppBuyItem", "SHOP_NAME_999"); // not a product: refused, no cash
-			Reply();
+			// the event shop's starter package is sold once a day: the second one is refused, no cash
+			Click("Header/HomeButton");
+			Click("LobbyPanel/ShopEventButton");
+			Frames(2);
+			Assert.EndsWith(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_ONEDAYPURCHASELIMIT), 1), Text("UIPanelOpenManager/EventShopPanel/0/Description"));
+			for (int i = 0; i < 2; i++)
+			{
+				Click("EventShopPanel/0");
+				Send("UIMessageBoxIconAmount", "onOkButtonClick");
+				Reply();
+				if (i == 0) Send("UIMessageBox", "onOkButtonClick");
+			}
 		}
 		finally { AndroidJavaObject.SetPaidForTest(false); }
-		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20027), Box);
-		Assert.Equal(40, PlayerBaseInformationManager.Instance.cash);
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20034), Box);
+		Assert.Equal(41, PlayerBaseInformationManager.Instance.cash);
 	}
 
 	[Fact]

@@ -431,6 +431,11 @@ namespace NetworkModule
             }
 
             int[] values = toInts(reply["item"]);
+            if ((ItemType)values[0] == ItemType.etc)
+            {
+                // gold, cash, AP: the header shows them (applyUserState)
+                return;
+            }
             InventoryGameItem item = new InventoryGameItem(baseItem(values[2]), (ItemType)values[0], values[1], values[2], values[3], values[4]);
             PlayerBaseInformationManager.Instance.inventoryList.Add(item);
 

@@ -23,6 +23,7 @@ class Account
 	public DateTime apSince = DateTime.UtcNow, lastAttendance, adDay;	// the days are Korea dates
 	public List<int[]> characters = new List<int[]> { new[] { 1, 1 } };	// [charId, level]
 	public SortedDictionary<int, int> lobbyItems = new SortedDictionary<int, int>();
+	public Dictionary<int, int> bought = new Dictionary<int, int>();	// shop index -> bought this Korea day (limit_purchase)
 	public int[] artifactSlots = { 0, -1, -1 }, weaponSlots = new int[2], maxScores = new int[3];	// artifact -1: sealed
 	public List<int[]> inventory = new List<int[]>();	// [type, uid, index, grade, amount, exp]
 	public List<int[]> posts = new List<int[]>();
@@ -258,7 +259,9 @@ static class Handlers
 				if (data.GetProperty("pl").GetString() != a.payload) throw new Refused(20035);
 				string sku = data.GetProperty("sku_id").GetString();
 				XElement product = shop.Find(e => (string)e.Element("name") == sku) ?? throw new Refused(20027);
+				Limit(a, product);
 				orders.Add(order);
+				Bought(a, product);
 				a.payload = null;
 				a.cash += (int)product.Element("item_count");
 				Money(r, a, "cash");
@@ -306,7 +309,7 @@ static class Handlers
 		return DateTime.UtcNow.AddHours(9).Date;
 	}
 
-	// AP comes back one per ApSeconds up to ApMax; the ad count starts again each Korea day
+	// AP comes back one per ApSeconds up to ApMax; the ad count and the limited purchases start again each Korea day
 	static void Refresh(Account a)
 	{
 		DateTime now = DateTime.UtcNow;
@@ -321,6 +324,7 @@ static class Handlers
 		{
 			a.adDay = KoreaDay();
 			a.adCount = 0;
+			a.bought.Clear();
 		}
 	}
 
@@ -387,12 +391,27 @@ static class Handlers
 		return Grant(a, (string)item.Element("type"), (int)item.Element("item_index"), (int)item.Element("grade"), (int)item.Element("count"));
 	}
 
+	// an item with a limit_purchase is bought at most that many times a Korea day
+	static void Limit(Account a, XElement e)
+	{
+		int limit = (int)e.Element("limit_purchase");
+		if (limit > 0 && a.bought.GetValueOrDefault((int)e.Element("index")) >= limit) throw new Refused(20034);
+	}
+
+	static void Bought(Account a, XElement e)
+	{
+		int index = (int)e.Element("index");
+		a.bought[index] = a.bought.GetValueOrDefault(index) + 1;
+	}
+
 	static void BuyItem(Account a, int index, Dictionary<string, object> r)
 	{
 		XElement e = shop.Find(x => (int)x.Element("index") == index) ?? throw new Refused(20027);
 		string priceType = (string)e.Element("price_type"), itemType = (string)e.Element("item_type");
 		if (index != 601 && itemType != "etc" && a.inventory.Count >= a.maxCount) throw new Refused(20029);
+		Limit(a, e);
 		Pay(a, priceType == "gold" ? 1 : 2, (int)e.Element("price_value"));
+		Bought(a, e);
 		// 601 (Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM): the game draws the lobby item itself
 		if (index != 601)
 		{
