@@ -76,17 +76,20 @@ public static class CartonUnityHelper
 	}
 
 	/// <summary>
-	/// Deletes the local save data (the account too), keeping the language.
+	/// Deletes the local save data (the account too), keeping the language and the terms agreement.
 	/// </summary>
 	public static void ResetLocalData()
 	{
 		string lang = PlayerPrefs.GetString(KEY_LANGUAGE, string.Empty);
+		bool termsOk = PlayerStatusManager.Instance.getValue<bool>(PlayerStatusManager.PlayerStatus.termsAndConditionsOk);
 		PlayerStatusManager.Instance.deleteAllData();
 		PlayerStatusManager.Instance.LoadData();
 		if (!string.IsNullOrEmpty(lang))
 		{
 			PlayerPrefs.SetString(KEY_LANGUAGE, lang);
 		}
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.termsAndConditionsOk, termsOk);
+		PlayerStatusManager.Instance.SaveData();
 		PlayerPrefs.Save();
 	}
 	#endregion

@@ -1,9 +1,11 @@
 using UnityEngine;
 
-// One account to choose in the Facebook sign-in box (0: the one linked to Facebook, 1: this device's): its name.
+// One account to choose in the Facebook sign-in box (0: the one linked to Facebook, 1: this device's): its name, level and cash.
 public class UISignFacebookItem : MonoBehaviour
 {
 	public UILabel nameLabel;
+	public UILabel levelLabel;
+	public UILabel cashLabel;
 	public GameObject selectedMark;
 	public UISignFacebookBox manager;
 	public int index = -1;
@@ -14,6 +16,8 @@ public class UISignFacebookItem : MonoBehaviour
 
 		UISignFbInfo info = manager.infos[index];
 		nameLabel.text = info != null ? info.userName : string.Empty;
+		levelLabel.text = info != null ? ExpContainer.Instance.GetUserLevel(info.exp).ToString() : string.Empty;
+		cashLabel.text = info != null ? CartonUnityHelper.SeperatedPointString(info.cash) : string.Empty;
 	}
 
 	public void UpdateUISelectionState(int selected)

@@ -181,7 +181,9 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartHard").SendMessage("OnClick");
 		Reply();
 		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20019), Shown());
-		Find<UIMessageBox>("UIMessageBox").messageBoxPanel.gameObject.SetActive(false);
+		Assert.False(Open("UIMessageBox/Panel/CancelButton")); // OK only: the player stays at the ready panel
+		Ok();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.readyGame, State);
 
 		// L11: the random lobby item is paid for and drawn; a booster is held back in gold, then paid by start_game
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
@@ -203,6 +205,22 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(ap - 1, user.GetProperty("ap").GetInt32());
 		Assert.Equal(gold - 500 - 2000, user.GetProperty("gold").GetInt32());
 		Assert.NotEmpty(PlayerBaseInformationManager.Instance.currentStageInfo.stageKey);
+	}
+
+	[Fact]
+	public void L11_TheRandomItemBoughtWithABoosterCheckedLeavesTheHeldBackGoldOutOfTheHeader()
+	{
+		Enter();
+		Find<UIPanelOpen>("LobbyPanel/PlayButton").OnClick();
+		FindObjectOfType<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		Frames(2); // the boosters are laid out
+		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
+		GameObject.Find("UIPanelOpenManager/ReadyPanel/UILobbyItemListMananger/Booster2").transform.GetChild(0).gameObject.SendMessage("OnClick"); // 1000 held back
+		FindObjectOfType<UIRandomLobbyItem>().OnRandomLobbyItemButtonClick(); // 500
+		Reply();
+		Assert.Equal(gold - 500, Post("load_user_info").GetProperty("gold").GetInt32());
+		Assert.Equal(gold - 1000 - 500, PlayerBaseInformationManager.Instance.gold);
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == Points(gold - 1000 - 500)), Dump());
 	}
 
 	[Fact]

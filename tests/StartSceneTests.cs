@@ -248,7 +248,7 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
-	public void ARefusalShowsTheTextOfItsCodeAndRetrySendsTheSameRequestAgain()
+	public void ARefusalShowsTheTextOfItsCodeWithOkOnlyAndOkSendsNothingAgain()
 	{
 		SendName(LoadStart(), "Kim");
 		Assert.True(Reaches("Tutorial"), log.ToString());
@@ -257,13 +257,39 @@ public class StartSceneTests : GameTest, IClassFixture<StartSceneTests.Server>
 		LoadStart().gameObject.SendMessage("OnStartGameButtonClick");
 		Assert.True(FramesUntil(() => Shown != null));
 		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20012), Shown); // the unique id did not decrypt
-		Assert.True(box.cancelButtonSprite.gameObject.activeSelf); // retry / end
-		Assert.False(string.IsNullOrEmpty(Shown));
+		Assert.False(box.cancelButtonSprite.gameObject.activeSelf); // OK, no retry / end
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MENU_OK), box.okButtonLabel.text);
 
+		string refused = "login user " + SavedUserId + " -> 20012";
+		int sent = server.Output.Split(refused).Length;
 		box.onOkButtonClick();
+		Frames(120);
 		Assert.Null(Shown);
-		Assert.True(FramesUntil(() => Shown != null)); // the same login, refused again
-		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20012), Shown);
+		Assert.Equal(sent, server.Output.Split(refused).Length);
 		Assert.Equal("Start", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void S2_TermsAgreedBeforeTheFirstStartAreNotAskedAgain()
+	{
+		PlayerPrefs.SetString("Language", "Korean"); // the terms are asked in Korean only
+		try
+		{
+			StartScene start = LoadStart();
+			Assert.True(start.termsAndConditionsPanel.activeSelf);
+			start.termsAndConditionsPanel.SendMessage("OnUpperOkButtonClick");
+			start.termsAndConditionsPanel.SendMessage("OnLowerOkButtonClick");
+			Assert.True(FramesUntil(() => !start.termsAndConditionsPanel.activeSelf));
+			SendName(start, "Terms"); // no account yet: the local data is reset first
+			Assert.True(Reaches("Tutorial"), log.ToString());
+
+			string saved = PlayerPrefs.GetString("SaveData"); // a restart: only what was saved is left
+			PlayerStatusManager.Instance.deleteAllData();
+			PlayerBaseInformationManager.Instance.reset();
+			PlayerPrefs.SetString("SaveData", saved);
+			PlayerPrefs.SetString("Language", "Korean");
+			Assert.False(LoadStart().termsAndConditionsPanel.activeSelf);
+		}
+		finally { Localization.language = "English"; }
 	}
 }

@@ -128,13 +128,18 @@ namespace NetworkModule
                 case LocalizationTag.SERVER_MESSAGE_20004:
                     UIMessageBox.showAddCash();
                     break;
-                case LocalizationTag.SERVER_MESSAGE_20006:
-                case LocalizationTag.SERVER_MESSAGE_20007:
-                    // the name input stays for another name
-                    UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK));
+                case LocalizationTag.SERVER_MESSAGE_20008:
+                    UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK), UIMessageBox.networkDisconnectClientUpdate);
+                    break;
+                case LocalizationTag.SERVER_MESSAGE_20009:
+                    UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK), UIMessageBox.networkDisconnectMaintenance);
+                    break;
+                case LocalizationTag.SERVER_MESSAGE_20029:
+                    UIMessageBox.showAddInvenSlot();
                     break;
                 default:
-                    showRetryBox(message);
+                    // a refusal: the player stays where he was (the name input for another name)
+                    UIMessageBox.showOk(message, Localization.Get(LocalizationTag.UI_MENU_OK));
                     break;
             }
         }
@@ -419,6 +424,10 @@ namespace NetworkModule
 
         void recvBuyItem(Dictionary<string, object> data, Dictionary<string, object> reply)
         {
+            // the reply's gold less what checked boosters hold back until start_game (UILobbyGameReady gives it back first)
+            PlayerBaseInformationManager.Instance.gold -= PlayerStatusManager.Instance.usedGoldToBuyLobbyItem;
+            UIPlayerMoneyAp.UpdatePlayerMoneyAp(UIPlayerMoneyAp.playerMoneyApType.gold);
+
             int buyIndex = getInt(data, "buy_index");
             if (buyIndex == Constants.INDEX_SHOP_XML_BUY_RANDOMLOBBYITEM)
             {

@@ -48,6 +48,7 @@ static class Handlers
 	static int lastUid;
 	static List<XElement> shop, attendance, stageRewards, boxes;
 	static List<int> specialLevels;
+	static List<int> levelExps;	// ExpTable.xml: the exp each level starts at
 
 	public static void Load(string data)
 	{
@@ -57,6 +58,7 @@ static class Handlers
 		boxes = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/RandomBoxItem.xml")).Root.Elements().ToList();
 		specialLevels = XDocument.Load(Path.Combine(data, "AssetDatas/Xmls/Managed/SpecialStageAssetBundle.xml")).Root.Elements()
 			.Where(e => (string)e.Element("type") == "special").Select(e => (int)e.Element("level")).Distinct().ToList();
+		levelExps = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/ExpTable.xml")).Root.Elements().Select(e => (int)e.Element("exp")).ToList();
 	}
 
 	public static string Packet(string body)
@@ -452,7 +454,9 @@ static class Handlers
 		JsonElement stage = data.GetProperty("stage_data");
 		int score = Int(stage[0]), gold = Int(stage[1]);
 		a.gold += gold;
+		int level = levelExps.Count(x => x <= a.exp);
 		a.exp += score / 100;
+		if (levelExps.Count(x => x <= a.exp) > level && a.ap < ApMax) a.ap = ApMax;	// a level-up fills AP, as the game does
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
 		a.stageKey = null;
 		// a run that scored, with room in the inventory, draws one item from its stage's reward box (StageReward.xml reward_item)

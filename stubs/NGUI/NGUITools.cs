@@ -62,7 +62,11 @@ public static class Localization
 			Load();
 			return mLanguage;
 		}
-		set { mLanguage = value; }
+		set
+		{
+			mLanguage = value;
+			PlayerPrefs.SetString("Language", value); // as NGUI's: the choice is kept for the next start
+		}
 	}
 
 	public static string Get(string key)

@@ -76,7 +76,12 @@ static class Program
 		if (a.Length == 0) return;
 		switch (a[0])
 		{
-			case "send": Find(a[1]).SendMessage(a[2], a.Length > 3 ? a[3] : null); break;
+			case "send": // a button's EventDelegate: public methods only; OnPress and OnDrag are NGUI's drag messages
+				GameObject target = Find(a[1]);
+				if (a[2] != "OnPress" && a[2] != "OnDrag" && !target.components.Exists(c => c is MonoBehaviour && Array.Exists(PlayerLoop.Methods(c.GetType(), a[2]), m => m.IsPublic)))
+					throw new Exception("no public method " + a[2] + " on " + a[1]);
+				target.SendMessage(a[2], a.Length > 3 ? a[3] : null);
+				break;
 			case "click": Find(a[1]).SendMessage("OnClick"); break;
 			case "type":
 				Component input = Find(a[1]).GetComponent(Stand("UIInput"));
