@@ -1,71 +1,25 @@
 // Issue 7: the lobby jobs (L1-L19) through the Player's scene files (Start, Lobby) and the game's network layer, with
-// the server stand-in as a process (StartSceneTests.Server); each logs in once with a new account and walks a few jobs.
+// the server stand-in as a process (GameTest.Server); each logs in once with a new account and walks a few jobs.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
+public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 {
-	readonly StartSceneTests.Server server;
-	static readonly Dictionary<string, GameObject> scenes = new Dictionary<string, GameObject>();
-	static int names;
-
-	public LobbyTests(StartSceneTests.Server server)
+	public LobbyTests(Server server)
 	{
-		this.server = server;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		PlayerStatusManager.Instance.deleteAllData();
+		Connect(server, "Start", "Lobby");
 		ExpContainer.Instance.ResetCheckEnvironment(); // as a new start of the game: the next account's level is taken as it is
-		foreach (string name in new[] { "Start", "Lobby" }) PlayerLoop.Scenes[name] = () => Load(name);
-		PlayerLoop.Scenes["Tutorial"] = PlayerLoop.Scenes["LoadPage"] = () => { };
 	}
-
-	// as the Player does: a live copy of the scene file, its root's children being the scene's root objects
-	static void Load(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
-	{
-		if (!scenes.TryGetValue(name, out GameObject asset))
-			scenes[name] = asset = Prefab.Build(name, File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "Player", "Scenes", name + ".prefab")));
-		Transform copy = ((GameObject)UnityEngine.Object.Instantiate(asset)).transform;
-		while (copy.childCount > 0) copy.GetChild(0).parent = null;
-		UnityEngine.Object.DestroyImmediate(copy.gameObject);
-	}
-
-	// a new account, past its tutorial, logs in and its lobby has had its load_event
-	LobbyScene Enter()
-	{
-		PlayerLoop.LoadScene("Start");
-		Frames(70);
-		GameObject start = GameObject.Find("StartScene");
-		start.SendMessage("OnStartGameButtonClick");
-		GameObject.Find("UserName").GetComponent<UIInput>().value = "L" + ++names;
-		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.firstTutorialScene, false);
-		start.SendMessage("OnUserNameSendButtonClick");
-		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby" && server.output.ToString().Contains("load_event user " + UserId + " "), 3000), log.ToString());
-		Reply();
-		return UnityEngine.Object.FindObjectOfType<LobbyScene>();
-	}
-
-	static int UserId { get { return PlayerBaseInformationManager.Instance.USER_ID; } }
-
-	static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	static string Shown(string box = "UIMessageBox")
 	{
 		UIMessageBox b = GameObject.Find("UIPanelOpenManager/" + box).GetComponent<UIMessageBox>();
 		return b.checkShow() ? b.messageLabel.text : null;
-	}
-
-	JsonElement Post(string packet, string data = "{}")
-	{
-		string body = "{\"packet\":\"" + packet + "\",\"user_id\":" + UserId + ",\"data\":" + data + "}";
-		var reply = new HttpClient().PostAsync(server.Url + "game", new StringContent(body, Encoding.UTF8, "application/json")).Result;
-		return JsonDocument.Parse(reply.Content.ReadAsStringAsync().Result).RootElement;
 	}
 
 	static string Dump()
@@ -84,9 +38,6 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	static UIPanelOpenManager.panelOpenState State { get { return UIPanelOpenManager.getPanelOpenState(); } }
 
 	static bool Open(string path) { return GameObject.Find("UIPanelOpenManager/" + path) != null; }
-
-	// a network reply has come (the loading cover is off) after what came before
-	static void Reply() { Frames(2); Assert.True(FramesUntil(() => !UILoading.IsShow(), 3000)); Frames(2); }
 
 	void Ok(string box = "UIMessageBox") { Find<UIMessageBox>(box).onOkButtonClick(); Reply(); }
 
@@ -176,7 +127,9 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartHard").SendMessage("OnClick");
 		Reply();
 		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20019), Shown());
-		Find<UIMessageBox>("UIMessageBox").messageBoxPanel.gameObject.SetActive(false);
+		Assert.False(Open("UIMessageBox/Panel/CancelButton")); // OK only: the player stays at the ready panel
+		Ok();
+		Assert.Equal(UIPanelOpenManager.panelOpenState.readyGame, State);
 
 		// L11: the random lobby item is paid for and drawn; a booster is held back in gold, then paid by start_game
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
@@ -201,19 +154,39 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 	}
 
 	[Fact]
-	public void L10_TwoDrawsTheSecondFromTheResultScreen()
+	public void L11_TheRandomItemBoughtWithABoosterCheckedLeavesTheHeldBackGoldOutOfTheHeader()
 	{
-		LobbyScene lobby = Enter();
-		// L10: the first draw's shop screen is not in the first commit: its packet is sent as that screen would
-		var draw = new Dictionary<string, object> { { "buy_index", 102 } };
-		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
+		Enter();
+		Find<UIPanelOpen>("LobbyPanel/PlayButton").OnClick();
+		FindObjectOfType<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		Frames(2); // the boosters are laid out
+		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
+		GameObject.Find("UIPanelOpenManager/ReadyPanel/UILobbyItemListMananger/Booster2").transform.GetChild(0).gameObject.SendMessage("OnClick"); // 1000 held back
+		FindObjectOfType<UIRandomLobbyItem>().OnRandomLobbyItemButtonClick(); // 500
 		Reply();
-		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown()); // 30 cash, 10 held
+		Assert.Equal(gold - 500, Post("load_user_info").GetProperty("gold").GetInt32());
+		Assert.Equal(gold - 1000 - 500, PlayerBaseInformationManager.Instance.gold);
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == Points(gold - 1000 - 500)), Dump());
+	}
+
+	[Fact]
+	public void L10_TwoDrawsFromTheEquipmentShopTheSecondFromTheResultScreen()
+	{
+		Enter();
+		// L10: the lobby's button opens the equipment shop; its premium weapon draw costs 30 cash, 10 held: the add-cash box
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopEquipment, State);
+		Assert.Equal(Localization.Get("SHOP_NAME_102"), Text("UIPanelOpenManager/EquipmentShopPanel/1"));
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown());
+		Assert.DoesNotContain("buy_item user " + UserId + " ", server.Output);
 		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
 		string payload = Post("request_payload").GetProperty("payload").GetString();
 		PlayerBaseInformationManager.Instance.cash = Post("add_cash", "{\"order_id\":\"o" + UserId + "\",\"sku_id\":\"SHOP_NAME_302\",\"token\":\"t\",\"pl\":\"" + payload + "\"}").GetProperty("cash").GetInt32();
-		lobby.StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.buy_item, draw));
-		Reply();
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
 		Assert.True(Open("UIShopRandomEquipResult/Panel"));
 		InventoryGameItem first = PlayerBaseInformationManager.Instance.inventoryList[^1];
 		Assert.Equal(Localization.Get(ItemContainer.Instance._itemTable[first.index]._name), first.name);
@@ -242,7 +215,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
 		GameObject.Find("UIPanelOpenManager/UIPlayerStatus/BuyButton").SendMessage("OnClick");
 		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
-		Assert.DoesNotContain("buy_character user " + UserId + " ", server.Output);
+		Assert.False(Sent("buy_character"));
 		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
 		Run(0, 0, 10000);
 		PlayerBaseInformationManager.Instance.gold += 10000;
@@ -294,7 +267,6 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 				if (icon.activeSelf && which(icon.GetComponent<UIOnPressShowTooltip>().item) && count-- > 0) icon.SendMessage("OnClick");
 			}
 		};
-		Func<string, bool> sent = packet => server.Output.Contains(packet + " user " + UserId + " ");
 
 		// L5: the equipped weapon's menu opens its level-up; refused with no material, then with too little gold
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
@@ -314,7 +286,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		levelup.SendMessage("OnClick");
 		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
 		Find<UIMessageBox>("UIMessageBox").onCancelButtonClick();
-		Assert.False(sent("levelup_item"));
+		Assert.False(Sent("levelup_item"));
 		PlayerBaseInformationManager.Instance.gold = gold;
 		levelup.SendMessage("OnClick"); // 100 gold a material at level 1
 		Reply();
@@ -333,7 +305,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		compound.SendMessage("OnClick");
 		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Shown());
 		Ok();
-		Assert.False(sent("compound_item"));
+		Assert.False(Sent("compound_item"));
 		List<int[]> pair = now.Where(x => x[0] == 2 && x[3] == 1).Take(2).ToList();
 		pick(x => x.uid == pair[0][1] || x.uid == pair[1][1], 2);
 		compound.SendMessage("OnClick");
@@ -353,7 +325,7 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		sell.SendMessage("OnClick");
 		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_LACK_ITEM), Shown());
 		Ok();
-		Assert.False(sent("sell_item"));
+		Assert.False(Sent("sell_item"));
 		pick(x => x.uid == made[1], 1);
 		Assert.Equal("600", Text("UIPanelOpenManager/UIInventorySelling/Price"));
 		sell.SendMessage("OnClick");
@@ -363,6 +335,59 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(gold - 200 - 2000 + 600, PlayerBaseInformationManager.Instance.gold);
 		Assert.Equal("0", Text("UIPanelOpenManager/UIInventorySelling/Count"));
 		Assert.Null(UIInventory.Instance.GetInventoryItemByUid(made[1]));
+	}
+
+	[Fact]
+	public void L10_TooLittleGoldOrCashOpensTheirShopsApIsBoughtWithCashAndGoldDraws()
+	{
+		Enter();
+		// the weapon draw costs 3000 gold, 2000 held: the add-gold box, nothing sent; its yes opens the gold shop
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20000), Shown());
+		Ok();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopGold, State);
+		Assert.Equal(Localization.Get("SHOP_NAME_402"), Text("UIPanelOpenManager/GoldShopPanel/1"));
+		Assert.Equal("50", Text("UIPanelOpenManager/GoldShopPanel/1/Price"));
+		Assert.Equal("x 60,000", Text("UIPanelOpenManager/GoldShopPanel/1/Amount"));
+		Assert.Equal(Localization.Get("SHOP_DESCRIPTION_402"), Text("UIPanelOpenManager/GoldShopPanel/1/Description"));
+		// 60000 gold for 50 cash, 10 held: the add-cash box, nothing sent; its yes opens the cash shop, priced in won
+		GameObject.Find("UIPanelOpenManager/GoldShopPanel/1").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.Equal(Localization.Get(LocalizationTag.SERVER_MESSAGE_20004), Shown());
+		Ok();
+		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.shopCash, State);
+		Assert.Equal("\u20a93,300", Text("UIPanelOpenManager/CashShopPanel/0/Price"));
+		Assert.DoesNotContain("buy_item user " + UserId + " ", server.Output);
+
+		// 5 AP for 5 cash: the header shows the AP and cash the server holds
+		Find<UIPanelOpen>("Header/AddApButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/ApShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		JsonElement user = Post("load_user_info");
+		Assert.Equal(15, user.GetProperty("ap").GetInt32());
+		Assert.Equal("15", Text("UIPanelOpenManager/Header/AP"));
+		Assert.False(Open("UIShopRandomEquipResult/Panel")); // AP is no item: no draw result
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Cash") == Points(user.GetProperty("cash").GetInt32())), Dump());
+
+		// with the gold of a run the weapon draw is bought: its weapon in the result box, which has no draw again for gold
+		Run(0, 0, 1000);
+		PlayerBaseInformationManager.Instance.gold += 1000;
+		Find<UIPanelOpen>("Header/HomeButton").OnClick();
+		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
+		Frames(2);
+		GameObject.Find("UIPanelOpenManager/EquipmentShopPanel/0").SendMessage("OnClick");
+		Ok("UIMessageBoxIconAmount");
+		Assert.True(Open("UIShopRandomEquipResult/Panel"));
+		Assert.False(Open("UIShopRandomEquipResult/Panel/ContinueDrawButton"));
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_GAIN_WEAPON_DESCRIPTION), PlayerBaseInformationManager.Instance.inventoryList[^1].grade, PlayerBaseInformationManager.Instance.inventoryList[^1].name), Text("UIPanelOpenManager/UIShopRandomEquipResult/Panel/ItemInfo"));
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == "0"), Dump());
+		Assert.Equal(2, Post("load_inventory").GetProperty("items").GetArrayLength());
 	}
 
 	[Fact]
