@@ -8,8 +8,15 @@ public class UIAchievementListItem : MonoBehaviour
 	public UILabel progressLabel;
 	public GameObject rewardReadyMark;
 	public GameObject completeMark;
+	public UIButton rewardButton;
 	public UIAchievementListManager manager;
 	public int index = -1;
+
+	void Awake()
+	{
+		if (rewardButton != null)
+			rewardButton.onClick.Add(new EventDelegate(this, "OnRewardButtonClick"));
+	}
 
 	public void UpdateInformation(int newIndex)
 	{
@@ -35,5 +42,15 @@ public class UIAchievementListItem : MonoBehaviour
 
 		NGUITools.SetActive(rewardReadyMark, quest.state == UIQuestState.State.rewardReady);
 		NGUITools.SetActive(completeMark, quest.state == UIQuestState.State.rewardcomplete);
+	}
+
+	// a quest ready for its reward asks for it (request_quest_reward); the reply moves the quest on to its next step
+	public void OnRewardButtonClick()
+	{
+		if (index < 0 || manager.items[index].state != UIQuestState.State.rewardReady) { return; }
+
+		Dictionary<string, object> data = new Dictionary<string, object>();
+		data.Add("quest_id", manager.items[index].questId);
+		StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.request_quest_reward, data, true));
 	}
 }

@@ -3,9 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -331,6 +333,87 @@ public class LobbyTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Frames(2);
 		Assert.Equal(UIPanelOpenManager.panelOpenState.quest, State);
 		Assert.Contains("0: " + Localization.Get(quest._titleId) + "\nProgress: " + quest._value + " / " + quest._value + "\n", Dump());
+	}
+
+	[Fact]
+	public void L14_AReadyQuestGivesItsRewardOnceAndMovesToItsNextStep()
+	{
+		Recorder.In.ProgressQuestList.Clear(); // as at a start of the game: no quests of an earlier test's account
+		Enter();
+		QuestStepElement step = QuestContainer.Instance.GetQuestStepElement(100001, 1);
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.easy, _level = 0 });
+		Recorder.In.setStageLevelInfo();
+		for (int i = 0; i < step._value; i++) Recorder.In.Kill(QuestKillType.Total);
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		Assert.True(Open("LobbyPanel/QuestButton/New")); // the update_quest reply lit the quest badge
+		Find<UIPanelOpen>("LobbyPanel/QuestButton").OnClick();
+		Frames(2);
+		int gold = PlayerBaseInformationManager.Instance.gold;
+		GameObject.Find("UIPanelOpenManager/UIAchievementListManager/0/RewardButton").SendMessage("OnClick");
+		Reply();
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == Points(gold + step._rewardCount)), Dump()); // etc 1: gold
+		Assert.Equal("x " + Points(step._rewardCount), Text("UIPanelOpenManager/UIReceiveItemBox/Panel/0"));
+		Assert.Equal(new[] { 100001, 2, step._value }, Post("load_quest_info").GetProperty("quests")[0].EnumerateArray().Select(x => x.GetInt32()));
+		Assert.Contains("0: " + Localization.Get(step._titleId) + "\nProgress: " + step._value + " / " + QuestContainer.Instance.GetQuestStepElement(100001, 2)._value + "\n", Dump());
+		Assert.False(Open("UIAchievementListManager/0/RewardReady"));
+		GameObject.Find("UIPanelOpenManager/UIAchievementListManager/0/RewardButton").SendMessage("OnClick"); // not ready: nothing sent
+		Frames(10);
+		Assert.Single(Regex.Matches(server.output.ToString(), "request_quest_reward user " + UserId + " "));
+		FindObjectOfType<LobbyScene>().OnBackButtonClick();
+		Assert.False(Open("LobbyPanel/QuestButton/New"));
+
+		// the server's checks: no such quest, a step not reached, a quest past its last step
+		Assert.Equal(20037, Post("request_quest_reward", "{\"quest_id\":1}").GetProperty("result").GetInt32());
+		Assert.Equal(20038, Post("request_quest_reward", "{\"quest_id\":100001}").GetProperty("result").GetInt32());
+		Post("update_quest", "{\"count\":1,\"value\":[100004,10]}");
+		Assert.Equal(new[] { 0, 0, 20039 }, new[] { 1, 2, 3 }.Select(x => Post("request_quest_reward", "{\"quest_id\":100004}").GetProperty("result").GetInt32()));
+	}
+
+	[Fact]
+	public void L15_ARunsItemThatDoesNotFitArrivesByPostAndIsReceivedIntoTheStorage()
+	{
+		Enter();
+		Run(0, 0, 60000);
+		for (int i = 0; i < 19; i++) Post("buy_item", "{\"buy_index\":101}"); // the storage full, 20 of 20
+		JsonElement posts;
+		while ((posts = Post("load_postal").GetProperty("posts")).GetArrayLength() == 0) // runs until one's item does not fit
+		{
+			Post("process_ad");
+			Run(0, 100, 0);
+		}
+		int[] post = posts[0].EnumerateArray().Select(x => x.GetInt32()).ToArray();
+		string name = Localization.Get(ItemContainer.Instance._itemTable[post[5]]._name);
+		PlayerLoop.LoadScene("Start"); // the next log-in loads it
+		Frames(70);
+		GameObject.Find("StartScene").SendMessage("OnStartGameButtonClick");
+		Assert.True(FramesUntil(() => Application.loadedLevelName == "Lobby", 3000), log.ToString());
+		Reply();
+		Assert.Equal("1", Text("UIPanelOpenManager/LobbyPanel/PostCount/Count"));
+		GameObject.Find("UIPanelOpenManager/LobbyPanel/PostCount").SendMessage("OnClick");
+		Frames(3);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.postBox, State);
+		Assert.Equal(name, Text("UIPanelOpenManager/UIPostBoxListManager/0"));
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_REWARDBYPOST), Text("UIPanelOpenManager/UIPostBoxListManager/0/Text"));
+		Assert.Equal(string.Format(Localization.Get(LocalizationTag.UI_MESSAGE_LIMITDATE), 6, 23), Text("UIPanelOpenManager/UIPostBoxListManager/0/Time"));
+
+		// pressed with the storage full: refused, the post kept; with room made, "receive all" takes it into the storage
+		GameObject.Find("UIPanelOpenManager/UIPostBoxListManager/0").SendMessage("OnClick");
+		Reply();
+		Assert.Equal(Localization.Get(LocalizationTag.UI_MESSAGE_NOTENOUGHINVENTORY), Shown()); // SERVER_MESSAGE_20029's text too
+		Find<UIMessageBox>("UIMessageBox").messageBoxPanel.gameObject.SetActive(false);
+		Assert.Equal(1, Post("load_postal").GetProperty("posts").GetArrayLength());
+		Post("purchase_inventory");
+		FindObjectOfType<UIPostBoxListManager>().OnReceiveAllButtonClick();
+		Reply();
+		Assert.Equal(name, Text("UIPanelOpenManager/UIReceiveItemBox/Panel/0"));
+		Assert.Contains(PlayerBaseInformationManager.Instance.inventoryList, x => x.uid == post[4] && x.name == name);
+		Assert.Equal(21, Post("load_inventory").GetProperty("items").GetArrayLength());
+		Assert.Equal(0, Post("load_postal").GetProperty("posts").GetArrayLength());
+		Assert.False(Open("UIPostBoxListManager/0"));
+		Assert.False(FindObjectOfType<LobbyScene>().postCountViewer.countGroup.activeSelf);
+		Assert.Equal(20043, Post("receive_postal", "{\"post_ids\":[" + post[0] + "]}").GetProperty("result").GetInt32());
+		Assert.Equal(20041, Post("receive_postal", "{\"post_ids\":[0]}").GetProperty("result").GetInt32());
 	}
 
 	[Fact]

@@ -198,6 +198,20 @@ namespace NetworkModule
             {
                 info.weaponList = new List<int>(toInts(reply["weapon_slots"]));
             }
+            if (reply.ContainsKey("posts"))
+            {
+                info.postList.Clear();
+                foreach (object row in getArray(reply, "posts"))
+                {
+                    int[] values = toInts(row);
+                    UIPostBoxInformation post = new UIPostBoxInformation();
+                    post.id = values[0];
+                    post.stringIndex = values[1];
+                    post.deleteTime = values[2];
+                    post.item = new InventoryGameItem(null, (ItemType)values[3], values[4], values[5], values[6], values[7]);
+                    info.postList.Add(post);
+                }
+            }
         }
 
         void applyReply(PacketInfo packet, Dictionary<string, object> data, Dictionary<string, object> reply)
@@ -217,7 +231,9 @@ namespace NetworkModule
                 case PacketInfo.load_ranking: recvLoadRanking(reply); break;
                 case PacketInfo.buy_item: recvBuyItem(data, reply); break;
                 case PacketInfo.purchase_inventory: PlayerBaseInformationManager.Instance.inventoryMaxCount = getInt(reply, "max_count"); break;
-                case PacketInfo.update_quest: recvQuests(reply); break;
+                case PacketInfo.update_quest: recvUpdateQuest(reply); break;
+                case PacketInfo.request_quest_reward: recvQuestReward(reply); break;
+                case PacketInfo.receive_postal: recvReceivePostal(reply); break;
                 case PacketInfo.start_game: recvStartGame(reply); break;
                 case PacketInfo.stage_clear: recvStageClear(); break;
                 case PacketInfo.end_game: recvEndGame(reply); break;
@@ -306,21 +322,9 @@ namespace NetworkModule
             StartCoroutine(sendData(PacketInfo.load_postal, null));
         }
 
+        // the posts are read with the fields any reply may carry (applyUserState)
         void recvLoadPostal(Dictionary<string, object> reply)
         {
-            List<UIPostBoxInformation> postList = PlayerBaseInformationManager.Instance.postList;
-            postList.Clear();
-            foreach (object row in getArray(reply, "posts"))
-            {
-                int[] values = toInts(row);
-                UIPostBoxInformation post = new UIPostBoxInformation();
-                post.id = values[0];
-                post.stringIndex = values[1];
-                post.deleteTime = values[2];
-                post.item = new InventoryGameItem(null, (ItemType)values[3], values[4], values[5], values[6], values[7]);
-                postList.Add(post);
-            }
-
             StartCoroutine(sendData(PacketInfo.load_quest_info, null));
         }
 
@@ -453,6 +457,66 @@ namespace NetworkModule
             {
                 int[] values = toInts(row);
                 Recorder.In.RecvDataUpdateQuest(values[0], values[1], values[2]);
+            }
+        }
+
+        void recvUpdateQuest(Dictionary<string, object> reply)
+        {
+            recvQuests(reply);
+            updateQuestCount();
+        }
+
+        // the quest at its next step (its list item with it), the badge, the reward in the inventory and the receive box
+        void recvQuestReward(Dictionary<string, object> reply)
+        {
+            recvQuests(reply);
+            updateQuestCount();
+            recvItems(reply);
+        }
+
+        // the quest badge: lit while a quest's reward is ready
+        static void updateQuestCount()
+        {
+            LobbyScene lobby = FindObjectOfType<LobbyScene>();
+            if (lobby != null && lobby.questCountViewer != null)
+            {
+                lobby.questCountViewer.UpdateCountUI(CartonUnityHelper.HasRewardReadyQuest(), string.Empty);
+            }
+        }
+
+        // the posts' items got: the post box and its badge without them (the posts left came in applyUserState)
+        void recvReceivePostal(Dictionary<string, object> reply)
+        {
+            recvItems(reply);
+
+            UIPostBoxListManager postBox = FindObjectOfType<UIPostBoxListManager>();
+            if (postBox != null)
+            {
+                postBox.Refresh();
+            }
+            LobbyScene lobby = FindObjectOfType<LobbyScene>();
+            if (lobby != null && lobby.postCountViewer != null)
+            {
+                lobby.postCountViewer.UpdateCountUI(CartonUnityHelper.GetValidPostCount());
+            }
+        }
+
+        // items got in the lobby: into the inventory (those with a uid) and shown in the receive box
+        void recvItems(Dictionary<string, object> reply)
+        {
+            foreach (object row in getArray(reply, "items"))
+            {
+                int[] values = toInts(row);
+                if (values[1] > 0)
+                {
+                    PlayerBaseInformationManager.Instance.inventoryList.Add(new InventoryGameItem(baseItem(values[2]), (ItemType)values[0], values[1], values[2], values[3], values[4]));
+                }
+            }
+
+            UIReceiveItemBox receiveItemBox = FindObjectOfType<UIReceiveItemBox>();
+            if (receiveItemBox != null)
+            {
+                receiveItemBox.Show(reply["items"]);
             }
         }
 

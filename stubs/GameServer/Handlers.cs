@@ -25,7 +25,8 @@ class Account
 	public SortedDictionary<int, int> lobbyItems = new SortedDictionary<int, int>();
 	public int[] artifactSlots = { 0, -1, -1 }, weaponSlots = new int[2], maxScores = new int[3];	// artifact -1: sealed
 	public List<int[]> inventory = new List<int[]>();	// [type, uid, index, grade, amount, exp]
-	public List<int[]> posts = new List<int[]>();
+	public List<int[]> posts = new List<int[]>();	// [id, stringIndex, deleteTime (Korea time), type, uid, index, grade, amount]
+	public HashSet<int> receivedPosts = new HashSet<int>();
 	public SortedDictionary<int, int[]> quests = new SortedDictionary<int, int[]>();	// id -> [id, step, value]
 	public List<string> notices = new List<string>();	// told once, by the next load_event
 	// the game being played: its key, type, difficulty, continues made
@@ -46,6 +47,9 @@ static class Handlers
 	static readonly Dictionary<string, int> facebook = new Dictionary<string, int>();	// facebook id -> user id
 	static readonly HashSet<string> orders = new HashSet<string>();
 	static int lastUid;
+	static int lastPostId;
+	const int PostDays = 7, RewardByPostText = 179;	// RewardByPostText: LocalizationTag.UI_MESSAGE_REWARDBYPOST
+	static List<XElement> questSteps;
 	static List<XElement> shop, attendance, stageRewards, boxes;
 	static List<int> specialLevels;
 
@@ -55,6 +59,7 @@ static class Handlers
 		attendance = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/Event/AttendanceEvent.xml")).Descendants("item").ToList();
 		stageRewards = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/StageReward.xml")).Root.Elements().ToList();
 		boxes = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/RandomBoxItem.xml")).Root.Elements().ToList();
+		questSteps = XDocument.Load(Path.Combine(data, "Resources/Xmls/Common/QuestStepTable.xml")).Root.Elements().ToList();
 		specialLevels = XDocument.Load(Path.Combine(data, "AssetDatas/Xmls/Managed/SpecialStageAssetBundle.xml")).Root.Elements()
 			.Where(e => (string)e.Element("type") == "special").Select(e => (int)e.Element("level")).Distinct().ToList();
 	}
@@ -151,7 +156,7 @@ static class Handlers
 				r["items"] = a.inventory;
 				break;
 			case "load_postal":
-				r["posts"] = a.posts;
+				r["posts"] = Posts(a);
 				break;
 			case "load_quest_info":
 				r["quests"] = a.quests.Values.ToList();
@@ -214,6 +219,12 @@ static class Handlers
 					changed.Add(quest);
 				}
 				r["quests"] = changed;
+				break;
+			case "request_quest_reward":
+				QuestReward(a, Int(data.GetProperty("quest_id")), r);
+				break;
+			case "receive_postal":
+				ReceivePosts(a, Ints(data.GetProperty("post_ids")), r);
 				break;
 			case "start_game":
 				StartGame(a, data.GetProperty("data"), r);
@@ -455,16 +466,78 @@ static class Handlers
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
 		a.stageKey = null;
-		// a run that scored, with room in the inventory, draws one item from its stage's reward box (StageReward.xml reward_item)
+		// a run that scored draws one item from its stage's reward box (StageReward.xml reward_item)
 		List<int[]> won = new List<int[]>();
 		XElement reward = stageRewards.Find(e => (int)e.Attribute("stage_type") == a.stageType && (int)e.Attribute("stage_difficulty") == a.stageDifficulty && (int)e.Attribute("stage_level") == a.stageLevel);
-		if (score > 0 && reward != null && a.inventory.Count < a.maxCount) won.Add(Draw(a, (int)reward.Attribute("reward_item")));
+		if (score > 0 && reward != null)
+		{
+			int[] item = Draw(a, (int)reward.Attribute("reward_item"));
+			// an item that does not fit the storage goes to a post instead, for PostDays
+			if (item[1] > 0 && a.inventory.Count > a.maxCount)
+			{
+				a.inventory.RemoveAt(a.inventory.Count - 1);
+				a.posts.Add(new[] { ++lastPostId, RewardByPostText, KoreaNow() + PostDays * 86400, item[0], item[1], item[2], item[3], item[4] });
+				r["posts"] = Posts(a);
+			}
+			else won.Add(item);
+		}
 		r["items"] = won;
 		Money(r, a, "gold exp");
 		r["reward_gold"] = gold;
 		r["reward_exp"] = score / 100;
 		r["reward_score"] = score;
 		r["max_scores"] = a.maxScores;
+	}
+
+	// the quest's reward for its step (QuestStepTable.xml: _rewardType an ItemType, _rewardIndex, _rewardCount); the quest
+	// moves to its next step, past the last one when it is done
+	static void QuestReward(Account a, int id, Dictionary<string, object> r)
+	{
+		List<XElement> steps = questSteps.Where(e => (int)e.Element("_id") == id).ToList();
+		if (steps.Count == 0) throw new Refused(20037);
+		if (!a.quests.TryGetValue(id, out int[] quest)) throw new Refused(20038);
+		XElement step = steps.Find(e => (int)e.Element("_step") == quest[1]) ?? throw new Refused(20039);
+		if (quest[2] < (int)step.Element("_value")) throw new Refused(20038);
+		r["items"] = new[] { Grant(a, ItemTypes[(int)step.Element("_rewardType")], (int)step.Element("_rewardIndex"), 1, (int)step.Element("_rewardCount")) };
+		quest[1]++;
+		r["quests"] = new[] { quest };
+		Money(r, a, "gold cash ap");
+	}
+
+	// seconds since 1970 of the Korea time, as CartonUnityHelper.ConvertToUnixTimeStampKorea gives them
+	static int KoreaNow()
+	{
+		return (int)(DateTime.UtcNow.AddHours(9) - DateTime.UnixEpoch).TotalSeconds;
+	}
+
+	// the posts not expired (a delete time of 0: no limit)
+	static List<int[]> Posts(Account a)
+	{
+		return a.posts.Where(p => p[2] <= 0 || p[2] > KoreaNow()).ToList();
+	}
+
+	// the posts' items go to the storage (weapons and artifacts with the uid they have) or are granted (etc)
+	static void ReceivePosts(Account a, int[] ids, Dictionary<string, object> r)
+	{
+		List<int[]> posts = new List<int[]>();
+		foreach (int id in ids)
+		{
+			int[] post = a.posts.Find(p => p[0] == id) ?? throw new Refused(a.receivedPosts.Contains(id) ? 20043 : 20041);
+			if (post[2] > 0 && post[2] <= KoreaNow()) throw new Refused(20042);
+			posts.Add(post);
+		}
+		if (a.inventory.Count + posts.Count(p => p[3] != 3) > a.maxCount) throw new Refused(20029);
+		List<int[]> items = new List<int[]>();
+		foreach (int[] post in posts)
+		{
+			if (post[3] != 3) a.inventory.Add(new[] { post[3], post[4], post[5], post[6], post[7], 0 });
+			items.Add(post[3] != 3 ? post.Skip(3).ToArray() : Grant(a, "etc", post[5], post[6], post[7]));
+			a.posts.Remove(post);
+			a.receivedPosts.Add(post[0]);
+		}
+		r["items"] = items;
+		r["posts"] = Posts(a);
+		Money(r, a, "gold cash ap");
 	}
 
 	// numbers may come salted (x + 0.01..0.98): the whole part counts
