@@ -142,6 +142,9 @@ public class Stage : BaseSpawner
             return;
         }
 
+        // the run's score and gold so far: the next stage goes on from them, stage_clear and end_game send them
+        ScoreManager.KeepPlayData();
+
         ObjectPool.Record(levelInfo._type, levelInfo._difficulty, levelInfo._level);
         ObjectPool.Clear();
         ManagedAssetManager.CachingClear();

@@ -66,8 +66,8 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		return Find<Stage>();
 	}
 
-	// a new account logs in and starts the first easy stage from the Lobby's ready panel (L19)
-	void LogInAndStart()
+	// a new account logs in and starts the first easy stage (or the first special dungeon's) from the Lobby's ready panel (L19)
+	void LogInAndStart(bool special = false)
 	{
 		PlayerLoop.LoadScene("CARTONScene");
 		Assert.True(Reaches("Start"), log.ToString());
@@ -81,7 +81,13 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Frames(60);
 		GameObject.Find("UIPanelOpenManager/LobbyPanel/PlayButton").GetComponent<UIPanelOpen>().OnClick();
-		Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
+		if (special) // the stage type panel's special dungeon button, then the first of the dungeons open (load_play_info)
+		{
+			GameObject.Find("UIPanelOpenManager/StageTypePanel/SpecialDungeonButton").SendMessage("OnClick");
+			Frames(2);
+			GameObject.Find("UIPanelOpenManager/UIBossRaidListManager/0").SendMessage("OnClick");
+		}
+		else Find<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
 		Assert.True(Reaches("LoadPage"), log.ToString());
 	}
@@ -146,12 +152,32 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.True(int.Parse(score.Replace(",", "")) > 500000 && int.Parse(gold) > 0, score + " " + gold); // the boss alone is 500,000
 		Assert.True(Reaches("InGame"), log.ToString());
 		Assert.Equal(1, SceneManager.getStageLevelInfo()._level);
+		// the cleared stage's score and gold are kept: the next stage goes on from them
+		Func<float> kept = () => ((float[])PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore))[0];
+		Func<int> keptGold = () => PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.gameGold);
+		Assert.True(kept() >= int.Parse(score.Replace(",", "")) && keptGold() >= int.Parse(gold), kept() + " " + keptGold());
+		Frames(2);
+		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)kept()), Text("UI/Hud/Score"));
+		Assert.Equal(CartonUnityHelper.SeperatedPointString(keptGold()), Text("UI/Hud/Gold"));
+		float stage1 = kept();
 
-		// the last stage cleared goes back to the Lobby, which shows the run's reward
+		// the last stage cleared goes back to the Lobby, which shows the run's reward: its score, exp and gold, which the
+		// header's gold goes up by
 		SceneManager.getStageLevelInfo()._level = Constants.STAGE_MAX_COUNT - 1;
+		int before = PlayerBaseInformationManager.Instance.gold;
 		Find<Stage>().stageEnd(false);
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
+		Assert.True(FramesUntil(() => GameObject.Find("UIPanelOpenManager/RewardPanel/Score") != null && Text("UIPanelOpenManager/RewardPanel/Score") != "", 600));
+		Assert.True(kept() >= stage1);
+		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)kept()), Text("UIPanelOpenManager/RewardPanel/Score"));
+		int total = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.rewardTotalScore);
+		Assert.True(total >= kept(), total + " " + kept()); // and the max combo and chain kill
+		Assert.Equal(CartonUnityHelper.SeperatedPointString(total / 100), Text("UIPanelOpenManager/RewardPanel/Exp"));
+		Assert.Equal(CartonUnityHelper.SeperatedPointString(keptGold()), Text("UIPanelOpenManager/RewardPanel/Gold"));
+		int drawn = Find<LobbyScene>().uiRewardItemListMgr.items.Where(i => i.item.currentType == ItemType.etc && i.item.index == 1).Sum(i => i.item.amount); // a reward item of gold
+		string header = CartonUnityHelper.SeperatedPointString(before + keptGold() + drawn);
+		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == header), Text("UIPanelOpenManager/Header/Gold") + " " + header);
 	}
 
 	[Fact]
@@ -263,6 +289,14 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)Score), Text("UI/Hud/Score"));
 		GoldManager.AddMonsterKill(NpcGrade.Small);
 		Assert.True(int.Parse(Text("UI/Hud/Gold")) > gold);
+
+		// the HUD: each kill's score pops up, the hit combo shows a digit an item, the character's icon its level
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<UIGameScoreItem>(), i => i.gameScoreLabel.text == "+2,200");
+		for (int i = 0; i < 12; i++) ScoreManager.AddCombo();
+		Frames(2);
+		int combo = (int)Field(Find<ScoreManager>(), "playData_combo");
+		Assert.Equal((combo % 10) + "," + (combo / 10 % 10), Text("UI/Hud/UINpcHitComboManager/0/New") + "," + Text("UI/Hud/UINpcHitComboManager/1/New"));
+		Assert.Equal("Lv.1", Text("UI/Hud/CharIcon/Level"));
 	}
 
 	[Fact]
@@ -336,6 +370,7 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		float full = hp.PlayerHpCur;
 		Assert.True(FramesUntil(() => { hp.Hurt(15); return hp.PlayerHpCur < full; }, 600), "no hurt: " + log); // unhurt for a while at the start
 		Assert.Equal(full - 15, hp.PlayerHpCur);
+		Assert.Equal((full - 15) / full, GameObject.Find("UI/Hud/HpBar").GetComponent<UIProgressBar>().value, 3); // the HUD's HP bar
 		hp.Hurt(15); // hit again while still blinking: nothing
 		Assert.Equal(full - 15, hp.PlayerHpCur);
 		Frames(90);
@@ -397,8 +432,10 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		int count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.superBurstCount);
 		Assert.Equal(1, count);
 		Assert.Equal(count.ToString(), checker.superBurstCountLabel.text);
+		Assert.True(checker.superBurstModeButtonBoxCollider.enabled); // the super burst button works while there is one
 		checker.onSuperBurstModeButtonClick();
 		Assert.Equal((count - 1).ToString(), checker.superBurstCountLabel.text);
+		Assert.False(checker.superBurstModeButtonBoxCollider.enabled);
 		Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectsOfType<SuperBurstUnit>().Length > 0, 120));
 	}
 
@@ -428,26 +465,39 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		var before = UnityEngine.Object.FindObjectsOfType<DropItemAction>();
 		var npc = new GameObject("npc").transform;
 		npc.position = new Vector3(5, 20, 0);
-		foreach (NpcGrade grade in new[] { NpcGrade.Large, NpcGrade.RandomItem }) // souls, then a random buff
-		{
-			DropItemManager.DropItems(grade, npc);
-			var dropped = UnityEngine.Object.FindObjectsOfType<DropItemAction>().Except(before).ToList();
-			Assert.Equal(grade == NpcGrade.Large ? souls : 1, dropped.Count);
-			Assert.True(FramesUntil(() => dropped.All(d => !d.gameObject.activeSelf), 300), "not all picked up"); // drawn to the player
-			if (grade == NpcGrade.Large) Assert.True(PlayerStatusManager.Instance.getValue<float>(PlayerStatusManager.PlayerStatus.burstGage) >= gauge + souls); // (the gun's kills drop souls too)
-			before = UnityEngine.Object.FindObjectsOfType<DropItemAction>();
-		}
+		DropItemManager.DropItems(NpcGrade.Large, npc);
+		var dropped = UnityEngine.Object.FindObjectsOfType<DropItemAction>().Except(before).ToList();
+		Assert.Equal(souls, dropped.Count);
+		Assert.True(FramesUntil(() => dropped.All(d => !d.gameObject.activeSelf), 300), "not all picked up"); // drawn to the player
+		Assert.True(PlayerStatusManager.Instance.getValue<float>(PlayerStatusManager.PlayerStatus.burstGage) >= gauge + souls); // (the gun's kills drop souls too)
+
+		// the stage data's RandomItem npc: its death drops a random buff, drawn to the player, whose icon shows in the buff
+		// HUD (BuffManager.buffUI) while its animation plays
+		R_NpcStatus carrier = null;
+		Assert.True(FramesUntil(() => (carrier = UnityEngine.Object.FindObjectsOfType<R_NpcStatus>().FirstOrDefault(n => n.loadNpcName == "npc_item_02")) != null, 1200));
+		Assert.Equal(NpcGrade.RandomItem, (NpcGrade)Field(carrier, "_grade"));
+		before = UnityEngine.Object.FindObjectsOfType<DropItemAction>();
+		carrier.Hurt((float)Field(carrier, "hpCur"));
+		DropItemAction buff = UnityEngine.Object.FindObjectsOfType<DropItemAction>().Except(before).Single();
+		string icon = "img_ingame_obtained_" + Field(buff, "_kind");
+		Assert.True(FramesUntil(() => !buff.gameObject.activeSelf, 300), "not picked up");
+		Func<UIIngameFxObtainedItemItem> shown = () => UnityEngine.Object.FindObjectsOfType<UIIngameFxObtainedItemItem>().FirstOrDefault(i => i.transform.localPosition.x != 1000 && i.obtainedItemSprite.spriteName == icon);
+		Assert.NotNull(shown());
+		Assert.True(FramesUntil(() => shown() == null, 300)); // back in the pool, off the screen
 
 		BuffManager buffs = Find<BuffManager>();
 		int rate = (int)Field(buffs, "buff_scoreBonusValue");
 		float time = (float)Field(buffs, "buff_scoreBonusLiveTime"), score = Score;
+		Func<float> combo = () => (float)Field(Find<ScoreManager>(), "killComboBonusRate"); // by the gun's kills so far
 		BuffManager.ApplyBuff(BuffType.ScoreBonusBuff);
+		float bonus = combo();
 		ScoreManager.AddMonsterKill(NpcGrade.Small, npc, 1);
-		Assert.Equal(score + 1000 * rate, Score);
+		Assert.Equal(score + 1000 * rate * bonus, Score, 1);
 		Frames((int)(time * 60) + 2);
 		score = Score;
+		bonus = combo();
 		ScoreManager.AddMonsterKill(NpcGrade.Small, npc, 1);
-		Assert.Equal(score + 1000, Score);
+		Assert.Equal(score + 1000 * bonus, Score, 1);
 	}
 
 	[Fact]
@@ -462,5 +512,26 @@ public class InGameTests : GameTest, IClassFixture<StartSceneTests.Server>
 		Assert.Equal("00:01", Text("UI/UIIngameSpecialStageTimer/Timer"));
 		for (int i = 0; i < 600 && Application.loadedLevelName == "InGame"; i++) { System.Threading.Thread.Sleep(10); PlayerLoop.Frame(); }
 		Assert.True(Reaches("Lobby", 600), log.ToString());
+	}
+
+	// picked from the Lobby's boss raid list; its boss beaten (a special stage scores nothing), the Lobby's reward shows
+	// the clear and the stage's reward item (StageReward.xml's box 20), which the server gave
+	[Fact]
+	public void G12_ASpecialStagePickedInTheLobbyRunsItsTimerAndItsClearWinsItsRewardItem()
+	{
+		LogInAndStart(special: true);
+		Assert.True(Reaches("InGame"), log.ToString());
+		Assert.Equal(StageType.special, SceneManager.getStageLevelInfo()._type);
+		Frames(2);
+		Assert.True((bool)Field(Find<UIIngameSpecialStageTimer>(), "_isTimerStarted"));
+		Player.noDie = true;
+		Assert.True(Reaches("Lobby", 6000), log.ToString()); // the guns beat the boss
+		Assert.True(Sent("stage_clear"), server.Output);
+		UISprite result = GameObject.Find("UIPanelOpenManager/RewardPanel/SpecialStageResult").GetComponent<UISprite>();
+		Assert.True(FramesUntil(() => result.spriteName != null, 3000), server.Output); // end_game's reply: the reward shown
+		Assert.Equal("img_reward_success", result.spriteName);
+		InventoryGameItem item = Find<UIPlayerRewardPoint>().oneRewardIteminfo.item;
+		Assert.Contains(item.index, new[] { 1511, 3003, 2 });
+		Assert.Equal(item.name, Text("UIPanelOpenManager/RewardPanel/OneRewardItem"));
 	}
 }

@@ -563,6 +563,11 @@ namespace NetworkModule
             }
             else
             {
+                // a special stage's clear: the Lobby's reward shows its success
+                if (SceneManager.getStageLevelInfo()._type == StageType.special)
+                {
+                    PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.specialStageResult, true);
+                }
                 PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.reward);
                 stage.enterLobby();
             }

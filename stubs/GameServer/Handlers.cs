@@ -31,6 +31,7 @@ class Account
 	// the game being played: its key, type, difficulty, continues made
 	public string stageKey;
 	public int stageType, stageDifficulty, stageLevel, continues;
+	public string clearedKey;	// the key of the game whose stage was cleared last (stage_clear)
 }
 
 static class Handlers
@@ -224,6 +225,7 @@ static class Handlers
 				JsonElement clear = data.GetProperty("data");
 				if (a.stageKey == null || clear[0].GetString() != a.stageKey) throw new Refused(20020);
 				if (Int(clear[1]) == 0 && Int(clear[2]) == a.maxDifficulty && Int(clear[3]) == StageMaxCount - 1) a.maxDifficulty = Math.Min(a.maxDifficulty + 1, 2);
+				a.clearedKey = a.stageKey;
 				break;
 			case "end_game":
 				EndGame(a, data, r);
@@ -451,6 +453,7 @@ static class Handlers
 		if (a.stageKey == null || data.GetProperty("stage_string").GetString() != a.stageKey) throw new Refused(20020);
 		JsonElement stage = data.GetProperty("stage_data");
 		int score = Int(stage[0]), gold = Int(stage[1]);
+		bool cleared = a.clearedKey == a.stageKey;	// a special stage scores nothing: its clear wins its reward
 		a.gold += gold;
 		a.exp += score / 100;
 		a.maxScores[a.stageDifficulty] = Math.Max(a.maxScores[a.stageDifficulty], score);
@@ -458,7 +461,7 @@ static class Handlers
 		// a run that scored, with room in the inventory, draws one item from its stage's reward box (StageReward.xml reward_item)
 		List<int[]> won = new List<int[]>();
 		XElement reward = stageRewards.Find(e => (int)e.Attribute("stage_type") == a.stageType && (int)e.Attribute("stage_difficulty") == a.stageDifficulty && (int)e.Attribute("stage_level") == a.stageLevel);
-		if (score > 0 && reward != null && a.inventory.Count < a.maxCount) won.Add(Draw(a, (int)reward.Attribute("reward_item")));
+		if ((score > 0 || cleared) && reward != null && a.inventory.Count < a.maxCount) won.Add(Draw(a, (int)reward.Attribute("reward_item")));
 		r["items"] = won;
 		Money(r, a, "gold exp");
 		r["reward_gold"] = gold;
