@@ -33,6 +33,7 @@ class Account
 	// the game being played: its key, type, difficulty, continues made
 	public string stageKey;
 	public int stageType, stageDifficulty, stageLevel, continues;
+	public string clearedKey;	// the key of the game whose stage was cleared last (stage_clear)
 }
 
 static class Handlers
@@ -276,6 +277,7 @@ static class Handlers
 				JsonElement clear = data.GetProperty("data");
 				if (a.stageKey == null || clear[0].GetString() != a.stageKey) throw new Refused(20020);
 				if (Int(clear[1]) == 0 && Int(clear[2]) == a.maxDifficulty && Int(clear[3]) == StageMaxCount - 1) a.maxDifficulty = Math.Min(a.maxDifficulty + 1, 2);
+				a.clearedKey = a.stageKey;
 				break;
 			case "end_game":
 				EndGame(a, data, r);
@@ -581,6 +583,7 @@ static class Handlers
 		if (a.stageKey == null || data.GetProperty("stage_string").GetString() != a.stageKey) throw new Refused(20020);
 		JsonElement stage = data.GetProperty("stage_data");
 		int score = Int(stage[0]), gold = Int(stage[1]);
+		bool cleared = a.stageType == 1 && a.clearedKey == a.stageKey;	// a special stage scores nothing: its clear wins its reward
 		a.gold += gold;
 		int level = levelExps.Count(x => x <= a.exp);
 		a.exp += score / 100;
@@ -590,7 +593,7 @@ static class Handlers
 		// a run that scored draws one item from its stage's reward box (StageReward.xml reward_item)
 		List<int[]> won = new List<int[]>();
 		XElement reward = stageRewards.Find(e => (int)e.Attribute("stage_type") == a.stageType && (int)e.Attribute("stage_difficulty") == a.stageDifficulty && (int)e.Attribute("stage_level") == a.stageLevel);
-		if (score > 0 && reward != null)
+		if ((score > 0 || cleared) && reward != null)
 		{
 			int[] item = Draw(a, (int)reward.Attribute("reward_item"));
 			// an item that does not fit the storage goes to a post instead, for PostDays
