@@ -449,25 +449,6 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L14_KillsOfARunAreSentWithUpdateQuestAndTheQuestListShowsThem()
-	{
-		Enter();
-		QuestStepElement quest = QuestContainer.Instance.GetQuestStepElement(100001, 1);
-		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.easy, _level = 0 });
-		Recorder.In.setStageLevelInfo();
-		for (int i = 0; i < quest._value; i++) Recorder.In.Kill(QuestKillType.Total);
-		PlayerLoop.LoadScene("Lobby");
-		Reply();
-		Assert.Equal(quest._value, Post("load_quest_info").GetProperty("quests")[0][2].GetInt32());
-		Assert.True(Open("UIAchievementCompleteBox/Panel"));
-		Assert.Equal(Localization.Get(quest._titleId), Text("UIPanelOpenManager/UIAchievementCompleteBox/Panel/Title"));
-		Find<UIPanelOpen>("LobbyPanel/QuestButton").OnClick();
-		Frames(2);
-		Assert.Equal(UIPanelOpenManager.panelOpenState.quest, State);
-		Assert.Contains("0: " + Localization.Get(quest._titleId) + "\nProgress: " + quest._value + " / " + quest._value + "\n", Dump());
-	}
-
-	[Fact]
 	public void L14_AReadyQuestGivesItsRewardOnceAndMovesToItsNextStep()
 	{
 		Recorder.In.ProgressQuestList.Clear(); // as at a start of the game: no quests of an earlier test's account
@@ -478,9 +459,13 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		for (int i = 0; i < step._value; i++) Recorder.In.Kill(QuestKillType.Total);
 		PlayerLoop.LoadScene("Lobby");
 		Reply();
+		Assert.Equal(step._value, Post("load_quest_info").GetProperty("quests")[0][2].GetInt32()); // the kills, by update_quest
+		Assert.Equal(Localization.Get(step._titleId), Text("UIPanelOpenManager/UIAchievementCompleteBox/Panel/Title"));
 		Assert.True(Open("LobbyPanel/QuestButton/New")); // the update_quest reply lit the quest badge
 		Find<UIPanelOpen>("LobbyPanel/QuestButton").OnClick();
 		Frames(2);
+		Assert.Equal(UIPanelOpenManager.panelOpenState.quest, State);
+		Assert.Contains("0: " + Localization.Get(step._titleId) + "\nProgress: " + step._value + " / " + step._value + "\n", Dump());
 		int gold = PlayerBaseInformationManager.Instance.gold;
 		GameObject.Find("UIPanelOpenManager/UIAchievementListManager/0/RewardButton").SendMessage("OnClick");
 		Reply();
