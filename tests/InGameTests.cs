@@ -178,7 +178,8 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.True(player.position.x > view.x && player.position.y > view.y, player.position + " " + view);
 	}
 
-	// the options saved in the Lobby (UIOption): the move's sensitivity, and the super burst by double tap (off by default)
+	// the options saved in the Lobby (UIOption): the move's sensitivity; the super burst by double tap on the HUD (off by
+	// default) and the burst button's side
 	[Fact]
 	public void G4_G6_TheOptionsSensitivityAndDoubleTapApplyInTheStage()
 	{
@@ -194,11 +195,21 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Frames(15);
 		Assert.Equal(2 * slow, player.position.x - x - slow, 2);
 
+		DoubleTapOnAReadySuperBurst("1", "UI/Hud/BurstLeftSide"); // the option off, the burst button on the left
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.optionUseSuperBurstByDoubleTapUI, true);
+		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.optionButtonSelectionUI, 1);
+		Play();
+		DoubleTapOnAReadySuperBurst("0", "UI/Hud/BurstRightSide");
+	}
+
+	static void DoubleTapOnAReadySuperBurst(string count, string side)
+	{
 		PlayerBurstModeChecker checker = Find<PlayerBurstModeChecker>();
-		for (int i = 0; i < 2; i++) PlayerBurstModeChecker.addSoul((int)CharacterXml.getCharacter(1).burstGageMax); // a super burst ready
+		for (int i = 0; i < 2; i++) PlayerBurstModeChecker.addSoul((int)CharacterXml.getCharacter(1).burstGageMax);
 		Assert.Equal("1", checker.superBurstCountLabel.text);
-		checker.UseSuperBurstByDoubleTap();
-		Assert.Equal("1", checker.superBurstCountLabel.text);
+		GameObject.Find("UI/Hud/DoubleTap").SendMessage("OnDoubleClick");
+		Assert.Equal(count, checker.superBurstCountLabel.text);
+		Assert.Equal(GameObject.Find(side).transform.localPosition, GameObject.Find("UI/Hud/SuperBurstButton").transform.localPosition);
 	}
 
 	[Fact]

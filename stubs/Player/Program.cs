@@ -83,6 +83,7 @@ static class Program
 				target.SendMessage(a[2], a.Length > 3 ? a[3] : null);
 				break;
 			case "click": Find(a[1]).SendMessage("OnClick"); break;
+			case "doubleclick": Find(a[1]).SendMessage("OnDoubleClick"); break;
 			case "type":
 				Component input = Find(a[1]).GetComponent(Stand("UIInput"));
 				Set(input, "value", a.Length > 3 ? a[2] + " " + a[3] : a.Length > 2 ? a[2] : "");

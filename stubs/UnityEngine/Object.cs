@@ -107,7 +107,7 @@ namespace UnityEngine
 
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
-			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					// the game's serialized fields as Unity's (no dictionaries, queues ...); all of a stand-in's, standing for its package's
@@ -132,6 +132,13 @@ namespace UnityEngine
 			{
 				IList c = (IList)Activator.CreateInstance(v.GetType());
 				foreach (object e in l) c.Add(CopyValue(e, map));
+				return c;
+			}
+			if (v != null && v.GetType().IsDefined(typeof(SerializableAttribute), false) && v.GetType().Assembly == typeof(Object).Assembly)
+			{
+				// a stand-in's serializable class (EventDelegate) is copied by value, as Unity does, its target into the copy
+				object c = Activator.CreateInstance(v.GetType(), true);
+				CopyFields(v, c, map);
 				return c;
 			}
 			return v;
