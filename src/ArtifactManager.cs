@@ -117,6 +117,10 @@ public class ArtifactManager : MonoBehaviour
 			}
 
 			ArtifactActiveInfo data = getActiveInfo(info);
+			if (data == null)
+			{
+				return;
+			}
 
 			bool addable = true;
 			for (int i = 0; i < runActiveList.Count; i++)
@@ -279,6 +283,8 @@ public class ArtifactManager : MonoBehaviour
 					while (true)
 					{
 						yield return new WaitForSeconds(data.createTime);
+						if (isDisableState)
+							continue;
 
 						//hp 채우기 
 						BuffManager.setHpBuff(data.param1);
@@ -291,6 +297,8 @@ public class ArtifactManager : MonoBehaviour
 					while (true)
 					{
 						yield return new WaitForSeconds(data.createTime);
+						if (isDisableState)
+							continue;
 
 						BuffManager.setShieldBuff((int)data.param1, data.maintainTime);
 						BuffManager.ApplyBuff(BuffType.shieldBuff, false);
@@ -302,6 +310,8 @@ public class ArtifactManager : MonoBehaviour
 					while (true)
 					{
 						yield return new WaitForSeconds(data.createTime);
+						if (isDisableState)
+							continue;
 
 						BuffManager.setAtkBuff(data.param1, data.maintainTime);
 						BuffManager.ApplyBuff(BuffType.atkBuff, false);

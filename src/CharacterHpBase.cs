@@ -279,6 +279,8 @@ public class CharacterHpBase : MonoBehaviour
 		float curUnbreakableTime = 1;
 		if(_applyBuffAni == null || _applyBuffAni.renderer == null)
 		{
+			yield return new WaitForSeconds (curUnbreakableTime);
+			ShieldDefenceCount = 0;
 			yield break;
 		}
 		Renderer _renderer = _applyBuffAni.renderer;

@@ -217,7 +217,7 @@ public class PlayerMove : TouchLogic
         float tm = movePos.x;
 
 
-        if (_MoveState == moveAnimationState.Idle)
+        if (_MoveState == moveAnimationState.Idle && Mathf.Abs(tm) <= 0.0f)
         {
             _MoveState = moveAnimationState.Idle;
         }

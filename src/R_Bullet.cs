@@ -267,6 +267,7 @@ public class R_Bullet : RecycleObject
     {
         if (!gameObject.activeSelf) { return; }
 
+        StopCoroutine("explosionReservationProc");
         _sprite.renderer.sortingLayerName = c_gameSortingLayers.bullet_npc;
 
         if (doubleMode)
@@ -348,6 +349,10 @@ public class R_Bullet : RecycleObject
 
         InitRandomVariables();
         StartCoroutine("homingUpdate", firstTargetPosition);
+        if (0f < giveUpTime)
+        {
+            StartCoroutine("homingGiveUp", giveUpTime);
+        }
     }
 
     IEnumerator homingUpdate(Vector3 firstTargetPosition)
@@ -416,6 +421,7 @@ public class R_Bullet : RecycleObject
     {
         yield return new WaitForSeconds(time);
         isGiveUpState = true;
+        _bulletSpeed = _homingSpeed;
     }
 
     private void UpdateSmootRandomhPos()

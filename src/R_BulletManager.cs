@@ -142,7 +142,7 @@ public class R_BulletManager : MonoBehaviour {
 		
 		public void removeBullet( int bulletNum ){
 				if( bulletInstanceList == null || bulletInstanceList.Count == 0 ) return;
-				if( bulletNum <= 0 ) return;
+				if( bulletNum < 0 ) return;
 				bulletInstanceList.Remove( bulletNum );			
 		}
 
@@ -188,9 +188,12 @@ public class R_BulletManager : MonoBehaviour {
 
 		public void setPlayerPosYCheck( bool state ){
 			playerPosYCheck	= state;
+			if( !state ) return;
 			if( nwayComponent != null ) nwayComponent.PlayerPosYCheckOn();
 			if( cicleComponent != null ) cicleComponent.PlayerPosYCheckOn();
 			if( scatterComponent != null ) scatterComponent.PlayerPosYCheckOn();
+			if( homingComponent != null ) homingComponent.PlayerPosYCheckOn();
+			if( beamComponent != null ) beamComponent.PlayerPosYCheckOn();
 		}
 
         public void setAccelData( AccelData data )

@@ -155,7 +155,10 @@ public class pveCharacterHp : CharacterHpBase
             }
         }
 
-        _renderer.enabled = false;
+        if (_renderer != null)
+        {
+            _renderer.enabled = false;
+        }
 
         ScoreManager.KeepPlayData();
 
@@ -427,7 +430,7 @@ public class pveCharacterHp : CharacterHpBase
             x *= magnitude * damper;
             y *= magnitude * damper;
 
-            mainCameraTransform.position = new Vector3(x, originalCampos.y + y, originalCampos.z);
+            mainCameraTransform.position = new Vector3(originalCampos.x + x, originalCampos.y + y, originalCampos.z);
 
             yield return null;
         }

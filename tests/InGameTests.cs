@@ -171,11 +171,13 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Input.Drag(360, 640, 460, 540);
 		Frames(15);
 		Assert.True(player.position.x > start.x + 1 && player.position.y < start.y - 1, player.position.ToString());
+		Assert.Equal("MoveR", Field(Find<PlayerMove>(), "_moveState").ToString()); // from idle, the move right animation's state
 		for (int i = 0; i < 15; i++) { Input.Drag(200, 300, 600, 1000); Frames(15); }
 		Assert.True(player.position.x < (view.x + view.width) && player.position.y < (view.y + view.height), player.position + " " + view);
 		Assert.True(player.position.x > (view.x + view.width) - 2 && player.position.y > 15, player.position + " " + view);
 		for (int i = 0; i < 15; i++) { Input.Drag(600, 1000, 200, 300); Frames(15); }
 		Assert.True(player.position.x > view.x && player.position.y > view.y, player.position + " " + view);
+		Assert.Equal("MoveL", Field(Find<PlayerMove>(), "_moveState").ToString());
 	}
 
 	// the options saved in the Lobby (UIOption): the move's sensitivity; the super burst by double tap on the HUD (off by
@@ -350,6 +352,63 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.True(volleys.Contains("8x8/45"), all); // attack_circle_8: 8 bullets at speed 8, 45 degrees apart
 		Assert.True(volleys.Contains("3x10/15"), all); // attack_nway_3: 3 at speed 10, 15 degrees apart
 		Assert.True(removed > 20 && most >= 8, removed + " removed, at most " + most + " at once"); // an 8-way circle
+
+		Play(); // a new stage: the player on the screen
+		Player.noDie = true;
+		// attack_boss_01's homing volley: a bullet gives up homing at its giveUpTime and flies on straight (the one fired
+		// away from the player leaves the screen); the bullets recycled leave their manager, the first (id 0) too
+		Vector3 at = Player.transform.position;
+		R_BulletManager manager = new GameObject("HomingGun").AddComponent<R_BulletManager>();
+		manager.transform.position = new Vector3(at.x, 34, 0);
+		manager.fire(new R_BulletHomingData { bulletCount = 1, bulletSpeed = 7, giveUpTime = 0.3f, _refeatSupport = new R_RefeatSupport { Count = 1, rotateAngle = 180 } });
+		Frames(2);
+		var homing = new Dictionary<int, R_Bullet>((Dictionary<int, R_Bullet>)Field(manager, "bulletInstanceList"));
+		Assert.Equal(new[] { 0, 1 }, homing.Keys.OrderBy(k => k));
+		Assert.True(FramesUntil(() => !homing[1].gameObject.activeSelf, 150), "the bullet fired away still homes at " + homing[1].transform.position);
+		if (homing[0].gameObject.activeSelf) homing[0].Close();
+		int exploded;
+		manager.allBulletExplosion(false, out exploded);
+		Assert.Equal(0, exploded);
+
+		// an npc's homing (CartonNpcHoming) starts again each time its state comes back after a give-up
+		GameObject npc = Npc(new Vector3(at.x + 10, at.y, 0), @"
+			state Home
+			  action CartonNpcHoming
+			    HomingAngle = 0.25
+			    HomingSpeed = 4
+			    giveUpTime = 0.3
+			    giveUpSendEvent = GIVEUP
+			  GIVEUP -> Wait
+			state Wait
+			  action CartonConditionCheck
+			    _ConditionType = time
+			    _ConditionValue = 0.1
+			  FINISHED -> Home");
+		Frames(300);
+		Assert.True(Vector3.Distance(npc.transform.position, at) < 1.5f, npc.transform.position + " " + at);
+		// with no player when it starts, a give-up distance (a distance to the player) fails nothing
+		Player.gameObject.tag = "Untagged";
+		int mark = log.ToString().Length;
+		npc = Npc(new Vector3(at.x, 20, 0), "state Home\n action CartonNpcHoming\n HomingSpeed = 4\n giveUpHomingDistance = 30");
+		Frames(2);
+		Player.gameObject.tag = c_gameTag.Player;
+		Frames(60);
+		Assert.DoesNotContain("NullReferenceException", log.ToString().Substring(mark));
+		// move_path_down's path (CartonUsePath): its ease (linear by default) at 9 a second
+		npc = Npc(new Vector3(at.x, 30, 0), "state Move\n action CartonUsePath\n _pathName = path_down\n _pathControlValue = 9");
+		Frames(2);
+		float y = npc.transform.position.y;
+		Frames(60);
+		Assert.InRange(y - npc.transform.position.y, 8.8f, 9.2f);
+	}
+
+	static GameObject Npc(Vector3 at, string fsm)
+	{
+		var go = new GameObject("npc");
+		go.transform.position = at;
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<PlayMakerFSM>().SetFsmTemplate(FsmTemplate.FromText(fsm));
+		return go;
 	}
 
 	[Fact]
@@ -370,6 +429,10 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		BuffManager.ApplyBuff(BuffType.shieldBuff);
 		hp.Hurt(15);
 		Assert.Equal(full - 15, hp.PlayerHpCur);
+		BuffManager.setShieldBuff(5, 2); // the stage's shield has no buff animation: it ends by its time all the same
+		BuffManager.ApplyBuff(BuffType.shieldBuff);
+		Frames(150);
+		Assert.Equal(0, (int)Field(hp, "shieldDefenceCount"));
 
 		BuffManager.setReviveBuff(1, 50); // a revive: the lethal hit leaves half the hp
 		BuffManager.ApplyBuff(BuffType.reviveBuff);
@@ -392,7 +455,10 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.True(FramesUntil(() => Player.PlayerHpCur > 0, 120), "hp " + Player.PlayerHpCur + log);
 		Assert.Equal(UIPanelOpenManager.panelOpenState.inGame, UIPanelOpenManager.getPanelOpenState());
 
-		// the next death: declining ends the run, the Lobby shows its reward (end_game)
+		// the next death (of a character without a skinned mesh renderer): declining ends the run, the Lobby shows its
+		// reward (end_game)
+		UnityEngine.Object.DestroyImmediate(Player.GetComponentInChildren<SkinnedMeshRenderer>());
+		Player.setCharacData(next, 1);
 		Assert.True(FramesUntil(() => Dies(), 600)); // past its entrance's blinking
 		Find<UIContinueCharListManager>().OnEndGameButtonClick();
 		Assert.True(Reaches("Lobby"), log.ToString());
@@ -466,6 +532,14 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		int frames = 0;
 		while ((float)Field(gun, "buffAttackDamageWeight") > 0 && frames < 600) { PlayerLoop.Frame(); frames++; }
 		Assert.InRange(frames / 60f, 4.8f, 5.2f); // for 5 s
+
+		// the equipped artifacts (pvePlayer's setup): a creative one whose active info is not in the data is left out
+		ArtifactBaseInfoContainer.Instance.Add(3999, new ArtifactBaseInfo { _id = 3999, type1 = ArtifactBonusType.CreateHp, value1 = 99 });
+		ArtifactManager artifacts = new GameObject("Artifacts").AddComponent<ArtifactManager>();
+		artifacts.setArtifactData(new[] { new PlayerInventory { index = 3003 }, new PlayerInventory { index = 3999 } }, new PlayerInventory[0]);
+		float value;
+		Assert.True(artifacts.getAbility(ArtifactBonusType.CreateHp, out value));
+		Assert.Equal(1f, value); // 3003's (its active info 1)
 	}
 
 	[Fact]

@@ -29,7 +29,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			for( int i=0; i<applyObjects.Length; ++i )
 			{
-				if( applyObjects[i].Value == null )
+				if( applyObjects[i].Value == null || applyObjects[i].Value.renderer == null )
 				{ continue; }
 				
 				Renderer objectRenderer = applyObjects[i].Value.renderer;

@@ -51,7 +51,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				getLandformParent();
 
-				if( landformTransform.position.y <= _ConditionValue.Value )
+				if( landformTransform != null && landformTransform.position.y <= _ConditionValue.Value )
 				{ Finish(); return; }
 			}
 

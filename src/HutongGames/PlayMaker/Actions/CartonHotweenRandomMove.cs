@@ -57,7 +57,8 @@ namespace HutongGames.PlayMaker.Actions
 
 		void DoPath( float time, Vector3 pos, EaseType _easyType )
 		{
-			ownerTransform.DOMove( pos, time ).
+			Ease ease;
+			ownerTransform.DOMove( pos, time ).SetEase( Enum.TryParse( _easyType.ToString().Replace( "Ease", "" ), out ease ) ? ease : Ease.Linear ).
 				OnComplete( PathComplete );
 		}
 		

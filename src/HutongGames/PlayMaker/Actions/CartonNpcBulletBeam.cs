@@ -734,6 +734,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			this.timer = 0f;
+			this.isGiveUpState = false;
 			CacheRigidBody2d(Fsm.GetOwnerDefaultTarget(this.gameObject));
 			this.ownerTransform = Fsm.GetOwnerDefaultTarget(this.gameObject).transform;
 
@@ -786,7 +787,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			if (0f < this.giveUpHomingDistance.Value)
+			if (0f < this.giveUpHomingDistance.Value && this.targetTransform != null)
 			{
 				float distance = Vector3.Distance (this.ownerTransform.position, this.targetTransform.position);
 				if (this.giveUpHomingDistance.Value < distance)

@@ -101,6 +101,9 @@ namespace HutongGames.PlayMaker.Actions
 
 			}
 
+			Ease ease;
+			myPathTweener.SetEase(System.Enum.TryParse(_easeType.ToString().Replace("Ease", ""), out ease) ? ease : Ease.Linear);
+
 			if (_pathControlType == 0) 
 			{
 				myPathTweener.SetSpeedBased(true);
