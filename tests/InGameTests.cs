@@ -429,9 +429,10 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		BuffManager.ApplyBuff(BuffType.shieldBuff);
 		hp.Hurt(15);
 		Assert.Equal(full - 15, hp.PlayerHpCur);
-		BuffManager.setShieldBuff(5, 2); // the stage's shield has no buff animation: it ends by its time all the same
-		BuffManager.ApplyBuff(BuffType.shieldBuff);
+		hp.noDie = true; // (the stage's bullets take none of it)
+		hp.ShieldOn(5, 2, null); // a shield with no buff animation ends by its time all the same
 		Frames(150);
+		hp.noDie = false;
 		Assert.Equal(0, (int)Field(hp, "shieldDefenceCount"));
 
 		BuffManager.setReviveBuff(1, 50); // a revive: the lethal hit leaves half the hp
