@@ -132,7 +132,7 @@ public class EquipStoreContainer : ExcelBaseContainer<EquipStoreElementKey, Equi
         int max = 1;
         if (GradeMaxs == null) return max;
 
-        GradeMaxs.TryGetValue(type, out max);
+        if (!GradeMaxs.TryGetValue(type, out max)) max = 1;
 
         return max;
     } 

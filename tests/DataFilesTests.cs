@@ -59,6 +59,8 @@ public class DataFilesTests : GameTest
 		Assert.Equal(1000, QuestContainer.Instance.GetQuestMaxValueInSteps(100001));
 		int weapon = ItemContainer.Instance.GetItemIndexList(ItemType.weapon)[0];
 		Assert.Equal(15, EquipStoreContainer.Instance.getLevelupMax(ItemType.weapon, 2));
+		Assert.Equal(3, EquipStoreContainer.Instance.getGradeMax(ItemType.weapon));
+		Assert.Equal(1, EquipStoreContainer.Instance.getGradeMax(ItemType.etc)); // a type the table does not hold: the default
 		Assert.Equal(3, ExpContainer.Instance.GetUserLevel(350));
 		Assert.Equal(PriceType.gold, ShopContainer.Instance.GetElement(601).price_type);
 		Assert.Equal(100, WeaponLevelupContainer.Instance.GetLevelupPrice(0));
