@@ -81,7 +81,8 @@ public class Recorder : MonoBehaviour
 				continue;
 			}
 			string condition = killQuestConditions[pair.Key];
-			if (!string.IsNullOrEmpty(condition) && condition != stageLevelInfo._difficulty.ToString())
+			StageDifficulty difficulty;
+			if (!string.IsNullOrEmpty(condition) && (!Enum.TryParse(condition, out difficulty) || difficulty != stageLevelInfo._difficulty))
 			{
 				continue;
 			}

@@ -79,6 +79,22 @@ public class HelperTests : GameTest
 		Assert.False(recorder.ProgressQuestList.ContainsKey(100004)); // normal only
 		Assert.Equal(new[] { 100001, 100002 }, recorder.SendDataUpdateQuestQueue.ToArray());
 
+		// easy has two names (easy, diff_1): a quest's condition may name it by either
+		QuestStepElement normalBoss = QuestContainer.Instance.GetQuestStepElement(100004, 1);
+		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.easy });
+		recorder.setStageLevelInfo();
+		try
+		{
+			foreach (string easy in new[] { "easy", "diff_1" })
+			{
+				recorder.CheckQuestType(new QuestStepElement { _id = 100004, _step = 1, _value = 1, _type = "StageBoss", _condition = easy });
+				recorder.ProgressQuestList.Remove(100004);
+				recorder.Kill(QuestKillType.StageBoss);
+				Assert.Equal(1, recorder.ProgressQuestList[100004].added);
+			}
+		}
+		finally { recorder.CheckQuestType(normalBoss); recorder.ProgressQuestList.Remove(100004); }
+
 		SceneManager.LoadStageInfo(new StageLevelInfo { _type = StageType.freePlay, _difficulty = StageDifficulty.hard });
 		recorder.setStageLevelInfo();
 		recorder.Kill(QuestKillType.Total);
