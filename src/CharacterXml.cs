@@ -117,10 +117,10 @@ public class CharacterXml
 					getInfo.priceValue = int.Parse(attr.Value);
 				}
 				else if(attr.Name.CompareTo("burstGageMax") == 0) {
-					getInfo.burstGageMax = float.Parse(attr.Value);
+					getInfo.burstGageMax = float.Parse(attr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else if(attr.Name.CompareTo("superBurstGageMax") == 0) {
-					getInfo.superBurstGageMax = float.Parse(attr.Value);
+					getInfo.superBurstGageMax = float.Parse(attr.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				else if(attr.Name.CompareTo("superBurstCountMax") == 0) {
 					getInfo.superBurstCountMax = int.Parse(attr.Value);
