@@ -131,7 +131,7 @@ public static class CartonUnityHelper
 	}
 
 	/// <summary>
-	/// Plays the clipIndex-th song of the play list; isLoop repeats that song.
+	/// Plays the clipIndex-th song of the play list at full volume (a fade-out of StopBgm leaves it at 0); isLoop repeats that song.
 	/// </summary>
 	public static void PlayBgm(BgmPlayListNames playListName, int clipIndex = 0, bool isLoop = false)
 	{
@@ -143,6 +143,7 @@ public static class CartonUnityHelper
 
 		MasterAudio.MusicSetting song = playList.MusicSettings[clipIndex];
 		song.isLoop = isLoop;
+		MasterAudio.FadePlaylistToVolume(1f, 0f);
 		MasterAudio.ChangePlaylistByName(playList.playlistName, false);
 		MasterAudio.TriggerPlaylistClip(song.songName);
 	}
