@@ -97,6 +97,7 @@ public class BaseListContainer<T> : UnityEngine.ScriptableObject
 	XmlTextReader Load_Application(string loadpath)
 	{
 		TextAsset txtAsset = Resources.Load(loadpath) as TextAsset;
+		if(txtAsset == null) return null;
 		
 		XmlTextReader reader = new XmlTextReader(new StringReader(txtAsset.ToString()));
 

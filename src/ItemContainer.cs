@@ -90,6 +90,8 @@ public class ItemContainer : ScriptableObject
                     {
                         StringBuilder str = new StringBuilder();
                         str.AppendFormat("duplication id({0})", _id);
+                        Debug.Log(str.ToString());
+                        continue;
                     }
                     Elements.Add(_id, item);
                 }

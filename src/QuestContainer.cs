@@ -79,6 +79,7 @@ public class QuestContainer : ScriptableObject {
 							else {	// 이미 들어가 있는 퀘스트 스텝이면 메시지 작성..
 								StringBuilder strAppendSentence = new StringBuilder();
 								strAppendSentence.AppendFormat( "QuestStepTable Duplicate Step - ID: {0}, Step: {1}", id, entry._step);
+								Debug.Log( strAppendSentence.ToString());
 								continue;
 							}
 						}
@@ -111,6 +112,7 @@ public class QuestContainer : ScriptableObject {
 				if( pair.Value[i]._step != i+1) {
 					StringBuilder strAppendSentence = new StringBuilder();
 					strAppendSentence.AppendFormat( "QuestStepTable No Step - ID: {0}, Step: {1}", pair.Key, i+1);
+					Debug.Log( strAppendSentence.ToString());
 					break;
 				}
 			} 

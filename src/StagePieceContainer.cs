@@ -48,8 +48,11 @@ public class StagePieceData : BaseContainerElement
 		clone.name = name.ToString();
 		clone.stagePieceLengthMeter = stagePieceLengthMeter;
 
-		for( int i = 0; i < elementList.Length; ++i) {
+		for( int i = 0; null != elementList && i < elementList.Length; ++i) {
 			StagePieceElement _pieceElement = elementList[i];
+			if( null == _pieceElement) {
+				continue;
+			}
 			StagePieceElement copied = _pieceElement.Copy();
 			if( null != copied) {
 				if( null == clone.elementList) {
