@@ -347,7 +347,7 @@ public class Downloader : MonoBehaviour
             string bundlePath = bundleRef.url;
             if (!GameOpen)
             {
-                AssetBundleManager.getPath(bundleRef.url);
+                bundlePath = AssetBundleManager.getPath(bundleRef.url);
             }
             if (!Caching.IsVersionCached(bundlePath, bundleRef.version))
             {

@@ -44,7 +44,7 @@ public static class ManagedAssetManagerEditorMode
 			}
 			
 			// 맨 앞 Asset 부터 잘라낸다.
-			int findIndex = info.FullName.IndexOf( FindString );
+			int findIndex = info.FullName.IndexOf( "\\" + FindString + "\\" ) + 1;
 			int length = info.FullName.Length - findIndex;
 			string subString = info.FullName.Substring( findIndex , length );
 
