@@ -49,6 +49,7 @@ public class CapturePanel : MonoBehaviour
 
         tex.Apply();
 
+        if (_texture2D != null) Destroy(_texture2D);
         _texture2D = tex;
 
         // Refresh Image to texture UI
@@ -91,7 +92,7 @@ public class CapturePanel : MonoBehaviour
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "SoulRage");
 
             // MIME of the file
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -78,6 +78,7 @@ namespace NetworkModule
             if (result != 0)
             {
                 Debug.Log("NetworkManager: " + packet + " failed: " + (reply == null ? www.error : result.ToString()));
+                www.Dispose();
                 _retryPacket = packet;
                 _retryData = data;
                 _retryShowLoading = showLoading;
@@ -91,6 +92,7 @@ namespace NetworkModule
                 }
                 yield break;
             }
+            www.Dispose();
 
             applyUserState(reply);
             applyReply(packet, data, reply);
