@@ -102,6 +102,7 @@ public class ItemContainer : ScriptableObject
     private XmlTextReader Load_Application(string loadpath)
     {
         TextAsset _xmlAsset = Resources.Load(loadpath) as TextAsset;
+        if (_xmlAsset == null) return null;
         XmlTextReader stream = new XmlTextReader(new StringReader(_xmlAsset.ToString()));
         stream.XmlResolver = null;
         return stream;

@@ -122,6 +122,7 @@ public class QuestContainer : ScriptableObject {
 	XmlTextReader 
 	Load_Application( string loadpath) {
 		TextAsset textAsset = Resources.Load(loadpath) as TextAsset;
+		if( null == textAsset) return null;
 		XmlTextReader xmlReader = new XmlTextReader ( new StringReader( textAsset.ToString ()) );
 		return xmlReader;
 	}
