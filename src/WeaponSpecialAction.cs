@@ -108,7 +108,7 @@ public class WeaponSpecialAction : MonoBehaviour
         _interval = interval;
         _maintainTime = maintainTime;
         _damage = damage;
-        if(mode == GameMode.PVE)
+        if(mode == GameMode.pve)
         {
             StartCoroutine("DotDamage");
         }
@@ -221,7 +221,7 @@ public class WeaponSpecialAction : MonoBehaviour
 
         if (_action == WeaponSpecialActionType.Explosion)
         {
-            if (mode == GameMode.PVE)
+            if (mode == GameMode.pve)
             {
                 pveModeTrigger(col);
             }

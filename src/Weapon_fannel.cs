@@ -99,7 +99,7 @@ public class Weapon_fannel : CharacterWeaponBase
 					newPos.x += offSetX * ((offSetCount + 1) / 2);
 					//オフセットを進める
 					offSetCount++;
-				}while(!CartonUnityHelper.OutOfGameView(newPos) && offSetCount < 100); //オフセットが１００ならもうだめね。
+				}while(CartonUnityHelper.OutOfGameView(newPos) && offSetCount < 100); //オフセットが１００ならもうだめね。
 			}
 			
 			//新しいやつをポップ

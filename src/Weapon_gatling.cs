@@ -44,7 +44,7 @@ public class Weapon_gatling : CharacterWeaponBase
 			var refComponent = makeBullet(_transform.position);
 			if(refComponent){
 				if(StoreHouse.In.bulletHouse != null) refComponent.transform.parent = StoreHouse.In.bulletHouse.transform;
-				refComponent.setBulletMoveInfo(defaultDirection , _baseInfo.bulletSpeed);
+				refComponent.setBulletMoveInfo(bulletDirectionList[i] , _baseInfo.bulletSpeed);
 				refComponent.bulletDamage = getDamage();
 			}
 			

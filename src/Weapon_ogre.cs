@@ -65,10 +65,10 @@ public class Weapon_ogre : CharacterWeaponBase
 			}
 			
 			simultaneouslyCount++;
-			if(_baseInfo.simultaneouslyCount <= simultaneouslyCount && 0 < _baseInfo.bulletInterval){
+			if(_baseInfo.simultaneouslyCount <= simultaneouslyCount){
 				simultaneouslyCount = 0;
 				curTime = 0.0f;
-				while(curTime <= _baseInfo.bulletInterval){
+				while(0 < _baseInfo.bulletInterval && curTime <= _baseInfo.bulletInterval){
 					curTime += Time.deltaTime;
 					yield return null;
 				}

@@ -264,6 +264,51 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.Equal(hp - 7, (float)Field(npc, "hpCur"));
 		npc.Hurt(hp);
 		Assert.False(npc.gameObject.activeSelf); // dead: back to the pool
+
+		// the weapons' own volleys: a weapon made as the attack manager makes it, its first volley fired at once
+		Func<Type, int, weaponBaseInfo, WeaponBullet, CharacterWeaponBase> arm = (type, id, baseInfo, bullet) =>
+		{
+			var armed = (CharacterWeaponBase)new GameObject(type.Name).AddComponent(type);
+			armed.weaponBullet = bullet ?? ManagedAssetManager.getAsset(WeaponDefinition.getWeaponAssetName((KindOfWeapon)id), typeof(WeaponBullet)) as WeaponBullet;
+			armed.settingWeapon(gameTag.Player, 0, new PlayerInventory { index = id, equipmentGrade = baseInfo._grade }, baseInfo);
+			return armed;
+		};
+		Func<int, WeaponBullet[]> bulletsOf = id => UnityEngine.Object.FindObjectsOfType<WeaponBullet>().Where(b => b.weaponIndex == id && b.gameObject.activeSelf).ToArray();
+		// the gatling's bullets fan out along its spread directions (2 + grade of them, 2 degrees apart)
+		weaponBaseInfo gatling = WeaponBaseInfoContainer.Instance.getWeaponBaseInfo(1004, 1);
+		UnityEngine.Object.Destroy(arm(typeof(Weapon_gatling), 1004, gatling, null).gameObject);
+		Vector3[] dirs = bulletsOf(1004).Select(b => (Vector3)Field(b, "bulletDir")).ToArray();
+		Assert.Equal(gatling.simultaneouslyCount, dirs.Length);
+		Assert.Equal(dirs.Length, dirs.Distinct().Count());
+		Assert.All(dirs, d => Assert.True(Math.Abs(Vector3.Angle(Vector3.up, d)) < 2.5f, d.ToString()));
+		// the ogre's bullets with no interval: the whole cycle flies at once, its directions taken in turn
+		WeaponBullet ogreBullet = Prefab.Build("ogreBullet", "object ogreBullet tag=PlayerBullet\n  component BoxCollider2D isTrigger=true size=0.6,1.2\n  component Rigidbody2D\n  component WeaponBullet\n  component OgreAction").GetComponent<WeaponBullet>();
+		var ogre = new weaponBaseInfo { _id = 1021, _grade = 1, bulletSpeed = 60, bulletDamage = 10, bulletInterval = 0, simultaneouslyCount = 2, cycleBulletCount = 4, cycleInterval = 100 };
+		UnityEngine.Object.Destroy(arm(typeof(Weapon_ogre), 1021, ogre, ogreBullet).gameObject);
+		Assert.Equal(4, bulletsOf(1021).Length);
+		Assert.False(log.ToString().Contains("Exception"), log.ToString());
+		// the fannel's fannels beyond the npcs found go beside the last npc, inside the game view
+		var fannel = new GameObject("fannel").AddComponent<Weapon_fannel>();
+		fannel._baseInfo = new weaponBaseInfo { _id = 1517, _grade = 1, bulletSpeed = 75, bulletDamage = 10, bulletInterval = 0.15f, simultaneouslyCount = 1, cycleBulletCount = 3, cycleInterval = 100 };
+		typeof(Weapon_fannel).GetField("fannelPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fannel, ManagedAssetManager.getAsset("fannel", typeof(fannelAction)));
+		var target = new GameObject("target").transform;
+		target.position = new Vector3(0, 20, 0);
+		typeof(Weapon_fannel).GetField("hitedList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fannel, new List<hitNpc> { new hitNpc(target, 20) });
+		var before = new HashSet<fannelAction>(UnityEngine.Object.FindObjectsOfType<fannelAction>());
+		typeof(Weapon_fannel).GetMethod("sortieFannel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fannel, null);
+		Vector3[] targets = UnityEngine.Object.FindObjectsOfType<fannelAction>().Where(f => !before.Contains(f)).Select(f => (Vector3)Field(f, "_targetPos") - Vector3.down * 20f).ToArray();
+		Assert.Equal(3, targets.Length);
+		Assert.All(targets, t => Assert.False(CartonUnityHelper.OutOfGameView(t), t.ToString()));
+		// the ice pol's explosion hurts the npc that it touches by its damage (the guns' damages are whole numbers)
+		Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectsOfType<R_NpcStatus>().Length > 0, 900));
+		npc = UnityEngine.Object.FindObjectsOfType<R_NpcStatus>().OrderByDescending(n => (float)Field(n, "hpCur")).First();
+		hp = (float)Field(npc, "hpCur");
+		var ice = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/weaponBullet/specialAction/iceExplosion"), npc.transform.position, Quaternion.identity)).GetComponent<WeaponSpecialAction>();
+		ice.Order(WeaponSpecialActionType.Explosion);
+		ice.setDamage(0.5f);
+		ice.setActiveTime(0, 0.5f);
+		Func<float> lost = () => hp - (float)Field(npc, "hpCur");
+		Assert.True(FramesUntil(() => Math.Abs(lost() - Math.Floor(lost()) - 0.5f) < 0.01f, 30), "the explosion took " + lost());
 	}
 
 	[Fact]
