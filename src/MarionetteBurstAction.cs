@@ -64,7 +64,7 @@ public class MarionetteBurstAction : CharacterBurstAction {
         bool isLeft = true;
         int count = 15;
         for (int i = 0; i < count; i++) {
-            int randomIndex = Random.Range(0, bookedPosArray.Length-1);
+            int randomIndex = Random.Range(0, bookedPosArray.Length);
 
             Vector3 bookedPos = bookedPosArray[randomIndex];
             Quaternion bookedRotate = bookedRotateArray[randomIndex];
@@ -98,7 +98,7 @@ public class MarionetteBurstAction : CharacterBurstAction {
                 _unitExplosionObj.DefaultPlay();
                 _unitExplosionObj.setScale(2.0f);
 
-                BurstCollision _unitExplosionCollision = _unitObj.GetComponent<BurstCollision>();
+                BurstCollision _unitExplosionCollision = _unitExplosionObj.GetComponent<BurstCollision>();
                 _unitExplosionCollision.burstDamage = getDamage();
             }
         }

@@ -22,6 +22,7 @@ public class PlayerBurstModeCheckBase {
 	public void SetBurstMaxInformation(float burstGageMax, float superBurstGageMax, int superBurstCountMax)
 	{
 		_burstGageMax += burstGageMax;
+		_superBurstGageMax = superBurstGageMax;
 		_superBurstCountMax = superBurstCountMax;
 	}
 
@@ -155,7 +156,8 @@ public class PlayerBurstModeCheckBase {
         if (0 < burstAccumulation)
         {
             --burstAccumulation;
-            burstModeAction();
+            if (burstModeAction != null)
+                burstModeAction();
         }
     }
 

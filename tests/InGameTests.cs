@@ -496,6 +496,34 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.Equal((count - 1).ToString(), checker.superBurstCountLabel.text);
 		Assert.False(checker.superBurstModeButtonBoxCollider.enabled);
 		Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectsOfType<SuperBurstUnit>().Length > 0, 120));
+
+		// the character's super burst gauge max: four bursts fill it, not two
+		var gauges = new PlayerBurstModeCheckBase();
+		gauges.SetBurstMaxInformation(10, 4, 1);
+		gauges.AddBurstGage(10);
+		Assert.Equal(0.25f, gauges.GetSuperBurstGagePercentage(), 3);
+		// a burst that came while stunned waits for the stun's end; if the bursts were reset meanwhile, none fires
+		int bursts = 0;
+		gauges.burstModeAction = () => bursts++;
+		var stunned = new GameObject("stunned").AddComponent<CharacterManagerBase>();
+		gauges.setDisablement(stunned);
+		stunned.procDisablementStart();
+		gauges.AddBurstGage(10);
+		gauges.ResetBurstModeAction();
+		stunned.procDisablementEnd();
+		Assert.Equal(0, bursts);
+		gauges.burstModeAction = () => bursts++;
+		gauges.AddBurstGage(10);
+		Assert.Equal(1, bursts);
+
+		// Marionette's burst: its puppets and the explosion at the end hurt by the burst's damage
+		Play(character: 3);
+		PlayerBurstModeChecker.addBurst();
+		BurstCollision explosion = null;
+		Assert.True(FramesUntil(() => (explosion = UnityEngine.Object.FindObjectsOfType<BurstCollision>().FirstOrDefault(b => b.name.StartsWith("MarionetteBurstUnitExplosion"))) != null, 600));
+		float burstDamage = UnityEngine.Object.FindObjectsOfType<BurstCollision>().First(b => b.name.StartsWith("MarionetteBurstUnit(")).burstDamage;
+		Assert.True(burstDamage > 0);
+		Assert.Equal(burstDamage, explosion.burstDamage);
 	}
 
 	[Fact]
