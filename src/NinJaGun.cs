@@ -103,7 +103,7 @@ public class NinJaGun : CharacterGunBase {
 			}
 			switch(styleNum++){
 			case 0:	
-				StartCoroutine(BulletDir(getNwayDir1[0],bulletDirCount));
+				StartCoroutine(BulletDir(getNwayDir1[1],bulletDirCount));
 				curTime = 0;
 				while (curTime <= 0.1f) {
 					curTime += Time.deltaTime;

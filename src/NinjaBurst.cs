@@ -16,8 +16,8 @@ public class NinjaBurst : CharacterBurstAction {
     }
 
     protected override void OnEnableProc() {
-        // 미리 생성해두는 객체라 Collider 활성화의 리셋이 필요
-        _collider.enabled = true;
+        // 미리 생성해두는 객체라 Collider 활성화의 리셋이 필요 (switchColliderEnable의 첫 교체로 켜진다)
+        _collider.enabled = false;
         _characterHp.burstUnbreakableState(true);
 
         _mainAni.Play();

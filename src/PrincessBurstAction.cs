@@ -61,6 +61,7 @@ public class PrincessBurstAction : CharacterBurstAction
 			weaponsTransformArray[i].DOScale(0f, 0.5f).SetEase( Ease.InBack );
 		}
 		
+		StopCoroutine("switchColliderEnable");
 		for( int i = 0 ; i < weaponsColliderArray.Length ; ++i )
 		{
 			weaponsColliderArray[i].enabled = false;

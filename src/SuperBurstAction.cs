@@ -54,7 +54,8 @@ public class SuperBurstAction : MonoBehaviour
 	void ObjectPooling()
 	{
 		burstSoulPrefab.CreatePool();
-		burstSoulObj = burstSoulPrefab.Spawn( new Vector3(0, 12, 0) );
+		if( burstSoulObj == null )
+			burstSoulObj = burstSoulPrefab.Spawn( new Vector3(0, 12, 0) );
 		burstSoulObj.transform.parent = transform;
 	}
 	
@@ -128,7 +129,7 @@ public class SuperBurstAction : MonoBehaviour
 		
 		while( (Time.time - startTime) < (superBurstTime - soulTime) )
 		{
-			for(int i = 0; i < Random.Range(3, 10); ++i)
+			for(int i = 0, count = Random.Range(3, 10); i < count; ++i)
 			{
 				startPos.x = Random.Range(-15, 15);
 				

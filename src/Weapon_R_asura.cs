@@ -37,8 +37,8 @@ public class Weapon_R_asura : CharacterWeaponBase
 		float curTime = 0;
 		for( int i = 0 ; i < count ; i++ )
 		{
-			float x = Random.Range( -3 , 3 );
-			float y = Random.Range( -3 , 3 );
+			float x = Random.Range( -3f , 3f );
+			float y = Random.Range( -3f , 3f );
 			WeaponBullet refComponent = makeBullet( _transform.position + new Vector3( x , y ) );
 			if( refComponent )
 			{

@@ -14,9 +14,9 @@ public class Weapon_Talon : CharacterWeaponBase
 		if( _weaponId == -1 && !usingTestMode )
 			return;
 
-		StartCoroutine( "bulletFire" );
 		cycleCount = _baseInfo.cycleBulletCount;
 		maxCycleCount = _baseInfo.cycleBulletCount;
+		StartCoroutine( "bulletFire" );
 	}
 
 	protected override IEnumerator bulletFire()
