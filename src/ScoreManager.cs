@@ -244,7 +244,7 @@ public class ScoreManager : MonoBehaviour
 
             yield return null;
 
-            curTime += Time.deltaTime;
+            curTime = Time.realtimeSinceStartup;
         }
     }
 

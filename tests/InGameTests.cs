@@ -289,6 +289,20 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		int combo = (int)Field(Find<ScoreManager>(), "playData_combo");
 		Assert.Equal((combo % 10) + "," + (combo / 10 % 10), Text("UI/Hud/UINpcHitComboManager/0/New") + "," + Text("UI/Hud/UINpcHitComboManager/1/New"));
 		Assert.Equal("Lv.1", Text("UI/Hud/CharIcon/Level"));
+
+		// the bullets removed score 3 s (real time) after the last one, a pause before them too
+		Player.noDie = true;
+		Reply(); // (the loading cover, while a packet is on its way, takes the Escape)
+		Input.PressKey(KeyCode.Escape);
+		Frames(120);
+		Assert.Equal(0f, Time.timeScale);
+		Find<UIIngamePauseMenu>().OnResumeGameButtonClick();
+		Assert.True(FramesUntil(() => Time.timeScale == 1, 400));
+		score = Score;
+		ScoreManager.AddRemoveBullet();
+		Assert.True(FramesUntil(() => (int)Field(Find<ScoreManager>(), "playData_removeBullet") == 0, 900), "no remove bonus");
+		Assert.InRange(Time.realtimeSinceStartup - (float)Field(Find<ScoreManager>(), "checkTime_removeBullet"), 0f, 0.1f);
+		Assert.True(Score >= score + 1.5f * 1000, Score + " " + score);
 	}
 
 	[Fact]
