@@ -273,7 +273,7 @@ public class Stage : BaseSpawner
 
             if (element.lengthMeter == (int)Carton.Database.StagePiece.LengthMeter.boss20 || element.lengthMeter == (int)Carton.Database.StagePiece.LengthMeter.boss50)
             {
-                curSequence = i++;
+                curSequence = i + 1;
                 nextMeter = 0;
                 break;
             }
