@@ -149,7 +149,7 @@ public class R_BackgroundManager : MonoBehaviour {
 		}
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
 		sb = null;
 	}

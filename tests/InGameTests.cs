@@ -159,6 +159,27 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		int drawn = Find<LobbyScene>().uiRewardItemListMgr.items.Where(i => i.item.currentType == ItemType.etc && i.item.index == 1).Sum(i => i.item.amount); // a reward item of gold
 		string header = CartonUnityHelper.SeperatedPointString(before + keptGold() + drawn);
 		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == header), Text("UIPanelOpenManager/Header/Gold") + " " + header);
+
+		// the background turned off and on again: its clouds go on drifting, each one's tween started over when it ends
+		stage = Play();
+		Player.noDie = true;
+		background = Find<R_BackgroundManager>();
+		background.gameObject.SetActive(false);
+		background.gameObject.SetActive(true);
+		Transform cloud = Enumerable.Range(0, background.transform.childCount).Select(i => background.transform.GetChild(i)).First(c => DG.Tweening.DOTween.TweensByTarget(c, false) != null);
+		DG.Tweening.Tween drift = DG.Tweening.DOTween.TweensByTarget(cloud, false)[0];
+		Assert.True(FramesUntil(() => DG.Tweening.DOTween.TweensByTarget(cloud, false)?[0] != drift, 2400)); // its end
+		Assert.Equal("InGame", Application.loadedLevelName);
+		Assert.NotNull(DG.Tweening.DOTween.TweensByTarget(cloud, false));
+		Assert.DoesNotContain("Exception", log.ToString());
+
+		// a stage of two parts, each up to its boss: the next load goes on after the first boss, not at it again
+		var queued = (Queue<StageElement>)Field(stage, "stageInfo");
+		int count = queued.Count;
+		StageElement[] part = stage.loadData.elementList;
+		stage.loadData = new StageData { name = stage.loadData.name, elementList = part.Concat(part).ToArray() };
+		stage.loadStagePiece();
+		Assert.Equal(part.Select(p => p.stagePieceName), queued.Skip(count).Select(p => p.stagePieceName));
 	}
 
 	[Fact]
