@@ -35,6 +35,11 @@ public class DropItemManager : MonoBehaviour
 
     public static void DropPowerItem(Vector3 pos)
     {
+        if (instance == null || instance.BuffItemPrefab == null)
+        {
+            return;
+        }
+
         instance.DoDrop(
             DropItemKind.PowerUp,
             1,
