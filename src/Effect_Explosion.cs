@@ -167,7 +167,7 @@ public class Effect_Explosion : MonoBehaviour
 		Effect_Explosion.explosionScale scale = Effect_Explosion.explosionScale.Small;
 		Effect_Explosion.explosionType type = Effect_Explosion.explosionType.Air;
 		gameSortingLayers layer = gameSortingLayers.effect_npc_air;
-		if (1 < UnityEngine.Random.Range(0, 2))
+		if (0 < UnityEngine.Random.Range(0, 2))
 		{
 			this.makeExplosion(scale, type, Effect_Explosion.explosionKinds.Circle, refTrans.position, delay, new Vector2(0f, 2.4f), -1f, layer);
 			delay += 0.4f;
