@@ -43,6 +43,7 @@ public class Effect_ExplosionChip : MonoBehaviour
 			{
 				this.chipAniClipList[i] = new List<tk2dSpriteAnimationClip>();
 			}
+			this.chipAniClipList[i].Clear();
 			for (int j = 0; j < 8; j++)
 			{
 				this.sb.Length = 0;
