@@ -218,7 +218,7 @@ public class R_BackgroundManager : MonoBehaviour {
 
 		if( string.IsNullOrEmpty( getBGCloudAssetName ) == false )
 		{
-			ManagedAssetManager.CachingClear( ManagedAssetNames.BGCloud );
+			ManagedAssetManager.CachingClear( getBGCloudAssetName );
 			getBGCloudAssetName = null;
 		}
 	}
@@ -272,6 +272,8 @@ public class R_BackgroundManager : MonoBehaviour {
 		worldPosition.y = 12;
 
 		SpriteRenderer spriteObj = Instantiate( oneBackground ) as SpriteRenderer;
+		spriteObj.transform.parent = _transform;
+		spriteObj.transform.localPosition = worldPosition;
 	}
     
     //땅을 만든다.
