@@ -105,6 +105,7 @@ public sealed class ObjectPoolManager : MonoBehaviour
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat("pooling error, generalSpanwer Name ({0}), piece name ({1})", pieceElement.GeneralSpawnerName, pieceName);
+			Debug.LogError(sb.ToString());
 			return;
 		}
 	}

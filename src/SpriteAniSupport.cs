@@ -173,6 +173,7 @@ public class SpriteAniSupport : RecycleObject
         {
             System.Text.StringBuilder _errStr = new System.Text.StringBuilder();
             _errStr.AppendFormat("Prefab({0}), Anim Lib({1}), Call Clip({2}) not Find", this.name, this._animator.Library.name, _clipName);
+            Debug.LogError(_errStr.ToString());
             return;
         }
 
