@@ -100,6 +100,8 @@ public class StagePiece : BaseSpawner
 
             if (!bingo)
             {
+                tempObj.Recycle();
+                continue;
             }
 
             tempObj.Load(data, i);
