@@ -32,7 +32,7 @@ public class UIAttendanceBoardListBox : MonoBehaviour
 
 			GameObject go = NGUITools.AddChild(prefabParent, prefab);
 			if (go == null) continue;
-			go.transform.position = new Vector3 (startPos.x + step.x * (i % countPerLine), startPos.y + step.y * (i / countPerLine),0);
+			go.transform.localPosition = new Vector3 (startPos.x + step.x * (i % countPerLine), startPos.y + step.y * (i / countPerLine),0);
 
 			ui = go.GetComponent<UIAttendanceBoardListItem>();
 			if (ui == null) continue;
@@ -54,7 +54,7 @@ public class UIAttendanceBoardListBox : MonoBehaviour
 		}
 
 		if (day > needCount) {
-			day = day % needCount;
+			day = (day - 1) % needCount + 1;
 		}
 		foreach (var obj in _items) {
 			if (obj == null) continue;

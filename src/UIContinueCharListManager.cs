@@ -172,6 +172,7 @@ public class UIContinueCharListManager : MonoBehaviour
             {
                 count = PlayerStatusManager.Instance.GetContinueGameCount();
             }
+            count = Mathf.Min(count, Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2 - 1);
 
             sb.Length = 0;
             sb.Append(CartonUnityHelper.SeperatedPointString(Constants.PRICEINFOS_CONTIUNE_GAME[count, 1]));
@@ -235,14 +236,15 @@ public class UIContinueCharListManager : MonoBehaviour
 
         int count = (null != PlayerStatusManager.Instance) ? PlayerStatusManager.Instance.GetContinueGameCount() : Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2;
         int cost = 0;
-        int curr = Constants.PRICEINFOS_CONTIUNE_GAME[count, 1];
+        int row  = Mathf.Min(count, Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2 - 1);
+        int curr = Constants.PRICEINFOS_CONTIUNE_GAME[row, 1];
 
         if (count >= (Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2) || selectedIdx < 0 )
         {
             ret = false;
         }
 
-        switch (Constants.PRICEINFOS_CONTIUNE_GAME[count, 0])
+        switch (Constants.PRICEINFOS_CONTIUNE_GAME[row, 0])
         {
             case 2:
                 cost = (null != PlayerBaseInformationManager.Instance) ? PlayerBaseInformationManager.Instance.cash : 0;
@@ -320,7 +322,7 @@ public class UIContinueCharListManager : MonoBehaviour
     void OnEnable()
     {
         int continuableCharCnt = 0;
-        Refresh((null != PlayerStatusManager.Instance) ? PlayerStatusManager.Instance.GetContinueCharList(out continuableCharCnt) : null);
+        Refresh((null != PlayerStatusManager.Instance) ? PlayerStatusManager.Instance.GetContinueCharList(out continuableCharCnt) : new List<int>());
         SetNoticeLabel(continuableCharCnt);
         StartCoroutine("doStartCountDown");
     }

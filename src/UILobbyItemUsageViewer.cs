@@ -11,16 +11,20 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 
 	void OnEnable()
 	{
-		foreach (GameObject item in items)
+		if (localPostions.Count == 0)	// 처음 켜질 때의 원래 자리만 모은다
 		{
-			if (item == null) return;
-			localPostions.Enqueue(item.transform.localPosition);
-		}
+			foreach (GameObject item in items)
+			{
+				if (item == null) return;
+				localPostions.Enqueue(item.transform.localPosition);
+			}
 
-		if (randomSprite != null)
-		{
-			localPostions.Enqueue(randomSprite.transform.localPosition);
+			if (randomSprite != null)
+			{
+				localPostions.Enqueue(randomSprite.transform.localPosition);
+			}
 		}
+		Queue<Vector3> positions = new Queue<Vector3>(localPostions);
 
 		bool[] purchasedList = new bool[5];
 		int randomLobbyItemIndex = -1;
@@ -37,7 +41,7 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 		{
 			if (lobbyIndex >= items.Count || items[lobbyIndex] == null) continue;
 
-			if (localPostions.Count > 0 && isPurchased)
+			if (positions.Count > 0 && isPurchased)
 			{
 				items[lobbyIndex].SetActive(true);
 
@@ -49,7 +53,7 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 					CartonUnityHelper.ChangeIconImage(temp_tag, temp);
 				}
 
-				items[lobbyIndex].transform.localPosition = localPostions.Dequeue();
+				items[lobbyIndex].transform.localPosition = positions.Dequeue();
 			}
 			else
 			{
@@ -64,7 +68,7 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 		{
 			randomActivated = true;
 
-			randomSprite.transform.localPosition = localPostions.Dequeue();
+			randomSprite.transform.localPosition = positions.Dequeue();
 
 			UISprite temp = randomSprite.GetComponent<UISprite>();
 

@@ -131,10 +131,10 @@ public class UIMessageBox : MonoBehaviour
 	{
 		hide();
 
-		if (okButtonClick != null) okButtonClick();
-
 		if (informations.Count > 0)
 			informations.RemoveAt(0);
+
+		if (okButtonClick != null) okButtonClick();
 		ShowMessageBox();
 	}
 	
@@ -142,10 +142,10 @@ public class UIMessageBox : MonoBehaviour
 	{
 		hide();
 
-		if (cancelButtonClick != null) cancelButtonClick();
-
 		if (informations.Count > 0)
 			informations.RemoveAt(0);
+
+		if (cancelButtonClick != null) cancelButtonClick();
 		ShowMessageBox();
 	}
 

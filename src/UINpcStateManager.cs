@@ -25,8 +25,8 @@ public class UINpcStateManager : MonoBehaviour
 			if (killUIItemTweenPosition == null)
 			{
 				killUIItemTweenPosition = killUIItem.AddComponent<TweenPosition>();
-				EventDelegate.Add(killUIItemTweenPosition.onFinished, new EventDelegate.Callback(OnFinished));
 			}
+			EventDelegate.Add(killUIItemTweenPosition.onFinished, new EventDelegate.Callback(OnFinished));
 		}
 
 		NGUITools.SetActive(killUIItem, false);
@@ -88,5 +88,6 @@ public class UINpcStateManager : MonoBehaviour
 	void OnDisable()
 	{
 		StopAllCoroutines();
+		doTimeCheckFlag = false;
 	}
 }

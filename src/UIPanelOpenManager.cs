@@ -466,6 +466,7 @@ public class UIPanelOpenManager : MonoBehaviour
         clicked = null;
         backTo = null;
         currentPanelOpenState = panelOpenState.none;
+        DoCheckPanelOpenGroup();
 
         int size = panels.Count;
         for (int i = size - 1; i >= 0; --i)

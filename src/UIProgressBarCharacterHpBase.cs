@@ -41,9 +41,14 @@ public class UIProgressBarCharacterHpBase : MonoBehaviour
         }
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         StopAllCoroutines();
+    }
+
+    void OnDisable()
+    {
+        if (hpBase != null) { hpBase.changeNotify -= checkValue; }
     }
 
     void attachEvent()

@@ -23,6 +23,8 @@ public class UIRankingListManager : MonoBehaviour {
 	public List<UIRankingInfo> items = new List<UIRankingInfo>();
 
     private int rankingIdx = 3;
+    // 응답이 온 load_ranking 요청의 난이도 (요청 중에 난이도를 바꿔도 요청한 난이도로 저장한다)
+    private int _loadRankingIdx = 3;
     private ImageTag[] showRankingTypeBgImgTags = new ImageTag[] {
         ImageTag.img_ranking_diff_bg_easy,
         ImageTag.img_ranking_diff_bg_normal,
@@ -128,7 +130,7 @@ public class UIRankingListManager : MonoBehaviour {
             if(sendData == null) return;
             sendData.Add("stage_type", 0);
             sendData.Add("difficulty", rankingIdx);
-            StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.load_ranking, sendData, true));
+            StartCoroutine(doLoadRanking(rankingIdx, NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.load_ranking, sendData, true)));
         } else if(onEnable == false){//새로 ranking ui에 on 시킬때는 갱신하지 않는다.
             Refresh();
         }
@@ -155,7 +157,7 @@ public class UIRankingListManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// 현재 rankingIdx에 맞게 유저 ranking 리스트 정보를 연결한다.
+    /// 요청한 난이도(_loadRankingIdx)에 맞게 유저 ranking 리스트 정보를 연결한다.
     /// </summary>
     /// <param name="resultData"></param>
     public void LoadRanking(Dictionary<string, object> resultData) {
@@ -172,8 +174,8 @@ public class UIRankingListManager : MonoBehaviour {
             info.score = int.Parse(v.ToString());
         }
 
-        if (myInfo.ContainsKey (rankingIdx) == false) {
-			myInfo.Add (rankingIdx, info);
+        if (myInfo.ContainsKey (_loadRankingIdx) == false) {
+			myInfo.Add (_loadRankingIdx, info);
         }
 
 		resultData.TryGetValue("top", out v);
@@ -190,13 +192,13 @@ public class UIRankingListManager : MonoBehaviour {
                     info.score = int.Parse(infoDatas[1].ToString());
                     tempInfos.Add(info);
                 }
-                if (infos.ContainsKey (rankingIdx) == false) {
+                if (infos.ContainsKey (_loadRankingIdx) == false) {
                     if(_rankingComparer == null) {
                         _rankingComparer = new RankingComparer();
                     }
 
                     tempInfos.Sort(_rankingComparer);
-                    infos.Add(rankingIdx, tempInfos);
+                    infos.Add(_loadRankingIdx, tempInfos);
                 }
             }
         }
@@ -248,6 +250,15 @@ public class UIRankingListManager : MonoBehaviour {
 
     private int getDayOfWeekToInt(DayOfWeek dayOfWeek) {
         return (dayOfWeek == DayOfWeek.Sunday)? 7 : (int)dayOfWeek;
+    }
+
+    // 요청의 응답(LoadRanking)이 그 요청의 난이도로 처리되도록 한다
+    IEnumerator doLoadRanking(int idx, IEnumerator send) {
+        do {
+            _loadRankingIdx = idx;
+            if (!send.MoveNext()) yield break;
+            yield return send.Current;
+        } while (true);
     }
 
     IEnumerator doUpdateRemainingTimeBeforeResetLabel() {

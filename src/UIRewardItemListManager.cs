@@ -123,5 +123,8 @@ public class UIRewardItemListManager : MonoBehaviour {
 		}
 
 		StopAllCoroutines();
+		if(_uiScrollViewRecycle != null && _uiScrollViewRecycleViewer != null) {
+			_uiScrollViewRecycle.enabled = _uiScrollViewRecycleViewer.canScroll;
+		}
 	}
 }

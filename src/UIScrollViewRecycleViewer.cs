@@ -59,7 +59,7 @@ public class UIScrollViewRecycleViewer : MonoBehaviour {
 	}
 
 	public virtual void initialize(int itemCount, int maxPerLine, System.Action<RecycleItem> indexChangeAction, bool specialFlag = false) {
-		if(!this.gameObject.activeSelf) {
+		if(!this.gameObject.activeInHierarchy) {
 			_needInit = true;
 			_itemCount = itemCount;
 			_maxPerLine = maxPerLine;
@@ -79,6 +79,7 @@ public class UIScrollViewRecycleViewer : MonoBehaviour {
 		}
 
 		object[] args = {itemCount, maxPerLine, indexChangeAction};
+		StopCoroutine("doInitialize");
 		StartCoroutine("doInitialize", args);
 
 		_needInit = false;
