@@ -446,6 +446,18 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		PlayerLoop.LoadScene("Lobby"); // the lobby again, the same day: load_event, no board
 		Reply();
 		Assert.False(Open("UIAttendanceBoardListBox/Panel"), Dump());
+
+		// the 30th day, a multiple of the board's 15 days, under a UI root scaled as on a phone: each day stamped, the
+		// cells on their grid in the board
+		GameObject.Find("UIPanelOpenManager").transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+		UIAttendanceBoardListBox board = FindObjectOfType<UIAttendanceBoardListBox>();
+		board.day = 30;
+		board.Show(true);
+		Transform days = GameObject.Find("UIPanelOpenManager/UIAttendanceBoardListBox/Panel/Days").transform;
+		Assert.Equal(15, days.childCount);
+		for (int i = 0; i < days.childCount; i++) Assert.True(days.GetChild(i).GetComponent<UIAttendanceBoardListItem>().stamp.activeSelf, "day " + (i + 1));
+		Assert.Equal(new Vector3(-220, 190, 0), days.GetChild(0).localPosition);
+		Assert.Equal(new Vector3(-110, 30, 0), days.GetChild(6).localPosition);
 	}
 
 	[Fact]
