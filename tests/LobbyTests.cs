@@ -422,6 +422,27 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Reply();
 		Assert.Equal("-", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
 		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+
+		// a quick double tap on the arrow, each tab already loaded: one set of rows, that of the tab shown
+		ranking.RightSelectButtonClick(); // total
+		Frames(2);
+		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
+		ranking.RightSelectButtonClick();
+		Frames(3);
+		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Math.Min(ranking.items.Count, 12), ranking.transform.childCount);
+
+		// the arrow tapped again while a tab's ranking is on its way: each tab keeps its own reply
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		ranking = FindObjectOfType<UIRankingListManager>();
+		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
+		ranking.RightSelectButtonClick();
+		Reply();
+		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		ranking.LeftSelectButtonClick();
+		Assert.Equal(Points(5000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(900002, ranking.items[0].score);
 	}
 
 	[Fact]
