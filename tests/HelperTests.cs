@@ -57,6 +57,18 @@ public class HelperTests : GameTest
 		Assert.True(UIMessageBox.IsShow());
 		Assert.Contains("8", box.messageLabel.text);
 		Assert.False(CartonUnityHelper.IsCorrectUserNickNameLength("A"));
+		box.onOkButtonClick(); // the second refusal, then none
+		Assert.True(UIMessageBox.IsShow());
+		box.onOkButtonClick();
+		Assert.False(UIMessageBox.IsShow());
+
+		// a box whose OK checks a name that is refused: the refusal shows next, and its OK closes it
+		UIMessageBox.showOk("Your name?", "OK", () => CartonUnityHelper.IsCorrectUserNickNameLength("A"));
+		box.onOkButtonClick();
+		Assert.True(UIMessageBox.IsShow());
+		Assert.Contains("8", box.messageLabel.text);
+		box.onOkButtonClick();
+		Assert.False(UIMessageBox.IsShow());
 	}
 
 	[Fact]
