@@ -422,6 +422,27 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Reply();
 		Assert.Equal("-", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
 		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+
+		// a quick double tap on the arrow, each tab already loaded: one set of rows, that of the tab shown
+		ranking.RightSelectButtonClick(); // total
+		Frames(2);
+		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
+		ranking.RightSelectButtonClick();
+		Frames(3);
+		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Math.Min(ranking.items.Count, 12), ranking.transform.childCount);
+
+		// the arrow tapped again while a tab's ranking is on its way: each tab keeps its own reply
+		PlayerLoop.LoadScene("Lobby");
+		Reply();
+		ranking = FindObjectOfType<UIRankingListManager>();
+		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
+		ranking.RightSelectButtonClick();
+		Reply();
+		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		ranking.LeftSelectButtonClick();
+		Assert.Equal(Points(5000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(900002, ranking.items[0].score);
 	}
 
 	[Fact]
@@ -446,6 +467,18 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		PlayerLoop.LoadScene("Lobby"); // the lobby again, the same day: load_event, no board
 		Reply();
 		Assert.False(Open("UIAttendanceBoardListBox/Panel"), Dump());
+
+		// the 30th day, a multiple of the board's 15 days, under a UI root scaled as on a phone: each day stamped, the
+		// cells on their grid in the board
+		GameObject.Find("UIPanelOpenManager").transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+		UIAttendanceBoardListBox board = FindObjectOfType<UIAttendanceBoardListBox>();
+		board.day = 30;
+		board.Show(true);
+		Transform days = GameObject.Find("UIPanelOpenManager/UIAttendanceBoardListBox/Panel/Days").transform;
+		Assert.Equal(15, days.childCount);
+		for (int i = 0; i < days.childCount; i++) Assert.True(days.GetChild(i).GetComponent<UIAttendanceBoardListItem>().stamp.activeSelf, "day " + (i + 1));
+		Assert.Equal(new Vector3(-220, 190, 0), days.GetChild(0).localPosition);
+		Assert.Equal(new Vector3(-110, 30, 0), days.GetChild(6).localPosition);
 	}
 
 	[Fact]
