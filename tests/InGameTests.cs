@@ -377,6 +377,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	public void G10_EscapePausesResumeCountsDownAndQuitGoesToTheLobby()
 	{
 		Play();
+		Reply(); // (the loading cover, while a packet is on its way, takes the Escape)
 		Input.PressKey(KeyCode.Escape);
 		Frames(2);
 		Assert.Equal(UIPanelOpenManager.panelOpenState.inGamePause, UIPanelOpenManager.getPanelOpenState());
