@@ -15,12 +15,12 @@ public class UIAttendanceBoardListItem : MonoBehaviour
 		dayLabel.text = string.Format(Localization.Get(LocalizationTag.UI_ATTENDANCE_TITLE), index + 1);
 
 		UIAtlas uiAtlas = null;
-		string atlasName = string.Empty;
-		int portraitIndex = 0;
-		string name = string.Empty;
-		string amount = string.Empty;
-		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref atlasName, ref portraitIndex, ref amount, ref name);
-		equipmentIcon.UpdateIcon(uiAtlas, atlasName, portraitIndex, amount, name);
+		string spriteName = string.Empty;
+		int grade = 0;
+		string nameText = string.Empty;
+		string amountText = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref spriteName, ref grade, ref amountText, ref nameText);
+		equipmentIcon.UpdateIcon(uiAtlas, spriteName, grade, amountText, nameText);
 	}
 
 	// not received yet

@@ -47,15 +47,15 @@ public class UIInventoryItemMenuCommon : UIInventoryItemMenuBase
 	protected override void setIcon(InventoryGameItem item)
 	{
 		UIAtlas uiAtlas = null;
-		string inventoryKey = string.Empty;
+		string spriteName = string.Empty;
 		int grade = 0;
-		string itemCode = string.Empty;
-		string igaWeaponType = string.Empty;
-		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref inventoryKey, ref grade, ref itemCode, ref igaWeaponType, false);
+		string amountText = string.Empty;
+		string nameText = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref spriteName, ref grade, ref amountText, ref nameText, false);
 
 		if (uiIcon != null)
 		{
-			uiIcon.UpdateIcon(uiAtlas, inventoryKey, grade, itemCode, igaWeaponType);
+			uiIcon.UpdateIcon(uiAtlas, spriteName, grade, amountText, nameText);
 		}
 
 		if (gradeSpriteChange != null)

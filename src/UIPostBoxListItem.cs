@@ -18,12 +18,12 @@ public class UIPostBoxListItem : MonoBehaviour
 		InventoryBaseItem baseItem = UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(post.item.index) : null;
 		InventoryGameItem item = new InventoryGameItem(baseItem, post.item.currentType, post.item.uid, post.item.index, post.item.grade, post.item.amount);
 		UIAtlas uiAtlas = null;
-		string atlasName = string.Empty;
+		string spriteName = string.Empty;
 		int grade = 0;
-		string amount = string.Empty;
-		string name = string.Empty;
-		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref atlasName, ref grade, ref amount, ref name);
-		equipmentIcon.UpdateIcon(uiAtlas, atlasName, grade, amount, name);
+		string amountText = string.Empty;
+		string nameText = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref uiAtlas, ref spriteName, ref grade, ref amountText, ref nameText);
+		equipmentIcon.UpdateIcon(uiAtlas, spriteName, grade, amountText, nameText);
 
 		textLabel.text = Localization.Get((LocalizationTag)post.stringIndex);
 		if (post.deleteTime <= 0)

@@ -49,20 +49,20 @@ public class UIReceiveItemListItem : MonoBehaviour
 	void updateEquipmentIcon()
 	{
 		UIAtlas uiAtlas = null;
-		string atlasName = string.Empty;
-		int portraitIndex = 0;
-		string name = string.Empty;
-		string subName = string.Empty;
+		string spriteName = string.Empty;
+		int grade = 0;
+		string amountText = string.Empty;
+		string nameText = string.Empty;
 
 		CartonUnityHelper.CheckUIEquipmentIconInformation(
 			_item,
 			ref uiAtlas,
-			ref atlasName,
-			ref portraitIndex,
-			ref name,
-			ref subName,
+			ref spriteName,
+			ref grade,
+			ref amountText,
+			ref nameText,
 			false);
 
-		if (uiEquipmentIcon != null) { uiEquipmentIcon.UpdateIcon(uiAtlas, atlasName, portraitIndex, name, string.Empty); }
+		if (uiEquipmentIcon != null) { uiEquipmentIcon.UpdateIcon(uiAtlas, spriteName, grade, amountText, string.Empty); }
 	}
 }

@@ -48,11 +48,11 @@ public class UIRewardItem : MonoBehaviour
 		NGUITools.SetActive(closedGroup, !open);
 
 		UIAtlas uiAtlas = null;
-		string atlasName = string.Empty;
-		int portraitIndex = 0;
-		string name = string.Empty;
-		string amount = string.Empty;
-		CartonUnityHelper.CheckUIEquipmentIconInformation(_info.item, ref uiAtlas, ref atlasName, ref portraitIndex, ref amount, ref name);
-		equipmentIcon.UpdateIcon(uiAtlas, atlasName, portraitIndex, amount, name);
+		string spriteName = string.Empty;
+		int grade = 0;
+		string nameText = string.Empty;
+		string amountText = string.Empty;
+		CartonUnityHelper.CheckUIEquipmentIconInformation(_info.item, ref uiAtlas, ref spriteName, ref grade, ref amountText, ref nameText);
+		equipmentIcon.UpdateIcon(uiAtlas, spriteName, grade, amountText, nameText);
 	}
 }

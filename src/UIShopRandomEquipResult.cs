@@ -202,12 +202,12 @@ public class UIShopRandomEquipResult : MonoBehaviour
                     UIAtlas atlas = null;
                     string spriteName = string.Empty;
                     int grade = 0;
-                    string nameText = string.Empty, extraInfoText = string.Empty;
+                    string amountText = string.Empty, nameText = string.Empty;
 
                     CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref atlas, ref spriteName, ref grade
-                        , ref nameText, ref extraInfoText);
+                        , ref amountText, ref nameText);
 
-                    equipmentIcon.UpdateIcon(atlas, spriteName, grade, nameText, extraInfoText);
+                    equipmentIcon.UpdateIcon(atlas, spriteName, grade, amountText, nameText);
                 }
                 break;
         }
