@@ -21,18 +21,18 @@ public class UIReceiveItemBox : MonoBehaviour
                 {
                     int[] itemInfo = item as int[];
                     ItemType itemType = (ItemType)itemInfo[0];
-                    int itemID = itemInfo[1];
-                    int itemLevel = itemInfo[2];
+                    int itemUid = itemInfo[1];
+                    int itemIndex = itemInfo[2];
                     int itemGrade = itemInfo[3];
                     int itemAmount = itemInfo[4];
-                    if (itemType == ItemType.etc && itemLevel == 4)
+                    if (itemType == ItemType.etc && itemIndex == 4)
                     {
                         itemAmount -= PlayerBaseInformationManager.Instance.preApVal;
                     }
                     if (uiReceiveItemListManager != null)
                     {
-                        InventoryBaseItem baseItem = UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(itemLevel) : null;
-                        InventoryGameItem newItem = new InventoryGameItem(baseItem, itemType, itemID, itemLevel, itemGrade, itemAmount);
+                        InventoryBaseItem baseItem = UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(itemIndex) : null;
+                        InventoryGameItem newItem = new InventoryGameItem(baseItem, itemType, itemUid, itemIndex, itemGrade, itemAmount);
                         uiReceiveItemListManager.Add(newItem);
                     }
                 }
