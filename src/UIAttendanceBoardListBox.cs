@@ -56,12 +56,12 @@ public class UIAttendanceBoardListBox : MonoBehaviour
 		if (day > needCount) {
 			day = (day - 1) % needCount + 1;
 		}
-		foreach (var obj in _items) {
-			if (obj == null) continue;
-			if(obj.index >= day - 1) {
-				obj.AnimationSetToStart();
+		foreach (var dayItem in _items) {
+			if (dayItem == null) continue;
+			if(dayItem.index >= day - 1) {
+				dayItem.AnimationSetToStart();
 			} else {
-				obj.AnimationSetToEnd();
+				dayItem.AnimationSetToEnd();
 			}
 		}
 
