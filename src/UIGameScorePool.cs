@@ -30,20 +30,20 @@ public class UIGameScorePool : MonoBehaviour {
 
     private UIGameScoreItem Spawn()
     {
-        UIGameScoreItem obj = null;
+        UIGameScoreItem scoreItem = null;
 
         if (scoreItemList.Count > 0)
         {
-            while (null == obj && scoreItemList.Count > 0)
+            while (null == scoreItem && scoreItemList.Count > 0)
             {
-                obj = scoreItemList[0];
+                scoreItem = scoreItemList[0];
                 scoreItemList.RemoveAt(0);
             }
 
-            if (null != obj)
+            if (null != scoreItem)
             {
-                NGUITools.SetActive(obj.gameObject, true);
-                return obj;
+                NGUITools.SetActive(scoreItem.gameObject, true);
+                return scoreItem;
             }
         }
 
@@ -51,18 +51,18 @@ public class UIGameScorePool : MonoBehaviour {
         return go.GetComponent<UIGameScoreItem>();
     }
 
-    public void Recycle(UIGameScoreItem obj)
+    public void Recycle(UIGameScoreItem scoreItem)
     {
-        scoreItemList.Add(obj);
-        NGUITools.SetActive(obj.gameObject, false);
+        scoreItemList.Add(scoreItem);
+        NGUITools.SetActive(scoreItem.gameObject, false);
     }
 
     public void PopItem(Vector3 position, float score)
     {
-        UIGameScoreItem obj = Spawn();
+        UIGameScoreItem scoreItem = Spawn();
         position = (position - cameraPos)*_pixelsPerMeter;
 
         position.z = 0f;
-        obj.Show(this, score, position);
+        scoreItem.Show(this, score, position);
     }
 }
