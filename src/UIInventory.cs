@@ -62,12 +62,12 @@ public class UIInventory : MonoBehaviour
 		}
 	}
 
-	UIButton getButton(GameObject obj)
+	UIButton getButton(GameObject target)
 	{
-		UIButton button = obj.GetComponent<UIButton>();
+		UIButton button = target.GetComponent<UIButton>();
 		if (button == null)
 		{
-			button = obj.AddComponent<UIButton>();
+			button = target.AddComponent<UIButton>();
 		}
 		return button;
 	}
@@ -300,11 +300,11 @@ public class UIInventory : MonoBehaviour
 		}
 	}
 
-	int findSlot(UIEquipmentIcon[] icons, GameObject obj)
+	int findSlot(UIEquipmentIcon[] icons, GameObject clicked)
 	{
 		for (int i = 0; i < icons.Length; ++i)
 		{
-			if (icons[i].gameObject == obj)
+			if (icons[i].gameObject == clicked)
 			{
 				return i;
 			}
@@ -356,10 +356,10 @@ public class UIInventory : MonoBehaviour
 			}
 			if (i >= _storageObjects.Count)
 			{
-				GameObject obj = NGUITools.AddChild(storageGrid.gameObject, storageItemPrefab);
-				obj.name = string.Format("StorageItem{0:000}", i);
-				EventDelegate.Add(getButton(obj).onClick, OnStorageItemClick);
-				_storageObjects.Add(obj);
+				GameObject storageObject = NGUITools.AddChild(storageGrid.gameObject, storageItemPrefab);
+				storageObject.name = string.Format("StorageItem{0:000}", i);
+				EventDelegate.Add(getButton(storageObject).onClick, OnStorageItemClick);
+				_storageObjects.Add(storageObject);
 			}
 			NGUITools.SetActive(_storageObjects[i], true);
 			updateStorageObject(_storageObjects[i], storage.items[i]);
@@ -367,10 +367,10 @@ public class UIInventory : MonoBehaviour
 		storageGrid.Reposition();
 	}
 
-	void updateStorageObject(GameObject obj, InventoryGameItem item)
+	void updateStorageObject(GameObject storageObject, InventoryGameItem item)
 	{
-		obj.GetComponent<UIEquipmentIcon>().UpdateIcon(item);
-		obj.GetComponent<UIOnPressShowTooltip>().item = item;
+		storageObject.GetComponent<UIEquipmentIcon>().UpdateIcon(item);
+		storageObject.GetComponent<UIOnPressShowTooltip>().item = item;
 	}
 
 	void updateSlotIcons(UIEquipmentIcon[] icons, List<int> slots)
