@@ -13,10 +13,10 @@ public class UIInventoryItemMenuCommon : UIInventoryItemMenuBase
 
 	protected override void initialze()
 	{
-		GameObject obj = NGUITools.AddChild(iconParent, iconPrefab);
-		if (obj != null)
+		GameObject iconObject = NGUITools.AddChild(iconParent, iconPrefab);
+		if (iconObject != null)
 		{
-			uiIcon = obj.GetComponent<UIEquipmentIcon>();
+			uiIcon = iconObject.GetComponent<UIEquipmentIcon>();
 		}
 	}
 	
