@@ -39,12 +39,12 @@ public class UILobbyItemListMananger : MonoBehaviour
             if (parents[i] == null)
                 continue;
 
-            GameObject obj = NGUITools.AddChild(parents[i], prefab);
+            GameObject itemObject = NGUITools.AddChild(parents[i], prefab);
 
-            if (obj == null)
+            if (itemObject == null)
                 continue;
 
-            item = obj.GetComponent<UILobbyItemListItem>();
+            item = itemObject.GetComponent<UILobbyItemListItem>();
 
             if (item == null)
                 continue;
