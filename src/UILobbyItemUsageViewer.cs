@@ -45,12 +45,12 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 			{
 				items[lobbyIndex].SetActive(true);
 
-				UISprite temp = items[lobbyIndex].GetComponent<UISprite>();
-				if (temp != null)
+				UISprite itemSprite = items[lobbyIndex].GetComponent<UISprite>();
+				if (itemSprite != null)
 				{
-					ImageTag temp_tag = lobbyIndex < UILobbyItemListMananger.IMAGETAG_ICON.Length ? UILobbyItemListMananger.IMAGETAG_ICON[lobbyIndex, 1] : ImageTag.none;
+					ImageTag iconTag = lobbyIndex < UILobbyItemListMananger.IMAGETAG_ICON.Length ? UILobbyItemListMananger.IMAGETAG_ICON[lobbyIndex, 1] : ImageTag.none;
 
-					CartonUnityHelper.ChangeIconImage(temp_tag, temp);
+					CartonUnityHelper.ChangeIconImage(iconTag, itemSprite);
 				}
 
 				items[lobbyIndex].transform.localPosition = positions.Dequeue();
@@ -70,11 +70,11 @@ public class UILobbyItemUsageViewer : MonoBehaviour
 
 			randomSprite.transform.localPosition = positions.Dequeue();
 
-			UISprite temp = randomSprite.GetComponent<UISprite>();
+			UISprite randomItemSprite = randomSprite.GetComponent<UISprite>();
 
-			if (temp != null)
+			if (randomItemSprite != null)
 			{
-				CartonUnityHelper.ChangeIconImage(UIRandomLobbyItem.IMAGETAG_ICON[randomLobbyItemIndex], temp);
+				CartonUnityHelper.ChangeIconImage(UIRandomLobbyItem.IMAGETAG_ICON[randomLobbyItemIndex], randomItemSprite);
 			}
 		}
 
