@@ -83,10 +83,10 @@ public class UINpcHitComboManager : MonoBehaviour
 			}
 			else
 			{
-				int val = value - next * 10;
-				if (val != items[idx].Value)
+				int digit = value - next * 10;
+				if (digit != items[idx].Value)
 				{
-					items[idx].Value = val;
+					items[idx].Value = digit;
 				}
 	
 				value = next;
@@ -134,12 +134,12 @@ public class UINpcHitComboManager : MonoBehaviour
 		if (prefab == null)
 			return;
 
-		GameObject obj = NGUITools.AddChild(gameObject, prefab);
+		GameObject itemObject = NGUITools.AddChild(gameObject, prefab);
 		float gapOffset = -labelGap * (float)idx;
-		obj.name = idx.ToString();
-		obj.transform.localPosition = new Vector3(gapOffset + firstLabelOffset.x, firstLabelOffset.y, 0.0f);
+		itemObject.name = idx.ToString();
+		itemObject.transform.localPosition = new Vector3(gapOffset + firstLabelOffset.x, firstLabelOffset.y, 0.0f);
 
-		UINpcHitComboItem comboItem = obj.GetComponent<UINpcHitComboItem>();
+		UINpcHitComboItem comboItem = itemObject.GetComponent<UINpcHitComboItem>();
 		comboItem.index = idx;
 
 		if (comboItem != null)
