@@ -31,11 +31,11 @@ public class UIOnPressShowTooltip : MonoBehaviour {
 
 	void ShowTooltip (bool show)
 	{
-		InventoryGameItem _inventory_item = show ? item : null;
+		InventoryGameItem shownItem = show ? item : null;
 
-		if (_inventory_item != null)
+		if (shownItem != null)
 		{
-			UiInventoryTooltip.ShowText(_inventory_item);
+			UiInventoryTooltip.ShowText(shownItem);
 		}
 		else
 		{
