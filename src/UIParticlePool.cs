@@ -33,34 +33,34 @@ public class UIParticlePool : MonoBehaviour
 
     private UIParticleItem Spawn()
     {
-        UIParticleItem up = null;
+        UIParticleItem particle = null;
         if (items.Count > 0)
         {
-            while (up == null && items.Count > 0)
+            while (particle == null && items.Count > 0)
             {
-                up = items[0];
+                particle = items[0];
                 items.RemoveAt(0);
             }
-            if (up != null)
+            if (particle != null)
             {
-                NGUITools.SetActive(up.gameObject, true);
-                return up;
+                NGUITools.SetActive(particle.gameObject, true);
+                return particle;
             }
         }
         GameObject go = NGUITools.AddChild(this.gameObject, prefab);
         return go.GetComponent<UIParticleItem>();
     }
 
-    public void Recycle(UIParticleItem obj)
+    public void Recycle(UIParticleItem particle)
     {
-        items.Add(obj);
-        NGUITools.SetActive(obj.gameObject, false);
+        items.Add(particle);
+        NGUITools.SetActive(particle.gameObject, false);
     }
 
     public void PopItem(Vector3 localPos, Vector3 localScale, float angle, float speed, float leavingTime)
     {
-        UIParticleItem uip = Spawn();
-        uip.Show(this, localPos, localScale, angle, speed, leavingTime);
+        UIParticleItem particle = Spawn();
+        particle.Show(this, localPos, localScale, angle, speed, leavingTime);
     }
 
     IEnumerator doShow()
