@@ -155,9 +155,9 @@ public class UIPlayerRewardPoint : MonoBehaviour {
         StageLevelInfo stageInfo = SceneManager.getStageLevelInfo();
         int diff = (int)(stageInfo != null ? stageInfo._difficulty : StageDifficulty.easy);
 
-        object getObject = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
+        object gameScore = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
         int score = 0;
-        float[] values = getObject as float[];
+        float[] values = gameScore as float[];
         if(values != null && values.Length > diff) {
             score = Mathf.FloorToInt(values[diff]);
         }
