@@ -181,10 +181,10 @@ public class UIRankingListManager : MonoBehaviour {
 		resultData.TryGetValue("top", out v);
         if(v != null) {
             List<UIRankingInfo> tempInfos = new List<UIRankingInfo>();
-            object[] array = v as object[];
+            object[] topEntries = v as object[];
             object[] infoDatas = null;
-            if(array != null) {
-                foreach (object o in array) {
+            if(topEntries != null) {
+                foreach (object o in topEntries) {
                     infoDatas = o as object[];
                     if(infoDatas == null || infoDatas.Length != 2) continue;
                     info = new UIRankingInfo();
