@@ -17,11 +17,11 @@ public class UIRewardItemListManager : MonoBehaviour {
 		if (items == null) {
 			return;
 		}
-		RewardItemInformation temp = new RewardItemInformation ();
-		InventoryBaseItem TempBase = UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(index) : null;
-		temp.item = new InventoryGameItem(TempBase, type, uid, index, grade, count);
-		temp.open = false;
-		items.Add (temp);
+		RewardItemInformation reward = new RewardItemInformation ();
+		InventoryBaseItem baseItem = UIInventory.Instance != null ? UIInventory.Instance.GetBaseItem(index) : null;
+		reward.item = new InventoryGameItem(baseItem, type, uid, index, grade, count);
+		reward.open = false;
+		items.Add (reward);
 	}
 
 	public void Clear() {
