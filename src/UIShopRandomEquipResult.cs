@@ -177,12 +177,12 @@ public class UIShopRandomEquipResult : MonoBehaviour
                 if (weaponPortraitTexture != null) {
                     NGUITools.SetActive(weaponPortraitTexture.gameObject, true);
 
-                    Texture2D text = null;
+                    Texture2D portrait = null;
                     if (item != null) {
                         string imgPath = ManagedAssetNames.getCardImageName(item.index, item.grade);
-                        text = ManagedAssetManager.getAsset(imgPath) as Texture2D;
+                        portrait = ManagedAssetManager.getAsset(imgPath) as Texture2D;
                     }
-                    weaponPortraitTexture.mainTexture = text;
+                    weaponPortraitTexture.mainTexture = portrait;
 
                     if (weaponGradeSpriteChange != null) {
                         weaponGradeSpriteChange.index = item.grade;
@@ -233,21 +233,21 @@ public class UIShopRandomEquipResult : MonoBehaviour
             return;
         }
 
-        int cash_gold = 0;
+        int money = 0;
 
         switch (_nextShopElement.price_type)
         {
             case PriceType.gold:
-                cash_gold = PlayerBaseInformationManager.Instance.gold;
-                if (cash_gold < _nextShopElement.price_value)
+                money = PlayerBaseInformationManager.Instance.gold;
+                if (money < _nextShopElement.price_value)
                 {
                     UIMessageBox.showAddGold();
                     return;
                 }
                 break;
             default:
-                cash_gold = PlayerBaseInformationManager.Instance.cash;
-                if (cash_gold < _nextShopElement.price_value)
+                money = PlayerBaseInformationManager.Instance.cash;
+                if (money < _nextShopElement.price_value)
                 {
                     UIMessageBox.showAddCash();
                     return;
@@ -255,13 +255,13 @@ public class UIShopRandomEquipResult : MonoBehaviour
                 break;
         }
 
-        Dictionary<string, object> del = new Dictionary<string, object>();
-        if (del == null) {
+        Dictionary<string, object> data = new Dictionary<string, object>();
+        if (data == null) {
             return;
         }
 
-        del.Add("buy_index", _nextShopElement.index);
-        StartCoroutine(NetworkManager.Instance.sendData(PacketInfo.buy_item, del));
+        data.Add("buy_index", _nextShopElement.index);
+        StartCoroutine(NetworkManager.Instance.sendData(PacketInfo.buy_item, data));
     }
 
     public bool CheckAndHide()
