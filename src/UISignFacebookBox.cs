@@ -118,13 +118,13 @@ public class UISignFacebookBox : MonoBehaviour
 
     void sendDataLoadAccount()
     {
-        System.Collections.Generic.Dictionary<string,object> del
+        System.Collections.Generic.Dictionary<string,object> data
             = new System.Collections.Generic.Dictionary<string, object>();
 
-        del.Add("id", FB.UserId);
-        del.Add("token", FB.AccessToken);
-        del.Add("user", infos[selected].userId);
-        StartCoroutine(NetworkManager.Instance.sendData(NetworkModule.PacketInfo.load_account, del));
+        data.Add("id", FB.UserId);
+        data.Add("token", FB.AccessToken);
+        data.Add("user", infos[selected].userId);
+        StartCoroutine(NetworkManager.Instance.sendData(NetworkModule.PacketInfo.load_account, data));
     }
 
     public void CancelButtonClick()
@@ -146,9 +146,9 @@ public class UISignFacebookBox : MonoBehaviour
         return true;
     }
 
-    void setShow(bool flag)
+    void setShow(bool show)
     {
-        _isShow = flag;
+        _isShow = show;
 
         if (panel == null) {
             return;
