@@ -17,11 +17,11 @@ public class UITweenAlphaHolder : MonoBehaviour
             return;
         }
 
-        EventDelegate dl = new EventDelegate();
-        dl.target = this;
-        dl.methodName = "onUIToggleValueChange";
+        EventDelegate changeDelegate = new EventDelegate();
+        changeDelegate.target = this;
+        changeDelegate.methodName = "onUIToggleValueChange";
 
-        toggleComponent.onChange.Add(dl);
+        toggleComponent.onChange.Add(changeDelegate);
     }
 
     public void onUIToggleValueChange()
