@@ -104,7 +104,7 @@ public class UIIngameFxManager : MonoBehaviour
         if (null != target)
         {
             target.SetActive(true);
-            animation = target.GetComponent<Animation>() as Animation;
+            animation = target.GetComponent<Animation>();
         }
     }
 
@@ -113,7 +113,7 @@ public class UIIngameFxManager : MonoBehaviour
     public System.Collections.IEnumerator doShowApproachWarning()
     {
         NGUITools.SetActive(approachWarningFx, true);
-        Animation approachWarningAni = approachWarningFx.GetComponent<Animation>() as Animation;
+        Animation approachWarningAni = approachWarningFx.GetComponent<Animation>();
 
         if (true == approachWarningAni.isPlaying)
         {
