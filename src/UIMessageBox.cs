@@ -162,22 +162,14 @@ public class UIMessageBox : MonoBehaviour
 
 	public static void networkDisconnectMaintenance()
 	{
-		string strURL = string.Empty;
-
-		strURL = "https://social.example/game_news";
-
-		Application.OpenURL(strURL);
+		Application.OpenURL("https://social.example/game_news");
 
 		Application.Quit();
 	}
 
 	public static void networkDisconnectClientUpdate()
 	{
-		string strURL = string.Empty;
-
-		strURL = "market://details?id=com.example.game";
-		
-		Application.OpenURL(strURL);
+		Application.OpenURL("market://details?id=com.example.game");
 
 		Application.Quit();
 	}
