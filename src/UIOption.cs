@@ -247,15 +247,11 @@ public class UIOption : MonoBehaviour {
 	}
 
 	public void OpenFaceBookButtonClick() {
-		var openAddress = string.Empty;
-		openAddress = "https://m.facebook.com/examplestudio";
-		Application.OpenURL(openAddress);
+		Application.OpenURL("https://m.facebook.com/examplestudio");
 	}
 
 	public void OpenTwitterButtonClick() {
-		var openAddress = string.Empty;
-		openAddress = "https://mobile.twitter.com/example_studio";
-		Application.OpenURL(openAddress);
+		Application.OpenURL("https://mobile.twitter.com/example_studio");
 	}
 
 	private void UseSuperBurstByDoubleTapButtonClick() {
