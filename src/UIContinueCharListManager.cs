@@ -76,10 +76,10 @@ public class UIContinueCharListManager : MonoBehaviour
         }
         uiScrollViewRecycleViewer.initialize(items.Count, 1, onIndexChanged, false);
 
-        UIGrid gridExpManager = gameObject.GetComponent<UIGrid>();
-        if (null != gridExpManager)
+        UIGrid grid = gameObject.GetComponent<UIGrid>();
+        if (null != grid)
         {
-            gridExpManager.Reposition();
+            grid.Reposition();
         }
 
         checkUnusedCharIdx(newItems);
@@ -235,9 +235,9 @@ public class UIContinueCharListManager : MonoBehaviour
         bool ret = true;
 
         int count = (null != PlayerStatusManager.Instance) ? PlayerStatusManager.Instance.GetContinueGameCount() : Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2;
-        int cost = 0;
+        int money = 0;
         int row  = Mathf.Min(count, Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2 - 1);
-        int curr = Constants.PRICEINFOS_CONTIUNE_GAME[row, 1];
+        int price = Constants.PRICEINFOS_CONTIUNE_GAME[row, 1];
 
         if (count >= (Constants.PRICEINFOS_CONTIUNE_GAME.Length / 2) || selectedIdx < 0 )
         {
@@ -247,15 +247,15 @@ public class UIContinueCharListManager : MonoBehaviour
         switch (Constants.PRICEINFOS_CONTIUNE_GAME[row, 0])
         {
             case 2:
-                cost = (null != PlayerBaseInformationManager.Instance) ? PlayerBaseInformationManager.Instance.cash : 0;
+                money = (null != PlayerBaseInformationManager.Instance) ? PlayerBaseInformationManager.Instance.cash : 0;
                 break;
 
             default:
-                cost = (null != PlayerBaseInformationManager.Instance) ? PlayerBaseInformationManager.Instance.gold : 0;
+                money = (null != PlayerBaseInformationManager.Instance) ? PlayerBaseInformationManager.Instance.gold : 0;
                 break;
         }
 
-        if (cost < curr)
+        if (money < price)
         {
             if (null != continueCostLabel)
             {
