@@ -194,13 +194,13 @@ public class UILobbyGameStartButton : MonoBehaviour
 
                 UIAtlas atlas = null;
                 string spriteName = string.Empty;
-                IMAGEQUALITY colorMode = IMAGEQUALITY.NONE;
-                string amountVal = string.Empty;
-                string titleVal = string.Empty;
+                IMAGEQUALITY quality = IMAGEQUALITY.NONE;
+                string amountText = string.Empty;
+                string nameText = string.Empty;
 
-                CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref atlas, ref spriteName, ref colorMode, ref amountVal, ref titleVal);
+                CartonUnityHelper.CheckUIEquipmentIconInformation(item, ref atlas, ref spriteName, ref quality, ref amountText, ref nameText);
 
-                _itemsIcons[i].UpdateIcon(atlas, spriteName, colorMode, amountVal, titleVal);
+                _itemsIcons[i].UpdateIcon(atlas, spriteName, quality, amountText, nameText);
             }
         }
     }
