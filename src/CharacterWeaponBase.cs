@@ -71,11 +71,11 @@ public class CharacterWeaponBase : MonoBehaviour
             ? WeaponLevelupContainer.Instance.GetLevel(equipedWeapon.exp)
             : 1; // Editor상에서 테스트 시 결과물.
         int levelMax = EquipStoreContainer.Instance != null
-            ? EquipStoreContainer.Instance.getLevelupMax(ItemType.weapon, (int)equipedWeapon.equipmentGrade)
+            ? EquipStoreContainer.Instance.getLevelupMax(ItemType.weapon, equipedWeapon.equipmentGrade)
             : 1; // Editor상에서 테스트 시 결과물.
         if (weaponLevel > levelMax) weaponLevel = levelMax;
         float addLvDamage = WeaponLevelDamageContainer.Instance != null
-                ? WeaponLevelDamageContainer.Instance.getDamagePerLevel(equipedWeapon.index, (int)equipedWeapon.equipmentGrade)
+                ? WeaponLevelDamageContainer.Instance.getDamagePerLevel(equipedWeapon.index, equipedWeapon.equipmentGrade)
                 : 0;
         levelDamage = addLvDamage * (weaponLevel - 1);
 
