@@ -44,7 +44,7 @@ public class PutShotAction : WeaponAction
 	private void makeBullet()
 	{
 		float angle = 360f / _count;
-		angle = 0.017453292f * angle;
+		angle = Mathf.Deg2Rad * angle;
 		
 		for( int i = 0 ; i < _count ; i++ )
 		{

@@ -49,7 +49,7 @@ public class RadiusAction : WeaponAction
 		_radius = radius;
 		
 		// 위치 초기화 
-		_omega = 0.017453292f * omega;
+		_omega = Mathf.Deg2Rad * omega;
 		// -90로 x 값은 0이며, y 값이 radius 만큼 앞 쪽에 위치 하게 된다.
 		_theta = -( Mathf.PI / 2 );
 		

@@ -90,7 +90,7 @@ public class Weapon_gatling : CharacterWeaponBase
 	public void InitNwayBullets(Vector2 centerSpeedVector , float theta , int n , List<Vector3> nWaySpeedVectorList)
 	{
 		//弧度法の角度調整用
-		float r = 0.017453292f * theta;
+		float r = Mathf.Deg2Rad * theta;
 		
 		//開始ベクトルの角度(rad)設定
 		float angle;
