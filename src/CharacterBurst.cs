@@ -51,7 +51,7 @@ public class CharacterBurst : MonoBehaviour {
 
     void setCharacAbility(int characId) {
         // Nurse
-        if (characId == 6) {
+        if (characId == (int)kindOfCharacter.Nurse) {
             StartCoroutine("nurseAbilityRun");
         }
     }

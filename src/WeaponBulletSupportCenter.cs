@@ -66,7 +66,7 @@ public class WeaponBulletSupportCenter : MonoBehaviour
         if (artifactScoreBonus != 0 && artifactScoreBonusCharacId == characId && npcStatus != null)
             npcStatus.killScoreWeight += artifactScoreBonus;
 
-        if (characId == 3 && npcStatus != null)
+        if (characId == (int)kindOfCharacter.Marionette && npcStatus != null)
             npcStatus.killScoreWeight += Constants.characterAbilityArray[3];
     }
 
