@@ -78,8 +78,7 @@ public class fannelAction : WeaponAction
 
     void movePatternOutOfView()
     {
-        float tempSpeed = bulletSpeed;
-        _transform.position += Vector3.up * tempSpeed * Time.deltaTime;
+        _transform.position += Vector3.up * bulletSpeed * Time.deltaTime;
 
         _transform.localScale -= Vector3.one * Time.deltaTime;
         if (_transform.localScale.x < 0f)
