@@ -8,10 +8,10 @@ public class BeamCollider : MonoBehaviour
 	{
 		if( _playerHp == null )
 		{
-			GameObject p = GameObject.FindWithTag(c_gameTag.Player);
-			if( null != p )
+			GameObject player = GameObject.FindWithTag(c_gameTag.Player);
+			if( null != player )
 			{
-				_playerHp = p.GetComponent<pveCharacterHp>();
+				_playerHp = player.GetComponent<pveCharacterHp>();
 			}
 		}
 		StartCoroutine("distanceProc" );

@@ -291,9 +291,9 @@ public class CharacterGunBase : MonoBehaviour
     #region SpriteId
     protected int getSubSpriteId(string subName)
     {
-        tk2dSprite sp = _bulletPrefab.GetComponent<tk2dSprite>();
+        tk2dSprite sprite = _bulletPrefab.GetComponent<tk2dSprite>();
 
-        return sp.GetSpriteIdByName(subName);
+        return sprite.GetSpriteIdByName(subName);
     }
     #endregion
 }

@@ -69,10 +69,10 @@ public class Effect_CharacterMuzzle : MonoBehaviour {
 		}
 		SpriteAniSupport _effect;
 		
-		int random = Random.Range(1, 5);
+		int burstCount = Random.Range(1, 5);
 		
 		
-		for( int k= 0; k < random; ++k)
+		for( int k= 0; k < burstCount; ++k)
 		{
 			Vector3 retDir = Vector3.zero;
 			retDir.x   = Random.Range(-2.0f, 2.0f);

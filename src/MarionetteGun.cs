@@ -49,11 +49,11 @@ public class MarionetteGun : CharacterGunBase {
 		nWayBulletDirAngleList.Clear();
 		for(int i = 0; i < nWayBulletDirList.Count; i++){
 			Quaternion q = new Quaternion();
-			float ag = Vector3.Angle(Vector3.up,nWayBulletDirList[i]);
+			float angle = Vector3.Angle(Vector3.up,nWayBulletDirList[i]);
 			if(nWayBulletDirList[i].x < 0){
-				q.eulerAngles  = new Vector3(0,0,ag);
+				q.eulerAngles  = new Vector3(0,0,angle);
 			}else{
-				q.eulerAngles  = new Vector3(0,0,-ag);
+				q.eulerAngles  = new Vector3(0,0,-angle);
 			}
 			nWayBulletDirAngleList.Add(q);
 		}

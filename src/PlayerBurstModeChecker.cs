@@ -60,15 +60,15 @@ public class PlayerBurstModeChecker : MonoBehaviour {
 
 		if(instance == null) { return; }
 
-		CharacterInformation c = CharacterXml.getCharacter(id);
-		int superBurstCountMax = c.superBurstCountMax;
+		CharacterInformation characterInfo = CharacterXml.getCharacter(id);
+		int superBurstCountMax = characterInfo.superBurstCountMax;
 
 		// super charge 아이템을 구매했다면 super burst 최대 카운트가 2 늘어난다.
 		if(LobbyItemManager.checkPurchaedLobbyItem(LobbyItemType.SuperCharge)) {
 			superBurstCountMax += 2;
 		}
 
-		instance.SetBurstInformation(c.burstGageMax, c.superBurstGageMax, superBurstCountMax);
+		instance.SetBurstInformation(characterInfo.burstGageMax, characterInfo.superBurstGageMax, superBurstCountMax);
 	}
 	
 	/* 유물 ( 버스터 게이지 상승 ) 체크 */

@@ -81,11 +81,11 @@ public class PrincessBurstAction : CharacterBurstAction
 		if( col == null )
 			return;
 		
-		GameObject obj = col.gameObject;
+		GameObject colObj = col.gameObject;
 
 		if( col.CompareTag(c_gameTag.Npc) )
 		{
-			R_NpcStatus targetStatus = obj.GetComponent<R_NpcStatus>();
+			R_NpcStatus targetStatus = colObj.GetComponent<R_NpcStatus>();
 			if( targetStatus != null )
 			{
 				targetStatus.Hurt( getDamage(), -1, -1 );
@@ -94,7 +94,7 @@ public class PrincessBurstAction : CharacterBurstAction
 
 		if( col.CompareTag(c_gameTag.NpcBullet) )
 		{
-			R_Bullet targetBullet = obj.GetComponent<R_Bullet> ();
+			R_Bullet targetBullet = colObj.GetComponent<R_Bullet> ();
 			if (targetBullet != null) 
 			{
 				targetBullet.explosionOrder( false );
