@@ -123,19 +123,19 @@ public class WeaponBaseInfoContainer : ExcelBaseContainer< weaponBaseInfoKey , w
 			
 			foreach ( weaponBaseInfo element in xmlElements )
 			{ 
-				PropertyInfo prop_1 = element.GetType().GetProperty("_id" , BindingFlags.Public |BindingFlags.NonPublic | BindingFlags.Instance);
-                PropertyInfo prop_2 = element.GetType().GetProperty("_grade" , BindingFlags.Public |BindingFlags.NonPublic | BindingFlags.Instance);
+				PropertyInfo idProperty = element.GetType().GetProperty("_id" , BindingFlags.Public |BindingFlags.NonPublic | BindingFlags.Instance);
+                PropertyInfo gradeProperty = element.GetType().GetProperty("_grade" , BindingFlags.Public |BindingFlags.NonPublic | BindingFlags.Instance);
 				
-				if( prop_1 == null || prop_2 == null)
+				if( idProperty == null || gradeProperty == null)
 				{
 					break;
 				}
 				
 				//attempt to read property value 
-                int keyValue_1 = (int) prop_1.GetValue(element,null);
-                int keyValue_2 = (int) prop_2.GetValue(element,null);
+                int id = (int) idProperty.GetValue(element,null);
+                int grade = (int) gradeProperty.GetValue(element,null);
                 
-                weaponBaseInfoKey key = new weaponBaseInfoKey(keyValue_1, keyValue_2);
+                weaponBaseInfoKey key = new weaponBaseInfoKey(id, grade);
 				Elements.Add(key, element);
 			}
 		}
