@@ -111,14 +111,14 @@ public class IcePolAction : WeaponAction
 	
 	private void makeIcePol( Vector3 curPos )
 	{
-		GameObject obj = Instantiate( _explosionPrefab , curPos , Quaternion.identity ) as GameObject;
+		GameObject explosionObj = Instantiate( _explosionPrefab , curPos , Quaternion.identity ) as GameObject;
 		if( StoreHouse.In.bulletHouse != null )
 		{
-			obj.transform.parent = StoreHouse.In.bulletHouse.transform;
+			explosionObj.transform.parent = StoreHouse.In.bulletHouse.transform;
 		}
 		
 		// 기타
-		WeaponSpecialAction special = obj.GetComponent<WeaponSpecialAction>();
+		WeaponSpecialAction special = explosionObj.GetComponent<WeaponSpecialAction>();
 		special.Order( WeaponSpecialActionType.Explosion );
 		special.setDamage( _damage );
 		special.setCount( 1 ); // 어차피 0.1초짜리로 터지기 때문에 1회로 한다.

@@ -49,15 +49,15 @@ public class OgreAction : WeaponAction
 	
 	private void Proc_Explosion( Transform target )
 	{
-		GameObject obj = Instantiate( _explosionPrefab ) as GameObject;
-		obj.transform.position = target.position;
+		GameObject explosionObj = Instantiate( _explosionPrefab ) as GameObject;
+		explosionObj.transform.position = target.position;
 		if( StoreHouse.In.bulletHouse != null )
 		{
-			obj.transform.parent = StoreHouse.In.bulletHouse.transform;
+			explosionObj.transform.parent = StoreHouse.In.bulletHouse.transform;
 		}
 		
 		// 기타
-		WeaponSpecialAction special = obj.GetComponent<WeaponSpecialAction>();
+		WeaponSpecialAction special = explosionObj.GetComponent<WeaponSpecialAction>();
 		special.Order( WeaponSpecialActionType.Dot );
 		special.setDot( target , _transform.position - target.position , _interval , _maintainTime , _damage );
 	}

@@ -45,12 +45,12 @@ public class SplashAction : WeaponAction
 	
 	public void RunAction()
 	{
-		SpriteAniSupport obj = _splashPrefab.Spawn( _transform.position );
-		obj.transform.parent = StoreHouse.In.bulletHouse.transform;
-		obj.Load( "Splash" , gameSortingLayers.bullet_player , true );
+		SpriteAniSupport splash = _splashPrefab.Spawn( _transform.position );
+		splash.transform.parent = StoreHouse.In.bulletHouse.transform;
+		splash.Load( "Splash" , gameSortingLayers.bullet_player , true );
 
 		// 기타
-		WeaponSpecialAction special = obj.GetComponent<WeaponSpecialAction>();
+		WeaponSpecialAction special = splash.GetComponent<WeaponSpecialAction>();
 		special.Order( WeaponSpecialActionType.Explosion );
 		special.setDamage( _splashDamage );
 		special.setCount( _splashDamageCount );

@@ -132,7 +132,7 @@ public class WeaponSpecialAction : MonoBehaviour
         float timeSum = 0;
         
         // 꺼진 npc에 대해 데미지 갱신을 중지하기 위한 구현.
-        R_NpcStatus r_npc = _target.GetComponent<R_NpcStatus>();
+        R_NpcStatus npcStatus = _target.GetComponent<R_NpcStatus>();
 
         while (timeSum < _maintainTime)
         {
@@ -147,9 +147,9 @@ public class WeaponSpecialAction : MonoBehaviour
                 break;
             }
 
-            if(r_npc)
+            if(npcStatus)
             {
-                r_npc.Hurt(_damage, -1, -1);
+                npcStatus.Hurt(_damage, -1, -1);
             }
 
             if (_particle)
@@ -242,10 +242,10 @@ public class WeaponSpecialAction : MonoBehaviour
     {
         if (col.CompareTag(c_gameTag.Npc))
         {
-            R_NpcStatus temp = col.gameObject.GetComponent<R_NpcStatus>();
-            if ( temp )	//해당 NPC가 맞는지 확인하고 데미지 주기
+            R_NpcStatus npcStatus = col.gameObject.GetComponent<R_NpcStatus>();
+            if ( npcStatus )	//해당 NPC가 맞는지 확인하고 데미지 주기
             {
-                temp.Hurt (_damage, -1, -1);
+                npcStatus.Hurt (_damage, -1, -1);
             }
         }
     }
@@ -256,8 +256,8 @@ public class WeaponSpecialAction : MonoBehaviour
         {
             if (col.gameObject.CompareTag(c_gameTag.Enemy) || col.gameObject.CompareTag(c_gameTag.EnemyLifeStone))
             {
-                CharacterHpBase temp = col.gameObject.GetComponent<CharacterHpBase>();
-                temp.Hurt(_damage);
+                CharacterHpBase targetHp = col.gameObject.GetComponent<CharacterHpBase>();
+                targetHp.Hurt(_damage);
             }
         }
     }

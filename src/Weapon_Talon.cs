@@ -62,11 +62,11 @@ public class Weapon_Talon : CharacterWeaponBase
 			cycleCount--;
 			Quaternion q;
 			q = new Quaternion();
-			float angle2 = Vector3.Angle( Vector3.up , vec[ i ] );
+			float bulletAngle = Vector3.Angle( Vector3.up , vec[ i ] );
 			if( vec[ i ].x < 0 )
-				q.eulerAngles = new Vector3( 0f , 0f , angle2 );
+				q.eulerAngles = new Vector3( 0f , 0f , bulletAngle );
 			else
-				q.eulerAngles = new Vector3( 0f , 0f , -angle2 );
+				q.eulerAngles = new Vector3( 0f , 0f , -bulletAngle );
 			WeaponBullet refComponent = makeBullet( _transform.position , q );
 			if( StoreHouse.In.bulletHouse != null )
 				refComponent.transform.parent = StoreHouse.In.bulletHouse.transform;

@@ -86,8 +86,8 @@ public class Weapon_fannel : CharacterWeaponBase
 			Vector3 newPos = Vector3.zero;
 			
 			if(i < hitedList.Count){
-				var _br = hitedList[i];
-				newPos = _br.transform.position;
+				var target = hitedList[i];
+				newPos = target.transform.position;
 				beforeEnemyPos = newPos;
 			}else{
 				do{

@@ -71,9 +71,9 @@ public class Weapon_yamato : CharacterWeaponBase
 			refComponent.doNotDestoryRemover = true;
 			refComponent.isExplosionColliderPosition = true;
 			refComponent.setPierceData(99 , _baseInfo.pierceReduceDamageRate);
-			SpriteAniSupport ss = refComponent.GetComponent<SpriteAniSupport>();
-			if(ss){
-				ss.DefaultPlay();
+			SpriteAniSupport spriteAni = refComponent.GetComponent<SpriteAniSupport>();
+			if(spriteAni){
+				spriteAni.DefaultPlay();
 			}
 		}
 	}

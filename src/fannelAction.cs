@@ -124,13 +124,13 @@ public class fannelAction : WeaponAction
         float curTime = 0;
         while (_movePattern == movePatternType.fannel)
         {
-            WeaponBullet temp = _fannelBullet.Spawn(_transform.position);
+            WeaponBullet bullet = _fannelBullet.Spawn(_transform.position);
             if (StoreHouse.In.bulletHouse != null)
-                temp.transform.parent = StoreHouse.In.bulletHouse.transform;
+                bullet.transform.parent = StoreHouse.In.bulletHouse.transform;
 
 
-            temp.setBulletMoveInfo(Vector3.up, speed);
-            temp.bulletDamage = bulletDamage;
+            bullet.setBulletMoveInfo(Vector3.up, speed);
+            bullet.bulletDamage = bulletDamage;
 
             curTime = 0f;
             while (curTime <= bulletInterval)
