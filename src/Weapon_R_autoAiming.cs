@@ -31,7 +31,7 @@ public class Weapon_R_autoAiming : CharacterWeaponBase
 		mushroomPrefab = ManagedAssetManager.getAsset( "Core_1001" , typeof( MushroomAction ) ) as MushroomAction;
 
 		// 子機の配置
-		sortie2();
+		sortieMushroom();
 
 		StartCoroutine( "bulletFire" );
 	}
@@ -254,7 +254,7 @@ public class Weapon_R_autoAiming : CharacterWeaponBase
 		return true;
 	}
 
-	void sortie2()
+	void sortieMushroom()
 	{
 		if( weaponSubList == null )
 			weaponSubList = new List<Transform>();
