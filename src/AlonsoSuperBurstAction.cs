@@ -49,11 +49,11 @@ public class AlonsoSuperBurstAction : MonoBehaviour
         aniPlay(AniNum.right_top);
     }
 
-    void aniPlay(AniNum num) {
-        superBurstAniList[(int)num].gameObject.SetActive(true);
-        superBurstAniList[(int)num].setAnimationEndAction();
-        superBurstAniList[(int)num].setAnimationTriggerEvent(animationDamageEvent);
-        superBurstAniList[(int)num].DefaultPlay();
+    void aniPlay(AniNum aniNum) {
+        superBurstAniList[(int)aniNum].gameObject.SetActive(true);
+        superBurstAniList[(int)aniNum].setAnimationEndAction();
+        superBurstAniList[(int)aniNum].setAnimationTriggerEvent(animationDamageEvent);
+        superBurstAniList[(int)aniNum].DefaultPlay();
     }
 
     void animationDamageEvent(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip, int frameNo) {

@@ -343,11 +343,11 @@ public class WeaponBullet : RecycleObject
     }
     #endregion
 
-    public void setOrderInLayer(int num) {
+    public void setOrderInLayer(int order) {
         if (_sprite == null)
             return;
 
-        _sprite.SortingOrder = num;
+        _sprite.SortingOrder = order;
     }
 
     public void setScale(float size)
