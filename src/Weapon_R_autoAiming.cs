@@ -13,8 +13,8 @@ public class Weapon_R_autoAiming : CharacterWeaponBase
 	Vector3[] weaponLocalPosition;
 	List<Transform> weaponSubList;
 	Transform hit;
-	float standardRadian = 60f;
-	float maxRadian = 180f + 30f;
+	float standardAngle = 60f;
+	float maxAngle = 180f + 30f;
 	float teamRedDelay = 0.1f;									// 赤組が発射して、黒組が発射するまでの時間
 	bool[] fireContinue = new bool[3];
 	float weaponSubRotateSpeed = 1;
@@ -242,13 +242,13 @@ public class Weapon_R_autoAiming : CharacterWeaponBase
 		// isLeftWeaponを見て左右どっち枠側かを見る
 		if( isLeftWeapon )
 		{
-			if( standardRadian < angle && 0 < dir.x )				return false;
-			if( maxRadian - standardRadian < angle && dir.x < 0 )	return false;
+			if( standardAngle < angle && 0 < dir.x )				return false;
+			if( maxAngle - standardAngle < angle && dir.x < 0 )	return false;
 		}
 		else
 		{
-			if( standardRadian < angle && dir.x < 0 )				return false;
-			if( maxRadian - standardRadian < angle && 0 < dir.x )	return false;
+			if( standardAngle < angle && dir.x < 0 )				return false;
+			if( maxAngle - standardAngle < angle && 0 < dir.x )	return false;
 		}
 
 		return true;

@@ -8,7 +8,7 @@ public class Weapon_R_dna : CharacterWeaponBase
 	Vector3[] bulletDirectionArray;
 	Quaternion[] bulletDirectionAngleArray;
 	Vector3 weaponCenterPos = new Vector3( -1f , -8f );
-	float weaponIntervalRadian = 5f;
+	float weaponIntervalDegree = 5f;
 	float weaponRadius = 4f;
 
 	protected override void settingAfterProc()
@@ -93,8 +93,8 @@ public class Weapon_R_dna : CharacterWeaponBase
 			weaponCenterPos.x *= -1;
 		}
 
-		float maxRadian = Mathf.PI * 0.5f;											// 1/4円から始めたい
-		float intervalRadian = Mathf.Deg2Rad * weaponIntervalRadian * LeftRightDirection;
+		float currentRadian = Mathf.PI * 0.5f;											// 1/4円から始めたい
+		float intervalRadian = Mathf.Deg2Rad * weaponIntervalDegree * LeftRightDirection;
 
 		// bulletLocalPosition の　配列分回す（配列を渡さないとき怖くて出来ない
 		for( int i = 0 ; i < grade ; i++ )
@@ -102,11 +102,11 @@ public class Weapon_R_dna : CharacterWeaponBase
 			// 中心点を求める。
 
 			Vector3 pos = Vector3.zero;
-			pos.x = weaponCenterPos.x + ( Mathf.Cos( maxRadian ) * weaponRadius );
-			pos.y = weaponCenterPos.y + Mathf.Sin( maxRadian ) * weaponRadius;
+			pos.x = weaponCenterPos.x + ( Mathf.Cos( currentRadian ) * weaponRadius );
+			pos.y = weaponCenterPos.y + Mathf.Sin( currentRadian ) * weaponRadius;
 			bulletLocalPosition[ i ] = pos;
 
-			maxRadian += intervalRadian;
+			currentRadian += intervalRadian;
 		}// for( int i = 0 ; i < grade ; i++ )
 	}// function getLocalPosition
 

@@ -130,12 +130,12 @@ public class Weapon_gatling : CharacterWeaponBase
 			angle = new Quaternion();
 			
 			//角度（絶対値）
-			var rad = Vector3.Angle(Vector3.up , nWaySpeedVectorList[i]);
+			var degree = Vector3.Angle(Vector3.up , nWaySpeedVectorList[i]);
 			//プラスマイナスを調整
 			if(nWaySpeedVectorList[i].x < 0){
-				angle.eulerAngles = new Vector3(0 , 0 , rad);
+				angle.eulerAngles = new Vector3(0 , 0 , degree);
 			}else{
-				angle.eulerAngles = new Vector3(0 , 0 , -rad);
+				angle.eulerAngles = new Vector3(0 , 0 , -degree);
 			}
 			//角度リストに追加
 			angleList.Add(angle);
