@@ -90,7 +90,7 @@ public class Weapon_gatling : CharacterWeaponBase
 	public void InitNwayBullets(Vector2 centerSpeedVector , float theta , int n , List<Vector3> nWaySpeedVectorList)
 	{
 		//弧度法の角度調整用
-		float r = 0.017453292f * theta;
+		float r = Mathf.Deg2Rad * theta;
 		
 		//開始ベクトルの角度(rad)設定
 		float angle;
@@ -130,12 +130,12 @@ public class Weapon_gatling : CharacterWeaponBase
 			angle = new Quaternion();
 			
 			//角度（絶対値）
-			var rad = Vector3.Angle(Vector3.up , nWaySpeedVectorList[i]);
+			var degree = Vector3.Angle(Vector3.up , nWaySpeedVectorList[i]);
 			//プラスマイナスを調整
 			if(nWaySpeedVectorList[i].x < 0){
-				angle.eulerAngles = new Vector3(0 , 0 , rad);
+				angle.eulerAngles = new Vector3(0 , 0 , degree);
 			}else{
-				angle.eulerAngles = new Vector3(0 , 0 , -rad);
+				angle.eulerAngles = new Vector3(0 , 0 , -degree);
 			}
 			//角度リストに追加
 			angleList.Add(angle);
