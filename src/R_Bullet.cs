@@ -367,14 +367,14 @@ public class R_Bullet : RecycleObject
 
     private void InitRandomVariables()
     {
-        deltaSpeed = ((RandomMoveSpeed * (float)UnityEngine.Random.Range(1, 1000 * RandomRange + 1)) / 1000) - 1;
+        deltaSpeed = ((RandomMoveSpeed * UnityEngine.Random.Range(1, 1000 * RandomRange + 1)) / 1000) - 1;
 
         startTime = Time.time;
         var size = RandomMoveRadius / 20;
         var r = RandomMoveRadius * 100;
-        randomRadiusX = (float)UnityEngine.Random.Range(size, r) / 100;
-        randomRadiusY = (float)UnityEngine.Random.Range(size, r / 2) / 100;
-        randomSpeed = (float)UnityEngine.Random.Range(size, r) / 100;
+        randomRadiusX = UnityEngine.Random.Range(size, r) / 100;
+        randomRadiusY = UnityEngine.Random.Range(size, r / 2) / 100;
+        randomSpeed = UnityEngine.Random.Range(size, r) / 100;
 
         randomDirection1 = UnityEngine.Random.Range(0, 2) > 0 ? 1 : -1;
         randomDirection2 = UnityEngine.Random.Range(0, 2) > 0 ? 1 : -1;
