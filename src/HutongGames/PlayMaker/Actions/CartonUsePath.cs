@@ -104,7 +104,7 @@ namespace HutongGames.PlayMaker.Actions
 			Ease ease;
 			myPathTweener.SetEase(System.Enum.TryParse(_easeType.ToString().Replace("Ease", ""), out ease) ? ease : Ease.Linear);
 
-			if (_pathControlType == 0) 
+			if (_pathControlType == CartonActionEnums.pathControl.speed) 
 			{
 				myPathTweener.SetSpeedBased(true);
 			}
@@ -121,7 +121,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				return "not find path";
 			} 
-			if (_pathControlType == 0) 
+			if (_pathControlType == CartonActionEnums.pathControl.speed) 
 			{
 				_easeType = EaseType.Linear;
 			}

@@ -120,7 +120,7 @@ namespace HutongGames.PlayMaker.Actions
 				applyTweener.SetLoops (_loopCount.Value, CartonUnityHelper.getLoopType (_loopType));
 			}
 			applyTweener.SetEase(CartonUnityHelper.getEase(_easeType));
-			if (_tweenControlType == 0) 
+			if (_tweenControlType == CartonActionEnums.pathControl.speed) 
 			{
 				applyTweener.SetSpeedBased(true);
 			}
@@ -140,7 +140,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override string ErrorCheck ()
 		{
-			if (_tweenControlType == 0) 
+			if (_tweenControlType == CartonActionEnums.pathControl.speed) 
 			{
 				_easeType = CartonActionEnums.cEaseType.Linear;
 			}
