@@ -72,42 +72,30 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				if (fixedX.Value) 
 				{
-					Tweener myTweener2;
-					myTweener2 = ownerTransform.DOLocalMoveY (position.Value.y, _tweenControlValue.Value);
-					applyOptions (myTweener2);
+					applyOptions (ownerTransform.DOLocalMoveY (position.Value.y, _tweenControlValue.Value));
 				} 
 				else if (fixedY.Value) 
 				{
-					Tweener myTweener2;
-					myTweener2 = ownerTransform.DOLocalMoveX (position.Value.x, _tweenControlValue.Value);
-					applyOptions (myTweener2);
+					applyOptions (ownerTransform.DOLocalMoveX (position.Value.x, _tweenControlValue.Value));
 				} 
 				else 
 				{
-					Tweener myTweener;
-					myTweener = ownerTransform.DOLocalMove (position.Value, _tweenControlValue.Value);
-					applyOptions (myTweener);
+					applyOptions (ownerTransform.DOLocalMove (position.Value, _tweenControlValue.Value));
 				}
 			}
 			else 
 			{
 				if (fixedX.Value) 
 				{
-					Tweener myTweener2;
-					myTweener2 = ownerTransform.DOMoveY (position.Value.y, _tweenControlValue.Value);
-					applyOptions (myTweener2);
+					applyOptions (ownerTransform.DOMoveY (position.Value.y, _tweenControlValue.Value));
 				}
 				else if (fixedY.Value) 
 				{
-					Tweener myTweener2;
-					myTweener2 = ownerTransform.DOMoveX (position.Value.x, _tweenControlValue.Value);
-					applyOptions (myTweener2);
+					applyOptions (ownerTransform.DOMoveX (position.Value.x, _tweenControlValue.Value));
 				}
 				else 
 				{
-					Tweener myTweener;
-					myTweener = ownerTransform.DOMove (position.Value, _tweenControlValue.Value);
-					applyOptions (myTweener);
+					applyOptions (ownerTransform.DOMove (position.Value, _tweenControlValue.Value));
 				}
 			}
 				
