@@ -80,11 +80,9 @@ public class FsmTemplateContainer : BaseContainer<FsmTemplateElement>
 
     protected override void initElement(FsmTemplateElement entry)
     {
-        FsmTemplate attackFsm = Resources.Load(entry.attackFsmName, typeof(FsmTemplate)) as FsmTemplate;
-        entry.attackFsm = attackFsm;
+        entry.attackFsm = Resources.Load(entry.attackFsmName, typeof(FsmTemplate)) as FsmTemplate;
 
-        FsmTemplate moveFsm = Resources.Load(entry.moveFsmName, typeof(FsmTemplate)) as FsmTemplate;
-        entry.moveFsm = moveFsm;
+        entry.moveFsm = Resources.Load(entry.moveFsmName, typeof(FsmTemplate)) as FsmTemplate;
     }
 
     public FsmTemplateElement Find(string key)

@@ -99,9 +99,7 @@ public class HotweenPathContainer : BaseContainer<HotweenPathElement>
                 }
             }
 
-            TweenerCore<Vector3, DG.Tweening.Plugins.Core.PathCore.Path, PathOptions> tween = _targetTransform.DOLocalPath(data, applyTime, el._pathType == Holoville.HOTween.PathType.Linear ? DG.Tweening.PathType.Linear : DG.Tweening.PathType.CatmullRom, PathMode.Ignore).SetOptions(el._isClosed, AxisConstraint.None, AxisConstraint.None).SetRelative(el._isRelative);
-
-            return tween; 
+            return _targetTransform.DOLocalPath(data, applyTime, el._pathType == Holoville.HOTween.PathType.Linear ? DG.Tweening.PathType.Linear : DG.Tweening.PathType.CatmullRom, PathMode.Ignore).SetOptions(el._isClosed, AxisConstraint.None, AxisConstraint.None).SetRelative(el._isRelative);
         }
         return null;
     }
