@@ -32,18 +32,18 @@ public class Effect_NpcMuzzle : MonoBehaviour
 		{
 			return null;
 		}
-		SpriteAniSupport spriteAniSupport = this._muzzleEffect.Spawn(position, rot);
+		SpriteAniSupport muzzle = this._muzzleEffect.Spawn(position, rot);
 		this.sb.Length = 0;
 		switch (_style)
 		{
 		case MuzzleEffectStyle.Nway:
-			spriteAniSupport.TimeOutLoad("Blue_Muzzle_Nway_0", 0.2f, gameSortingLayers.bullet_effect);
+			muzzle.TimeOutLoad("Blue_Muzzle_Nway_0", 0.2f, gameSortingLayers.bullet_effect);
 			break;
 		case MuzzleEffectStyle.Circle:
-			spriteAniSupport.TimeOutLoad("Blue_Muzzle_Circle_0", 0.2f, gameSortingLayers.bullet_effect);
+			muzzle.TimeOutLoad("Blue_Muzzle_Circle_0", 0.2f, gameSortingLayers.bullet_effect);
 			break;
 		}
-		return spriteAniSupport;
+		return muzzle;
 	}
 
 	private SpriteAniSupport _muzzleEffect;
