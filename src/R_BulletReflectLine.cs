@@ -128,8 +128,8 @@ public class R_BulletReflectLine : RecycleObject
 					}else if( currentReflectDir == ReflectDir.BOTTOM ){
 							if( other.transform.position.x < _moveLineBallEnd.position.x || _moveLineBallStart.position.x < other.transform.position.x ) return;
 					}
-						R_Bullet shock	= other.GetComponent<R_Bullet>();
-						shock.reflectDir( currentReflectDir );
+						R_Bullet bullet	= other.GetComponent<R_Bullet>();
+						bullet.reflectDir( currentReflectDir );
 
 				}
 		}
