@@ -235,8 +235,8 @@ public class R_GeneralSpawner : BaseSpawner
             return;
         }
 
-        GameObject obj = ObjectPool.Spawn(prefab, _transform.position, Quaternion.identity);
-        landform = obj.transform;
+        GameObject landformObj = ObjectPool.Spawn(prefab, _transform.position, Quaternion.identity);
+        landform = landformObj.transform;
         landform.parent = _transform;
         if (option.flip)
         {
@@ -249,7 +249,7 @@ public class R_GeneralSpawner : BaseSpawner
 
         if (manager != null)
         {
-            manager.registLandform(CurSequenceOnStagePiece, obj);
+            manager.registLandform(CurSequenceOnStagePiece, landformObj);
         }
     }
 
