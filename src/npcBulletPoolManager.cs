@@ -314,8 +314,8 @@ public class npcBulletPoolManager : MonoBehaviour
 	void setBulletClip( R_Bullet _instance, NpcBulletColor bulletColor, NpcBulletNames bulletName )
 	{
 		bulletColor = NpcBulletColor.Blue;
-		tk2dSpriteAnimationClip	bullet = BulletClipList[(int)bulletColor][(int)bulletName];
-		_instance.loadAnimator( bullet );
+		tk2dSpriteAnimationClip	clip = BulletClipList[(int)bulletColor][(int)bulletName];
+		_instance.loadAnimator( clip );
 	}
 
 	void setDamage( R_Bullet _instance )
