@@ -884,8 +884,8 @@ namespace HutongGames.PlayMaker.Actions
 				_rightRotVel.Normalize();
 
 				// 최종 방향.
-				Vector3 _myToCarDir2 = new Vector3(_targetPos.x - _ownerPos.x , _targetPos.y - _ownerPos.y );
-				if (_myToCarDir2.x * _leftRotVel.x + _myToCarDir2.y * _leftRotVel.y >= _myToCarDir2.x * _rightRotVel.x + _myToCarDir2.y * _rightRotVel.y)
+				Vector3 _myToCarOffset = new Vector3(_targetPos.x - _ownerPos.x , _targetPos.y - _ownerPos.y );
+				if (_myToCarOffset.x * _leftRotVel.x + _myToCarOffset.y * _leftRotVel.y >= _myToCarOffset.x * _rightRotVel.x + _myToCarOffset.y * _rightRotVel.y)
 				{
 					this._dir = _leftRotVel;
 				}
@@ -961,13 +961,13 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			if (action == CartonActionEnums.pathAction.complete)//오브젝트에 등록된 트윈 정보를 받아와  
 			{
-				List<Tween> trensList = DOTween.TweensByTarget (ownerTransform, true);
-				if (trensList == null || trensList.Count == 0)
+				List<Tween> tweenList = DOTween.TweensByTarget (ownerTransform, true);
+				if (tweenList == null || tweenList.Count == 0)
 				{
 					this.Finish ();
 					return;
 				}
-				this.ownerTween = trensList [0];
+				this.ownerTween = tweenList [0];
 				this.DoCheckComplete ();
 			}
 		}
