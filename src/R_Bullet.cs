@@ -184,19 +184,19 @@ public class R_Bullet : RecycleObject
         StartCoroutine("accelAction", accelInfo);
     }
 
-    IEnumerator accelAction(AccelData _acceleration)
+    IEnumerator accelAction(AccelData accelInfo)
     {
-        float startTime = Time.time;
+        float accelStartTime = Time.time;
         float passTime = 0f;
 
-        while (passTime < _acceleration.applyTime)
+        while (passTime < accelInfo.applyTime)
         {
             yield return new WaitForFixedUpdate();
 
-            passTime = Time.time - startTime;
+            passTime = Time.time - accelStartTime;
 
-            float accelValue = CurveManager.getEvaluateAccel(_acceleration.applyAccelType, passTime, _acceleration.applyTime);
-            _addAccelSpeed = accelValue * _acceleration.addSpeed;
+            float accelValue = CurveManager.getEvaluateAccel(accelInfo.applyAccelType, passTime, accelInfo.applyTime);
+            _addAccelSpeed = accelValue * accelInfo.addSpeed;
         }
     }
 
