@@ -40,7 +40,7 @@ namespace HutongGames.PlayMaker.Actions
 			targetYMax	= 0.0f;
 			
 			tweenTime	= 0.0f;
-			tweenEaseType	= 0;
+			tweenEaseType	= EaseType.Linear;
 			
 			ownerTransform = null;
 		}
