@@ -184,19 +184,19 @@ public class R_Bullet : RecycleObject
         StartCoroutine("accelAction", accelInfo);
     }
 
-    IEnumerator accelAction(AccelData _acceleration)
+    IEnumerator accelAction(AccelData accelInfo)
     {
-        float startTime = Time.time;
+        float accelStartTime = Time.time;
         float passTime = 0f;
 
-        while (passTime < _acceleration.applyTime)
+        while (passTime < accelInfo.applyTime)
         {
             yield return new WaitForFixedUpdate();
 
-            passTime = Time.time - startTime;
+            passTime = Time.time - accelStartTime;
 
-            float accelValue = CurveManager.getEvaluateAccel(_acceleration.applyAccelType, passTime, _acceleration.applyTime);
-            _addAccelSpeed = accelValue * _acceleration.addSpeed;
+            float accelValue = CurveManager.getEvaluateAccel(accelInfo.applyAccelType, passTime, accelInfo.applyTime);
+            _addAccelSpeed = accelValue * accelInfo.addSpeed;
         }
     }
 
@@ -367,14 +367,14 @@ public class R_Bullet : RecycleObject
 
     private void InitRandomVariables()
     {
-        deltaSpeed = ((RandomMoveSpeed * (float)UnityEngine.Random.Range(1, 1000 * RandomRange + 1)) / 1000) - 1;
+        deltaSpeed = ((RandomMoveSpeed * UnityEngine.Random.Range(1, 1000 * RandomRange + 1)) / 1000) - 1;
 
         startTime = Time.time;
         var size = RandomMoveRadius / 20;
         var r = RandomMoveRadius * 100;
-        randomRadiusX = (float)UnityEngine.Random.Range(size, r) / 100;
-        randomRadiusY = (float)UnityEngine.Random.Range(size, r / 2) / 100;
-        randomSpeed = (float)UnityEngine.Random.Range(size, r) / 100;
+        randomRadiusX = UnityEngine.Random.Range(size, r) / 100;
+        randomRadiusY = UnityEngine.Random.Range(size, r / 2) / 100;
+        randomSpeed = UnityEngine.Random.Range(size, r) / 100;
 
         randomDirection1 = UnityEngine.Random.Range(0, 2) > 0 ? 1 : -1;
         randomDirection2 = UnityEngine.Random.Range(0, 2) > 0 ? 1 : -1;
