@@ -47,10 +47,10 @@ public class Effect_Explosion : MonoBehaviour
 				{
 					this.explosionAniClipList[scaleIndex][typeIndex] = new List<tk2dSpriteAnimationClip>();
 				}
-				for (Effect_Explosion.explosionKinds explosionKinds = Effect_Explosion.explosionKinds.Circle; explosionKinds <= Effect_Explosion.explosionKinds.Smoke; explosionKinds++)
+				for (Effect_Explosion.explosionKinds kind = Effect_Explosion.explosionKinds.Circle; kind <= Effect_Explosion.explosionKinds.Smoke; kind++)
 				{
 					this.sb.Length = 0;
-					this.sb.AppendFormat("{0}_{1}_Explosions_{2}", (Effect_Explosion.explosionScale)scaleIndex, (Effect_Explosion.explosionType)typeIndex, explosionKinds.ToString());
+					this.sb.AppendFormat("{0}_{1}_Explosions_{2}", (Effect_Explosion.explosionScale)scaleIndex, (Effect_Explosion.explosionType)typeIndex, kind.ToString());
 					this.explosionAniClipList[scaleIndex][typeIndex].Add(animator.GetClipByName(this.sb.ToString()));
 				}
 			}
@@ -325,14 +325,14 @@ public class Effect_Explosion : MonoBehaviour
 		float delay = 0.1f;
 		for (int j = 0; j < 20; j++)
 		{
-			Effect_Explosion.explosionScale scale2 = (Effect_Explosion.explosionScale)UnityEngine.Random.Range(0, 2);
+			Effect_Explosion.explosionScale randomScale = (Effect_Explosion.explosionScale)UnityEngine.Random.Range(0, 2);
 			float spriteScale = UnityEngine.Random.Range(1f, 1.7f);
 			delay = UnityEngine.Random.Range(0.8f, 1.6f);
 			Vector3 offset = Vector3.zero;
 			offset.x += UnityEngine.Random.Range(-7f, 7f);
 			offset.y += UnityEngine.Random.Range(-7f, 7f);
-			this.makeExplosion(scale2, type, Effect_Explosion.explosionKinds.Fire, refTrans.position + offset, delay, new Vector2(0f, 2.4f), spriteScale, layer);
-			this.makeExplosion(scale2, type, Effect_Explosion.explosionKinds.Smoke, refTrans.position + offset, delay + 0.2f, new Vector2(0f, 2.4f), spriteScale, layer);
+			this.makeExplosion(randomScale, type, Effect_Explosion.explosionKinds.Fire, refTrans.position + offset, delay, new Vector2(0f, 2.4f), spriteScale, layer);
+			this.makeExplosion(randomScale, type, Effect_Explosion.explosionKinds.Smoke, refTrans.position + offset, delay + 0.2f, new Vector2(0f, 2.4f), spriteScale, layer);
 		}
 	}
 
@@ -354,24 +354,24 @@ public class Effect_Explosion : MonoBehaviour
 		float delay = 0.1f;
 		for (int j = 0; j < 12; j++)
 		{
-			Effect_Explosion.explosionScale scale2 = Effect_Explosion.explosionScale.Large;
+			Effect_Explosion.explosionScale ringScale = Effect_Explosion.explosionScale.Large;
 			delay = UnityEngine.Random.Range(0.8f, 1.6f);
 			Vector3 offset = Vector3.zero;
 			offset.x += UnityEngine.Random.Range(-8f, 8f);
 			offset.y += UnityEngine.Random.Range(15f, 30f);
-			this.makeExplosion(scale2, type, Effect_Explosion.explosionKinds.Fire, refTrans.position + directions[j] * 5f, delay, new Vector2(0f, 2.4f), 1.6f, layer);
-			this.makeExplosion(scale2, type, Effect_Explosion.explosionKinds.Smoke, refTrans.position + directions[j] * 5f, delay + 0.2f, new Vector2(0f, 2.4f), 1.6f, layer);
+			this.makeExplosion(ringScale, type, Effect_Explosion.explosionKinds.Fire, refTrans.position + directions[j] * 5f, delay, new Vector2(0f, 2.4f), 1.6f, layer);
+			this.makeExplosion(ringScale, type, Effect_Explosion.explosionKinds.Smoke, refTrans.position + directions[j] * 5f, delay + 0.2f, new Vector2(0f, 2.4f), 1.6f, layer);
 		}
 		for (int k = 0; k < 20; k++)
 		{
-			Effect_Explosion.explosionScale scale3 = (Effect_Explosion.explosionScale)UnityEngine.Random.Range(0, 2);
+			Effect_Explosion.explosionScale randomScale = (Effect_Explosion.explosionScale)UnityEngine.Random.Range(0, 2);
 			float spriteScale = UnityEngine.Random.Range(1f, 1.7f);
 			delay = UnityEngine.Random.Range(0.8f, 2f);
 			Vector3 offset = Vector3.zero;
 			offset.x += UnityEngine.Random.Range(-8f, 8f);
 			offset.y += UnityEngine.Random.Range(15f, 30f);
-			this.makeExplosion(scale3, type, Effect_Explosion.explosionKinds.Fire, offset, delay, new Vector2(0f, 2.4f), spriteScale, layer);
-			this.makeExplosion(scale3, type, Effect_Explosion.explosionKinds.Smoke, offset, delay + 0.2f, new Vector2(0f, 2.4f), spriteScale, layer);
+			this.makeExplosion(randomScale, type, Effect_Explosion.explosionKinds.Fire, offset, delay, new Vector2(0f, 2.4f), spriteScale, layer);
+			this.makeExplosion(randomScale, type, Effect_Explosion.explosionKinds.Smoke, offset, delay + 0.2f, new Vector2(0f, 2.4f), spriteScale, layer);
 		}
 	}
 

@@ -83,13 +83,13 @@ public class Effect_ExplosionChip : MonoBehaviour
 		{
 			float delay = UnityEngine.Random.Range(1.5f, 2.5f) + extraDelay;
 			Vector2 chipVelocity = this.getChipVelocity(grade);
-			tk2dSpriteAnimationClip chipAniName = this.getChipAniName(chipVelocity.x);
+			tk2dSpriteAnimationClip chipAniClip = this.getChipAniClip(chipVelocity.x);
 			SpriteAniSupport spriteAniSupport = this.chipPrefab.Spawn(_refTransform.position);
 			if (spriteAniSupport)
 			{
 				spriteAniSupport.transform.parent = this._transform;
 				spriteAniSupport.rigidbody2D.velocity = chipVelocity;
-				spriteAniSupport.PlayAlpha(chipAniName, delay, 1f, gameSortingLayers.effect_npc_air);
+				spriteAniSupport.PlayAlpha(chipAniClip, delay, 1f, gameSortingLayers.effect_npc_air);
 			}
 		}
 	}
@@ -134,7 +134,7 @@ public class Effect_ExplosionChip : MonoBehaviour
 		return result;
 	}
 
-	private tk2dSpriteAnimationClip getChipAniName(float xVelocity)
+	private tk2dSpriteAnimationClip getChipAniClip(float xVelocity)
 	{
 		this.sb.Length = 0;
 		int clipIndex = UnityEngine.Random.Range(0, 8);
@@ -148,10 +148,10 @@ public class Effect_ExplosionChip : MonoBehaviour
 
 	private Vector2 getChipVelocity(NpcGrade grade)
 	{
-		Vector2 zero = Vector2.zero;
-		zero.x += UnityEngine.Random.Range(-5f, 5f);
-		zero.y += UnityEngine.Random.Range(-2f, 7f);
-		return zero;
+		Vector2 velocity = Vector2.zero;
+		velocity.x += UnityEngine.Random.Range(-5f, 5f);
+		velocity.y += UnityEngine.Random.Range(-2f, 7f);
+		return velocity;
 	}
 
 	private bool checkExceptionExplosion(Transform refTrans, string name)
