@@ -28,11 +28,11 @@ public class ArtifactContainer : UnityEngine.ScriptableObject
 	
 	public ArtifactBaseInfo get(int id)
 	{
-		ArtifactBaseInfo temp = ArtifactBaseInfoContainer.Instance.get(id);
+		ArtifactBaseInfo baseInfo = ArtifactBaseInfoContainer.Instance.get(id);
 		
-		if(temp == null) return null;
+		if(baseInfo == null) return null;
 		
-		ArtifactBaseInfo element = new ArtifactBaseInfo(temp);
+		ArtifactBaseInfo element = new ArtifactBaseInfo(baseInfo);
 		
 		return element;
 	}
@@ -61,60 +61,60 @@ public class ArtifactContainer : UnityEngine.ScriptableObject
 		
 			case ArtifactBonusType.CreateHp: 
 			{
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return;
+				if(activeInfo == null) return;
 				
-				getValues.Add(temp.createTime);
-				getValues.Add(temp.param1);
+				getValues.Add(activeInfo.createTime);
+				getValues.Add(activeInfo.param1);
 			} break;
 			
 			case ArtifactBonusType.CreateShield: {
 
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return;
+				if(activeInfo == null) return;
 				
-				getValues.Add(temp.createTime);
-				getValues.Add(temp.maintainTime);
-				getValues.Add(temp.param1);
+				getValues.Add(activeInfo.createTime);
+				getValues.Add(activeInfo.maintainTime);
+				getValues.Add(activeInfo.param1);
 			} break;
 			
 			case ArtifactBonusType.CreateAtk: {
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return ;
+				if(activeInfo == null) return ;
 
-				getValues.Add(temp.createTime);
-				getValues.Add(temp.maintainTime);
-				getValues.Add(temp.param1);
+				getValues.Add(activeInfo.createTime);
+				getValues.Add(activeInfo.maintainTime);
+				getValues.Add(activeInfo.param1);
 			} break;
 			
 			case ArtifactBonusType.CreateBurst: {
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return ;
+				if(activeInfo == null) return ;
 			} break;
 						
 			case ArtifactBonusType.CreateRevive:
 			case ArtifactBonusType.CreateCharacScoreBonus:
 			case ArtifactBonusType.CreateCharacGoldBonus:
 			case ArtifactBonusType.CreateRemoveBonus: {
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return;
+				if(activeInfo == null) return;
 				
-				getValues.Add(temp.param1);
-				getValues.Add(temp.param2);
+				getValues.Add(activeInfo.param1);
+				getValues.Add(activeInfo.param2);
 				
 			} break;
 			
 			case ArtifactBonusType.CreateBurstBonus: {
-				ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get((int)value);
+				ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get((int)value);
 				
-				if(temp == null) return;
+				if(activeInfo == null) return;
 				
-				getValues.Add(temp.param1);
+				getValues.Add(activeInfo.param1);
 			} break;
 		}
 	}
@@ -219,11 +219,11 @@ public class ArtifactContainer : UnityEngine.ScriptableObject
 	
 	public ArtifactActiveInfo getActiveInfo(int activeId)
 	{
-		ArtifactActiveInfo temp = ArtifactActiveInfoContainer.Instance.get(activeId);
+		ArtifactActiveInfo activeInfo = ArtifactActiveInfoContainer.Instance.get(activeId);
 		
-		if(temp == null) return null;
+		if(activeInfo == null) return null;
 		
-		ArtifactActiveInfo element = new ArtifactActiveInfo(temp);
+		ArtifactActiveInfo element = new ArtifactActiveInfo(activeInfo);
 		
 		return element;
 	}

@@ -125,36 +125,36 @@ public class ArtifactManager : MonoBehaviour
 			bool addable = true;
 			for (int i = 0; i < runActiveList.Count; i++)
 			{
-				ArtifactActiveInfo o  = runActiveList[i];
+				ArtifactActiveInfo runningInfo  = runActiveList[i];
 
-				if (o.type == data.type)
+				if (runningInfo.type == data.type)
 				{
-					if (data.createTime > o.createTime)
+					if (data.createTime > runningInfo.createTime)
 					{
 						addable = false; 
 					}
 
-					if (o.maintainTime > data.maintainTime)
+					if (runningInfo.maintainTime > data.maintainTime)
 					{
 						addable = false;
 					}
 
-					if (o.param1 > data.param1)
+					if (runningInfo.param1 > data.param1)
 					{
 						addable = false; 
 					}
-					if (o.param2 > data.param2)
+					if (runningInfo.param2 > data.param2)
 					{
 						addable = false;
 					}
-					if (o.param3 > data.param3)
+					if (runningInfo.param3 > data.param3)
 					{
 						addable = false;
 					}
 
 					if (addable)
 					{
-						runActiveList.Remove(o);
+						runActiveList.Remove(runningInfo);
 						break;
 					}
 				}
