@@ -291,23 +291,23 @@ public class Stage : BaseSpawner
         yield return new WaitForSeconds(waitTime);
         StageElement data = stageInfo.Dequeue();
 
-        StagePiece temObject = ObjectPoolExtensions.Spawn<StagePiece>(StagePiecePrefab);
-        temObject.name = "StagePiece_" + data.stagePieceName;
-        temObject.transform.parent = transform;
-        temObject.manager = this;
+        StagePiece stagePiece = ObjectPoolExtensions.Spawn<StagePiece>(StagePiecePrefab);
+        stagePiece.name = "StagePiece_" + data.stagePieceName;
+        stagePiece.transform.parent = transform;
+        stagePiece.manager = this;
 
         StagePieceData stagePieceSpawner = null;
-        bool bingo = false;
-        bingo = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
+        bool found = false;
+        found = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
 
-        if (!bingo)
+        if (!found)
         {
 
         }
 
-        temObject.Load(stagePieceSpawner, sequence);
+        stagePiece.Load(stagePieceSpawner, sequence);
 
-        temObject.Proc();
+        stagePiece.Proc();
         curStagePieceName = data.stagePieceName;
     }
 

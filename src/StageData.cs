@@ -146,19 +146,19 @@ public class StageContainer : BaseContainer<StageData> {
         if( null == _info ) {
             return null;
         }
-        StageLevelInfo a = _info.Copy();
+        StageLevelInfo wanted = _info.Copy();
 
-        foreach( StageData val in Elements.Values ) {
-            if ( null == val._levelInfo )
+        foreach( StageData data in Elements.Values ) {
+            if ( null == data._levelInfo )
                 continue;
 
-            StageLevelInfo b = val._levelInfo;
+            StageLevelInfo levelInfo = data._levelInfo;
 
-            if ( b._type != a._type ) continue;     // type 이 다를시 잘못된 스테이지 요구
-            if ( b._difficulty != a._difficulty ) continue; // 난이도가 다를시 잘못된 스테이지 요구
-            if ( b._level != a._level ) continue;   // 레벨이 다를시 잘못된 스테이지 요구
+            if ( levelInfo._type != wanted._type ) continue;     // type 이 다를시 잘못된 스테이지 요구
+            if ( levelInfo._difficulty != wanted._difficulty ) continue; // 난이도가 다를시 잘못된 스테이지 요구
+            if ( levelInfo._level != wanted._level ) continue;   // 레벨이 다를시 잘못된 스테이지 요구
 
-            return val;
+            return data;
        }
 
         return null;

@@ -84,32 +84,32 @@ public class StagePiece : BaseSpawner
         {
             StagePieceElement element = loadData.elementList[i];
 
-            R_GeneralSpawner tempObj = ObjectPoolExtensions.Spawn<R_GeneralSpawner>(R_GeneralSpawnerPrefab);
-            tempObj.name = "R_GeneralSpawner_" + element.GeneralSpawnerName;
-            tempObj.transform.position = element.position;
-            tempObj.transform.parent = transform;
-            tempObj.startMeter = element.startMeter;
-            tempObj.manager = this;
+            R_GeneralSpawner spawner = ObjectPoolExtensions.Spawn<R_GeneralSpawner>(R_GeneralSpawnerPrefab);
+            spawner.name = "R_GeneralSpawner_" + element.GeneralSpawnerName;
+            spawner.transform.position = element.position;
+            spawner.transform.parent = transform;
+            spawner.startMeter = element.startMeter;
+            spawner.manager = this;
 
-            tempObj.isBoss = element.isBoss;
+            spawner.isBoss = element.isBoss;
 
             //해당  element에 등록된 데이터를 받아옴
             R_GeneralSpawneElement data = null;
-            bool bingo = false;
-            bingo = R_GeneralSpawnContainer.Instance.Elements.TryGetValue(element.GeneralSpawnerName, out data);
+            bool found = false;
+            found = R_GeneralSpawnContainer.Instance.Elements.TryGetValue(element.GeneralSpawnerName, out data);
 
-            if (!bingo)
+            if (!found)
             {
-                tempObj.Recycle();
+                spawner.Recycle();
                 continue;
             }
 
-            tempObj.Load(data, i);
+            spawner.Load(data, i);
             if (element.usingConnectedLandForm)
             {
-                tempObj.connectedLandformNum = element.ConnectedLandFormNum;
+                spawner.connectedLandformNum = element.ConnectedLandFormNum;
             }
-            tempObj.Proc();
+            spawner.Proc();
         }
     }
 

@@ -51,12 +51,12 @@ public class StageRewardXml {
 			instance.LoadXml();
 		}
 
-        int index1 = instance.items.FindIndex(x => x.stage_type == (int)type && x.stage_difficulty == (int)diff && x.stage_level == index);
-        if (index1 < 0) {
+        int rewardIndex = instance.items.FindIndex(x => x.stage_type == (int)type && x.stage_difficulty == (int)diff && x.stage_level == index);
+        if (rewardIndex < 0) {
             return null;
         }
 
-        return instance.items[index1];
+        return instance.items[rewardIndex];
 	}
 	
 	public void
