@@ -201,11 +201,11 @@ public class PlayerMove : TouchLogic
     {
         if(doNotTouch) { return; }
         movePos *= moveWeight;
-        Vector2 temp = transform.position;
-        temp += movePos;
+        Vector2 nextPos = transform.position;
+        nextPos += movePos;
        
 
-        if(gameView.Contains(temp) == false)
+        if(gameView.Contains(nextPos) == false)
         {
             return;
         }
@@ -214,16 +214,16 @@ public class PlayerMove : TouchLogic
 
       
          // if we are moving → we have x axis the value
-        float tm = movePos.x;
+        float moveX = movePos.x;
 
 
-        if (_MoveState == moveAnimationState.Idle && Mathf.Abs(tm) <= 0.0f)
+        if (_MoveState == moveAnimationState.Idle && Mathf.Abs(moveX) <= 0.0f)
         {
             _MoveState = moveAnimationState.Idle;
         }
-        else if (Mathf.Abs(tm) > 0.0f)
+        else if (Mathf.Abs(moveX) > 0.0f)
         {
-            _MoveState =( tm < 0.0f ) ? moveAnimationState.MoveL : moveAnimationState.MoveR;
+            _MoveState =( moveX < 0.0f ) ? moveAnimationState.MoveL : moveAnimationState.MoveR;
         }
         else
         {

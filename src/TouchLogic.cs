@@ -95,13 +95,13 @@ public class TouchLogic : MonoBehaviour
 		{
 			for(int i =0 ;i < Input.touchCount; i++)
 			{
-				Touch tempTouch = Input.GetTouch(i);
-				int fingerId = tempTouch.fingerId;
+				Touch touch = Input.GetTouch(i);
+				int fingerId = touch.fingerId;
 				
 				if(restrictionFingerCount <= fingerId)
 					break;
 				
-				Vector2 pos = Camera.main.ScreenToWorldPoint(tempTouch.position);
+				Vector2 pos = Camera.main.ScreenToWorldPoint(touch.position);
 				if(touchStartPos != null && fingerId < touchStartPos.Length)
 				{
 					touchStartPos[fingerId] = pos;
@@ -172,10 +172,10 @@ public class TouchLogic : MonoBehaviour
 			Vector3 curMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			if(mouseStartPos[index] != curMousePos)
 			{
-				Vector3 mousePos = (curMousePos - mouseStartPos[index]);
+				Vector3 mouseDelta = (curMousePos - mouseStartPos[index]);
 				if(moveActions[index] != null && updatePosFlag)
 				{
-					moveActions[index](mousePos);
+					moveActions[index](mouseDelta);
 				}
 				mouseStartPos[index] = curMousePos;
 			}
@@ -193,8 +193,8 @@ public class TouchLogic : MonoBehaviour
 		touchOut = true;
 		for(int i =0 ;i < Input.touchCount; i++)
 		{
-			Touch tempTouch = Input.GetTouch(i);
-			int fingerId = tempTouch.fingerId;
+			Touch touch = Input.GetTouch(i);
+			int fingerId = touch.fingerId;
 			
 			
 			if(restrictionFingerCount <= fingerId)
@@ -202,15 +202,15 @@ public class TouchLogic : MonoBehaviour
 			
 			touchOut = false;
 			
-			Vector2 pos = Camera.main.ScreenToWorldPoint(tempTouch.position);
+			Vector2 pos = Camera.main.ScreenToWorldPoint(touch.position);
 			Vector3 movePos = Vector3.zero;
 			
-			if(tempTouch.phase == TouchPhase.Began)
+			if(touch.phase == TouchPhase.Began)
 			{
 				touchStartPos[fingerId] = pos;
 			}
 			
-			else if(tempTouch.phase == TouchPhase.Moved)
+			else if(touch.phase == TouchPhase.Moved)
 			{
 				movePos.x = pos.x - touchStartPos[fingerId].x;
 				movePos.y = pos.y - touchStartPos[fingerId].y;
