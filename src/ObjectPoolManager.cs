@@ -72,12 +72,12 @@ public sealed class ObjectPoolManager : MonoBehaviour
 
 		logPoolingInStage();
 	}
-	private void PoolingInStagePiece(StageElement stageData)
+	private void PoolingInStagePiece(StageElement stageElement)
 	{
 		Dictionary<string, StagePieceData> pieceContainer = StagePieceContainer.Instance.Elements;
 		StagePieceData piece = null;
 
-		if (pieceContainer.TryGetValue(stageData.stagePieceName, out piece))
+		if (pieceContainer.TryGetValue(stageElement.stagePieceName, out piece))
 		{
 
 
@@ -196,32 +196,32 @@ public sealed class ObjectPoolManager : MonoBehaviour
 
 			if (!string.IsNullOrEmpty(acitonName))
 			{
-				GameObject originalSplashAction = ManagedAssetManager.getAsset(acitonName) as GameObject;
+				GameObject originalAction = ManagedAssetManager.getAsset(acitonName) as GameObject;
 				if (string.Compare(acitonName, "splash") == 0)
 				{
-					SpriteAniSupport originalSplashActionSprite = originalSplashAction.GetComponent<SpriteAniSupport>();
+					SpriteAniSupport originalSplashActionSprite = originalAction.GetComponent<SpriteAniSupport>();
 					originalSplashActionSprite.Pooling(20);
 				}
 				if (string.Compare(acitonName, "yamato") == 0)
 				{
-					yamatoAction originalYamatoAction = originalSplashAction.GetComponent<yamatoAction>();
+					yamatoAction originalYamatoAction = originalAction.GetComponent<yamatoAction>();
 					originalYamatoAction.Pooling(20);
 				}
 				if (string.Compare(acitonName, "fannel") == 0)
 				{
-					fannelAction originalfannelAction = originalSplashAction.GetComponent<fannelAction>();
+					fannelAction originalfannelAction = originalAction.GetComponent<fannelAction>();
 					originalfannelAction.Pooling(20);
 				}
 
 				if (string.Compare(acitonName, "Core_1007") == 0)
 				{
-					iceDogtoothAction originalIceDogToothAction = originalSplashAction.GetComponent<iceDogtoothAction>();
+					iceDogtoothAction originalIceDogToothAction = originalAction.GetComponent<iceDogtoothAction>();
 					originalIceDogToothAction.Pooling(20);
 				}
 
 				if (string.Compare(acitonName, "Core_1001") == 0)
 				{
-					MushroomAction originalMushroomAction = originalSplashAction.GetComponent<MushroomAction>();
+					MushroomAction originalMushroomAction = originalAction.GetComponent<MushroomAction>();
 					originalMushroomAction.Pooling(20);
 				}
 			}
@@ -337,7 +337,7 @@ public sealed class ObjectPoolManager : MonoBehaviour
 
 	private void PoolingNpcExplosion()
 	{
-		SpriteAniSupport originalBullet = ManagedAssetManager.getAsset(ManagedAssetNames.NpcExplosion, typeof(SpriteAniSupport)) as SpriteAniSupport;
-		originalBullet.Pooling(150);
+		SpriteAniSupport originalExplosion = ManagedAssetManager.getAsset(ManagedAssetNames.NpcExplosion, typeof(SpriteAniSupport)) as SpriteAniSupport;
+		originalExplosion.Pooling(150);
 	}
 }

@@ -75,10 +75,10 @@ public class StoreHouse : MonoBehaviour
             return;
         }
 
-        R_Bullet[] list = bulletHouse.transform.GetComponentsInChildren<R_Bullet>();
-        foreach (R_Bullet obj in list)
+        R_Bullet[] bullets = bulletHouse.transform.GetComponentsInChildren<R_Bullet>();
+        foreach (R_Bullet bullet in bullets)
         {
-            obj.explosionOrder(false);
+            bullet.explosionOrder(false);
         }
     }
 
