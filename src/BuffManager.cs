@@ -381,37 +381,37 @@ public class BuffManager : MonoBehaviour
 			return null;
 		}
 
-		SpriteAniSupport r = null;
+		SpriteAniSupport buffAni = null;
 
 		if (type == BuffType.shieldBuff)
 		{
-			r = _buffPrefab.Spawn();
-			r.transform.parent = _characterHp.transform;
-			r.transform.localPosition = Vector3.zero;
+			buffAni = _buffPrefab.Spawn();
+			buffAni.transform.parent = _characterHp.transform;
+			buffAni.transform.localPosition = Vector3.zero;
 
-			r.DefaultPlay();
+			buffAni.DefaultPlay();
 		}
 		else if (type == BuffType.reviveBuff)
 		{
 			SpriteAniSupport original = ManagedAssetManager.getAsset(ManagedAssetNames.BurstSoul,
 			                                                         typeof(SpriteAniSupport)) as SpriteAniSupport;
-			r = original.Spawn();
-			r.gameObject.SetActive(true); 
-			r.transform.parent = _characterHp.transform;
-			r.transform.localPosition = Vector3.zero;
+			buffAni = original.Spawn();
+			buffAni.gameObject.SetActive(true); 
+			buffAni.transform.parent = _characterHp.transform;
+			buffAni.transform.localPosition = Vector3.zero;
 			
-			r.DefaultPlay();
+			buffAni.DefaultPlay();
 		}
 		else
 		{
-			r = _buffPrefab.Spawn();
-			r.transform.parent = _characterHp.transform;
-			r.transform.localPosition = Vector3.zero;
+			buffAni = _buffPrefab.Spawn();
+			buffAni.transform.parent = _characterHp.transform;
+			buffAni.transform.localPosition = Vector3.zero;
 
-			r.Load(type.ToString(), gameSortingLayers.buff, true); 
+			buffAni.Load(type.ToString(), gameSortingLayers.buff, true); 
 		}
 
-		return r;
+		return buffAni;
 	}
 
 	public static void AttachPlayBuffAni(BuffType type)

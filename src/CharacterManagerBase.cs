@@ -45,12 +45,12 @@ public class CharacterManagerBase : MonoBehaviour
 
 	private GameObject getMatchingCharacter(int characterID)
 	{
-		string before = ManagedAssetNames.getCharacterPrefabName(characterID);
-        if(!string.IsNullOrEmpty(before))
+		string prefabName = ManagedAssetNames.getCharacterPrefabName(characterID);
+        if(!string.IsNullOrEmpty(prefabName))
         {
-			GameObject source = ManagedAssetManager.getAsset(before) as GameObject;
-			GameObject after = Instantiate(source) as GameObject;
-			after.transform.parent = this.transform;
+			GameObject source = ManagedAssetManager.getAsset(prefabName) as GameObject;
+			GameObject characterObj = Instantiate(source) as GameObject;
+			characterObj.transform.parent = this.transform;
 			Vector3 adjustPosition = Vector3.zero;
 			// 플레이어 좌표 이슈로 중력 받으면안되는 캐릭터들 우선 강제조정
 			switch(characterID)
@@ -67,8 +67,8 @@ public class CharacterManagerBase : MonoBehaviour
 			default:
 			break;
 			}
-			after.transform.localPosition = adjustPosition;
-			return after;
+			characterObj.transform.localPosition = adjustPosition;
+			return characterObj;
 
 		}
 		return null;

@@ -113,8 +113,8 @@ public class pveCharacterHp : CharacterHpBase
             _collider.enabled = false;
         }
 
-        SpriteAniSupport temp = ManagedAssetManager.getAsset(ManagedAssetNames.CharacterExplosion, typeof(SpriteAniSupport)) as SpriteAniSupport;
-        SpriteAniSupport effect = temp.Spawn(transform.position);
+        SpriteAniSupport explosionPrefab = ManagedAssetManager.getAsset(ManagedAssetNames.CharacterExplosion, typeof(SpriteAniSupport)) as SpriteAniSupport;
+        SpriteAniSupport effect = explosionPrefab.Spawn(transform.position);
         effect.DefaultPlay();
 
         CharacterAttackManager charAttackManager = GetComponentInChildren<CharacterAttackManager>();
