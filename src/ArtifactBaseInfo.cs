@@ -171,9 +171,7 @@ public class ArtifactBaseInfoContainer : ExcelBaseContainer<int, ArtifactBaseInf
 	
 	public override void Load()
 	{
-		string path = null;
-		path = applicationPath;
-		LoadData(path, "_id");
+		LoadData(applicationPath, "_id");
 	}
 	
 	public ArtifactBaseInfo get(int index)

@@ -32,9 +32,7 @@ public class ArtifactContainer : UnityEngine.ScriptableObject
 		
 		if(baseInfo == null) return null;
 		
-		ArtifactBaseInfo element = new ArtifactBaseInfo(baseInfo);
-		
-		return element;
+		return new ArtifactBaseInfo(baseInfo);
 	}
 	
 	public void checkBaseInfoValues(out List<float> getValues, ArtifactBonusType type, float value)
@@ -223,9 +221,7 @@ public class ArtifactContainer : UnityEngine.ScriptableObject
 		
 		if(activeInfo == null) return null;
 		
-		ArtifactActiveInfo element = new ArtifactActiveInfo(activeInfo);
-		
-		return element;
+		return new ArtifactActiveInfo(activeInfo);
 	}
 
 	private StringBuilder _getDescriptionSb = new StringBuilder();

@@ -185,8 +185,7 @@ public class ArtifactManager : MonoBehaviour
 		   data.getValue(ArtifactBonusType.CreateRemoveBonus, out active) ||
 		   data.getValue(ArtifactBonusType.CreateBurstBonus, out active))
 		{
-			ArtifactActiveInfo instance = ArtifactContainer.Instance.getActiveInfo((int)active); 
-			return instance;
+			return ArtifactContainer.Instance.getActiveInfo((int)active); 
 		}
 
 		return null; 

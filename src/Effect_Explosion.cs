@@ -226,8 +226,7 @@ public class Effect_Explosion : MonoBehaviour
 			return false;
 		}
 		Action<NpcGrade, Transform> action = null;
-		bool result = this.exceptionList.TryGetValue(name, out action);
-		if (result)
+		if (this.exceptionList.TryGetValue(name, out action))
 		{
 			action(grade, refTrans);
 			return true;

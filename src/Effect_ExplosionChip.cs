@@ -161,8 +161,7 @@ public class Effect_ExplosionChip : MonoBehaviour
 			return false;
 		}
 		Action<Transform> action = null;
-		bool result = this.exceptionList.TryGetValue(name, out action);
-		if (result)
+		if (this.exceptionList.TryGetValue(name, out action))
 		{
 			action(refTrans);
 			return true;

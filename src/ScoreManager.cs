@@ -453,8 +453,7 @@ public class ScoreManager : MonoBehaviour
         playData_maxCombo = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.gameNpcMaxHitCombo);
         playData_maxKill = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.gameNpcMaxKill);
 
-        object obj = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
-        float[] scoreArray = obj as float[];
+        float[] scoreArray = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore) as float[];
         if (null == scoreArray) return;
 
         int difficulty = null != _levelInfo ? (int)_levelInfo._difficulty : (int)StageDifficulty.easy;
@@ -484,9 +483,7 @@ public class ScoreManager : MonoBehaviour
         if (instance.playData_maxKill < instance.playData_monsterKill) instance.playData_maxKill = instance.playData_monsterKill;
         PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.gameNpcMaxKill, instance.playData_maxKill);
 
-        object obj = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
-
-        float[] scoreArray = obj as float[];
+        float[] scoreArray = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore) as float[];
         if (null == scoreArray) return;
 
         StageLevelInfo levelInfo = SceneManager.getStageLevelInfo();

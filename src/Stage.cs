@@ -297,8 +297,7 @@ public class Stage : BaseSpawner
         stagePiece.manager = this;
 
         StagePieceData stagePieceSpawner = null;
-        bool found = false;
-        found = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
+        bool found = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
 
         if (!found)
         {

@@ -134,11 +134,7 @@ public class StageContainer : BaseContainer<StageData> {
 	}
 	
 	public override void Load () {
-		string loadPath = null;
-
-		loadPath = AssetBundleName;
-
-		LoadData( loadPath, true);
+		LoadData( AssetBundleName, true);
 	}
 
     public StageData

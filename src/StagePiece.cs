@@ -95,8 +95,7 @@ public class StagePiece : BaseSpawner
 
             //해당  element에 등록된 데이터를 받아옴
             R_GeneralSpawneElement data = null;
-            bool found = false;
-            found = R_GeneralSpawnContainer.Instance.Elements.TryGetValue(element.GeneralSpawnerName, out data);
+            bool found = R_GeneralSpawnContainer.Instance.Elements.TryGetValue(element.GeneralSpawnerName, out data);
 
             if (!found)
             {

@@ -90,10 +90,6 @@ public class StagePieceContainer : BaseContainer<StagePieceData> {
 	}
 	
 	public override void Load () {
-		string loadPath = null;
-
-		loadPath = AssetBundleName;
-
-		LoadData( loadPath, true);
+		LoadData( AssetBundleName, true);
 	}
 }
