@@ -30,7 +30,7 @@ public class pvePlayer : CharacterManagerBase
         if(TestModule.In.usingTest(TestType.Player))
         {
             charId = (int)TestModule.In.player_id;
-            charLevel = (int)TestModule.In.player_level;
+            charLevel = TestModule.In.player_level;
         }
         else
         {
