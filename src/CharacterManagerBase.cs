@@ -55,12 +55,12 @@ public class CharacterManagerBase : MonoBehaviour
 			// 플레이어 좌표 이슈로 중력 받으면안되는 캐릭터들 우선 강제조정
 			switch(characterID)
 			{
-			case 1:
-			case 4:
+			case (int)kindOfCharacter.Alonso:
+			case (int)kindOfCharacter.Ninja:
 				adjustPosition.x = 0;
 				adjustPosition.y = -1.2f;
 				break;
-			case 2:
+			case (int)kindOfCharacter.Princess:
 				adjustPosition.x = 0;
 				adjustPosition.y = 0.25f;
 				break;

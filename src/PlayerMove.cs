@@ -163,7 +163,7 @@ public class PlayerMove : TouchLogic
 
         if (UseTouch == false)
         {
-            int buttonNumber = 0;
+            int buttonNumber = (int)MouseButton.Left;
 
             usingMouseButtons[buttonNumber] = true;
             moveActions[buttonNumber] = new Action<Vector2>(moveProc);

@@ -163,8 +163,8 @@ public class ScoreManager : MonoBehaviour
         instance._charAbilityComboChance = 0;
 
         instance.characterId = id;
-        if (instance.characterId == 5) // 쯔이
-            instance._charAbilityComboChance += (int)Constants.characterAbilityArray[5];
+        if (instance.characterId == (int)kindOfCharacter.Robot) // 쯔이
+            instance._charAbilityComboChance += (int)Constants.characterAbilityArray[(int)kindOfCharacter.Robot];
 
         PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.charAbilityComboChance, instance._charAbilityComboChance);
     }
@@ -310,7 +310,7 @@ public class ScoreManager : MonoBehaviour
         float resultScore = 0f;
 
         float resultBaseScore = 0f;
-        if ((int)grade < 6) {
+        if (grade < NpcGrade.MiddleBoss) {
             resultBaseScore = monsterGradeScore[(int)grade];
         } else {
             // 중간보스

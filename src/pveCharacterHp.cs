@@ -344,10 +344,10 @@ public class pveCharacterHp : CharacterHpBase
 
     public void settingCharacterBonus(int id)
     {
-        if (id == 4)
+        if (id == (int)kindOfCharacter.Ninja)
         {
             abilityRevivalCount = 1;
-            abilityRevivalHpPercent = Constants.characterAbilityArray[4];
+            abilityRevivalHpPercent = Constants.characterAbilityArray[(int)kindOfCharacter.Ninja];
         }
 
         int count = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.charAbilityRevivalCount);
