@@ -186,10 +186,10 @@ public class R_BackgroundManager : MonoBehaviour {
 			sb.AppendFormat(ManagedAssetNames.BGCloud, level + 1 );
 			getBGCloudAssetName = sb.ToString();
 
-			GameObject bgCls = ManagedAssetManager.getAsset(sb.ToString()) as GameObject;
-			if( bgCls != null )
+			GameObject bgCloudObj = ManagedAssetManager.getAsset(sb.ToString()) as GameObject;
+			if( bgCloudObj != null )
 			{
-				sharedCloud = bgCls.GetComponent<tk2dSprite>();
+				sharedCloud = bgCloudObj.GetComponent<tk2dSprite>();
 			}
 		}
 	}

@@ -315,15 +315,15 @@ public class Stage : BaseSpawner
         ScoreManager.AddOnePlayDataScore();
         StopAllCoroutines();
 
-        StringBuilder temSb = new StringBuilder();
-        temSb.AppendFormat("{0} child count {1}", name, transform.childCount);
-        temSb.AppendLine();
+        StringBuilder closeLog = new StringBuilder();
+        closeLog.AppendFormat("{0} child count {1}", name, transform.childCount);
+        closeLog.AppendLine();
 
-        StagePiece[] temStagePieces = GetComponentsInChildren<StagePiece>();
-        foreach (var stagePiece in temStagePieces)
+        StagePiece[] stagePieces = GetComponentsInChildren<StagePiece>();
+        foreach (var stagePiece in stagePieces)
         {
-            temSb.AppendFormat("Close : {0}", stagePiece.name);
-            temSb.AppendLine();
+            closeLog.AppendFormat("Close : {0}", stagePiece.name);
+            closeLog.AppendLine();
             stagePiece.Close();
         }
 

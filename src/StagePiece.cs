@@ -143,20 +143,20 @@ public class StagePiece : BaseSpawner
     {
         StopAllCoroutines();
 
-        StringBuilder temSb = new StringBuilder();
-        temSb.AppendFormat("{0} child count {1}", name, transform.childCount);
-        temSb.AppendLine();
+        StringBuilder closeLog = new StringBuilder();
+        closeLog.AppendFormat("{0} child count {1}", name, transform.childCount);
+        closeLog.AppendLine();
 
-        R_GeneralSpawner[] spawner = GetComponentsInChildren<R_GeneralSpawner>();
-        foreach (var child in spawner)
+        R_GeneralSpawner[] spawners = GetComponentsInChildren<R_GeneralSpawner>();
+        foreach (var child in spawners)
         {
             if (null == child)
             {
                 return;
             }
 
-            temSb.AppendFormat("Close : {0}", child.name);
-            temSb.AppendLine();
+            closeLog.AppendFormat("Close : {0}", child.name);
+            closeLog.AppendLine();
 
             if (!child.transform.parent.CompareTag(c_gameTag.StagePiece))
                 continue;
