@@ -117,8 +117,8 @@ public class R_BackgroundManager : MonoBehaviour {
 	private static string mapPrefix = "BG_stage{0:D2}_base";
 	private static string cloudPrefix = "cloud_stage{0}_{1:D2}";
 
-	private string getBGAssetName = string.Empty;
-	private string getBGCloudAssetName = string.Empty;
+	private string bgAssetName = string.Empty;
+	private string bgCloudAssetName = string.Empty;
 
 	private bool landformStart = false;
 
@@ -174,7 +174,7 @@ public class R_BackgroundManager : MonoBehaviour {
 	{
 		sb.Length = 0;
 		sb.AppendFormat(ManagedAssetNames.BG, level + 1 );
-		getBGAssetName = sb.ToString();
+		bgAssetName = sb.ToString();
 
 		GameObject bgObj = ManagedAssetManager.getAsset(sb.ToString()) as GameObject;
 		sharedBackground = bgObj.GetComponent<tk2dSprite>();
@@ -184,7 +184,7 @@ public class R_BackgroundManager : MonoBehaviour {
 		{
 			sb.Length = 0;
 			sb.AppendFormat(ManagedAssetNames.BGCloud, level + 1 );
-			getBGCloudAssetName = sb.ToString();
+			bgCloudAssetName = sb.ToString();
 
 			GameObject bgCloudObj = ManagedAssetManager.getAsset(sb.ToString()) as GameObject;
 			if( bgCloudObj != null )
@@ -198,7 +198,7 @@ public class R_BackgroundManager : MonoBehaviour {
 	{
 		sb.Length = 0;
 		sb.AppendFormat(ManagedAssetNames.BGSpecial, level + 1 );
-		getBGAssetName = sb.ToString();
+		bgAssetName = sb.ToString();
 
 		GameObject bgObj = ManagedAssetManager.getAsset(sb.ToString()) as GameObject;
 		oneBackground = bgObj.GetComponent<SpriteRenderer>();
@@ -210,16 +210,16 @@ public class R_BackgroundManager : MonoBehaviour {
 		sharedCloud = null;
 		oneBackground = null;
 
-		if( string.IsNullOrEmpty( getBGAssetName ) == false )
+		if( string.IsNullOrEmpty( bgAssetName ) == false )
 		{
-			ManagedAssetManager.CachingClear( getBGAssetName );
-			getBGAssetName = null;
+			ManagedAssetManager.CachingClear( bgAssetName );
+			bgAssetName = null;
 		}
 
-		if( string.IsNullOrEmpty( getBGCloudAssetName ) == false )
+		if( string.IsNullOrEmpty( bgCloudAssetName ) == false )
 		{
-			ManagedAssetManager.CachingClear( getBGCloudAssetName );
-			getBGCloudAssetName = null;
+			ManagedAssetManager.CachingClear( bgCloudAssetName );
+			bgCloudAssetName = null;
 		}
 	}
 
