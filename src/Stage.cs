@@ -291,23 +291,22 @@ public class Stage : BaseSpawner
         yield return new WaitForSeconds(waitTime);
         StageElement data = stageInfo.Dequeue();
 
-        StagePiece temObject = ObjectPoolExtensions.Spawn<StagePiece>(StagePiecePrefab);
-        temObject.name = "StagePiece_" + data.stagePieceName;
-        temObject.transform.parent = transform;
-        temObject.manager = this;
+        StagePiece stagePiece = ObjectPoolExtensions.Spawn<StagePiece>(StagePiecePrefab);
+        stagePiece.name = "StagePiece_" + data.stagePieceName;
+        stagePiece.transform.parent = transform;
+        stagePiece.manager = this;
 
         StagePieceData stagePieceSpawner = null;
-        bool bingo = false;
-        bingo = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
+        bool found = StagePieceContainer.Instance.Elements.TryGetValue(data.stagePieceName, out stagePieceSpawner);
 
-        if (!bingo)
+        if (!found)
         {
 
         }
 
-        temObject.Load(stagePieceSpawner, sequence);
+        stagePiece.Load(stagePieceSpawner, sequence);
 
-        temObject.Proc();
+        stagePiece.Proc();
         curStagePieceName = data.stagePieceName;
     }
 
@@ -316,15 +315,15 @@ public class Stage : BaseSpawner
         ScoreManager.AddOnePlayDataScore();
         StopAllCoroutines();
 
-        StringBuilder temSb = new StringBuilder();
-        temSb.AppendFormat("{0} child count {1}", name, transform.childCount);
-        temSb.AppendLine();
+        StringBuilder closeLog = new StringBuilder();
+        closeLog.AppendFormat("{0} child count {1}", name, transform.childCount);
+        closeLog.AppendLine();
 
-        StagePiece[] temStagePieces = GetComponentsInChildren<StagePiece>();
-        foreach (var stagePiece in temStagePieces)
+        StagePiece[] stagePieces = GetComponentsInChildren<StagePiece>();
+        foreach (var stagePiece in stagePieces)
         {
-            temSb.AppendFormat("Close : {0}", stagePiece.name);
-            temSb.AppendLine();
+            closeLog.AppendFormat("Close : {0}", stagePiece.name);
+            closeLog.AppendLine();
             stagePiece.Close();
         }
 
