@@ -595,7 +595,7 @@ public class LobbyScene : MonoBehaviour
 
         PlayerStatusManager.Instance.CheckRewardScore();
 
-        object[] tempArray = new object[3];
+        object[] stageData = new object[3];
 
         #region Temp For Old Server Data Adjust
         int gameScore = 0;
@@ -603,8 +603,7 @@ public class LobbyScene : MonoBehaviour
 
         if (levelInfo._type == StageType.normal)
         {
-            object o = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore);
-            float[] score = o as float[];
+            float[] score = PlayerStatusManager.Instance.getValue<object>(PlayerStatusManager.PlayerStatus.gameScore) as float[];
 
             if (score != null && (int)levelInfo._difficulty < score.Length)
                 tempScoreForLog = Mathf.FloorToInt(score[(int)levelInfo._difficulty]);
@@ -631,11 +630,11 @@ public class LobbyScene : MonoBehaviour
         tempValue = Random.Range(1, 99);
         double collectedGold = goldValue + tempValue / 100d;
 
-        tempArray[0] = collectedScore;
-        tempArray[1] = collectedGold;
-        tempArray[2] = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.gameStageClearState);
+        stageData[0] = collectedScore;
+        stageData[1] = collectedGold;
+        stageData[2] = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.gameStageClearState);
 
-        custom_data.Add("stage_data", tempArray);
+        custom_data.Add("stage_data", stageData);
         custom_data.Add("stage_string", PlayerBaseInformationManager.Instance.currentStageInfo.stageKey);
         
 		StartCoroutine(NetworkModule.NetworkManager.Instance.sendData(NetworkModule.PacketInfo.end_game, custom_data, true));
@@ -823,12 +822,12 @@ public class LobbyScene : MonoBehaviour
         
     }
 
-    public void SetSignFacebookStateLabel(bool flag)
+    public void SetSignFacebookStateLabel(bool loggedIn)
     {
         if (signFacebookStateLabel == null)
             return;
 
-        if (flag == true)
+        if (loggedIn == true)
             signFacebookStateLabel.text = "Sign out with Facebook";
         else
             signFacebookStateLabel.text = "Sign in with Facebook";

@@ -187,10 +187,10 @@ public class StartScene : MonoBehaviour {
 
     public void OnUserNameSendButtonClick()
     {
-        GameObject obj = GameObject.Find("UserName");
-        if (obj != null)
+        GameObject userNameInput = GameObject.Find("UserName");
+        if (userNameInput != null)
         {
-            PlayerBaseInformationManager.Instance.USER_NAME = obj.GetComponent<UIInput>().label.text;
+            PlayerBaseInformationManager.Instance.USER_NAME = userNameInput.GetComponent<UIInput>().label.text;
         }
 
         if (false == CartonUnityHelper.IsCorrectUserNickNameLength(PlayerBaseInformationManager.Instance.USER_NAME))
@@ -256,14 +256,14 @@ public class StartScene : MonoBehaviour {
         StartCoroutine("doFadeStartWidget", _startWidgetFlag);
     }
 
-    private IEnumerator doFadeStartWidget(bool flag)
+    private IEnumerator doFadeStartWidget(bool fadeIn)
     {
         if (startWidget == null)
         {
             yield break;
         }
 
-        if (flag == true)
+        if (fadeIn == true)
         {
             startWidget.alpha = 0f;
         }
@@ -276,7 +276,7 @@ public class StartScene : MonoBehaviour {
         float passedTime = endTime - Time.time;
         while (passedTime > 0)
         {
-            if (flag == true)
+            if (fadeIn == true)
             {
                 startWidget.alpha = 1f - Mathf.Clamp01(passedTime / timeTick);
             }
@@ -287,7 +287,7 @@ public class StartScene : MonoBehaviour {
             yield return null;
             passedTime = endTime - Time.time;
         }
-        if (flag == true)
+        if (fadeIn == true)
         {
             startWidget.alpha = 1f;
         }

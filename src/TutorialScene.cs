@@ -128,7 +128,7 @@ public class TutorialScene : MonoBehaviour {
 
     public void OnSkipButtonClick()
     {
-        SceneNames value = PlayerStatusManager.Instance.getValue<SceneNames>(PlayerStatusManager.PlayerStatus.afterTutorialScene);
-        SceneManager.LoadScene(value);
+        SceneNames afterTutorialScene = PlayerStatusManager.Instance.getValue<SceneNames>(PlayerStatusManager.PlayerStatus.afterTutorialScene);
+        SceneManager.LoadScene(afterTutorialScene);
     }
 }
