@@ -74,29 +74,29 @@ static public class AssetBundleManager
 		assetInBundleDic.Add(bundleName, assetList);
 		if (assetList != null && assetList.Count != 0)
 		{
-			foreach (AssetInfo ai in assetList)
+			foreach (AssetInfo assetInfo in assetList)
 			{
-				bundleInAssetDic.Add(ai.name, bundleName);
+				bundleInAssetDic.Add(assetInfo.name, bundleName);
 			}
 		}
 	}
 
 	static public List<AssetInfo> GetAssetNamesInBundle(string bundleName)
 	{
-		List<AssetInfo> mi = null;
-		if (assetInBundleDic.TryGetValue(bundleName, out mi))
+		List<AssetInfo> assetList = null;
+		if (assetInBundleDic.TryGetValue(bundleName, out assetList))
 		{
-			return mi;
+			return assetList;
 		}
 		return null;
 	}
 
 	static public AssetBundle getCachedAssetBundle(string bundleName)
 	{
-		AssetBundle rtnBundle = null;
-		if (usedAssetBundleDic.TryGetValue(bundleName, out rtnBundle))
+		AssetBundle bundle = null;
+		if (usedAssetBundleDic.TryGetValue(bundleName, out bundle))
 		{
-			return rtnBundle;
+			return bundle;
 		}
 		return null;
 	}

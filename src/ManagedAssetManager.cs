@@ -16,12 +16,12 @@ static public class ManagedAssetManager
 {
     static bool editorLoadComplete = false;
 
-    static Dictionary<string, ManagedAssetInfo> staticgAssetDic;
+    static Dictionary<string, ManagedAssetInfo> staticAssetDic;
     static Dictionary<string, ManagedAssetInfo> cachingAssetDic;
 
     static ManagedAssetManager()
     {
-        staticgAssetDic = new Dictionary<string, ManagedAssetInfo>();
+        staticAssetDic = new Dictionary<string, ManagedAssetInfo>();
         cachingAssetDic = new Dictionary<string, ManagedAssetInfo>();
     }
 
@@ -54,23 +54,21 @@ static public class ManagedAssetManager
         {
             return null;
         }
-        Component component = go.GetComponent(systemTypeInstance);
-
-        return component;
+        return go.GetComponent(systemTypeInstance);
     }
 
     static public UnityEngine.Object getAsset(string assetName)
     {
         editorLoad();
 
-        ManagedAssetInfo ainfo;
-        if (staticgAssetDic.TryGetValue(assetName, out ainfo))
+        ManagedAssetInfo info;
+        if (staticAssetDic.TryGetValue(assetName, out info))
         {
-            return ainfo.managedAsset;
+            return info.managedAsset;
         }
-        if (cachingAssetDic.TryGetValue(assetName, out ainfo))
+        if (cachingAssetDic.TryGetValue(assetName, out info))
         {
-            return ainfo.managedAsset;
+            return info.managedAsset;
         }
 
         if (Application.platform == RuntimePlatform.WindowsEditor)
@@ -83,21 +81,21 @@ static public class ManagedAssetManager
     }
 
     
-    static public void AddStaticAssetInfo(ManagedAssetInfo obj)
+    static public void AddStaticAssetInfo(ManagedAssetInfo info)
     {
-        if (staticgAssetDic.ContainsKey(obj.assetName))
+        if (staticAssetDic.ContainsKey(info.assetName))
         {
             return;
         }
-        staticgAssetDic.Add(obj.assetName, obj);
+        staticAssetDic.Add(info.assetName, info);
     }
-    static public void AddCachingAssetInfo(ManagedAssetInfo obj)
+    static public void AddCachingAssetInfo(ManagedAssetInfo info)
     {
-        if (cachingAssetDic.ContainsKey(obj.assetName))
+        if (cachingAssetDic.ContainsKey(info.assetName))
         {
             return;
         }
-        cachingAssetDic.Add(obj.assetName, obj);
+        cachingAssetDic.Add(info.assetName, info);
     }
 
     static public void assetAllLoad(string bundleName)
@@ -138,11 +136,11 @@ static public class ManagedAssetManager
 
     static public void CachingClear(string assetName)
     {
-        ManagedAssetInfo ainfo;
-        if (cachingAssetDic.TryGetValue(assetName, out ainfo))
+        ManagedAssetInfo info;
+        if (cachingAssetDic.TryGetValue(assetName, out info))
         {
-            ainfo.managedAsset = null;
-            ainfo = null;
+            info.managedAsset = null;
+            info = null;
             cachingAssetDic.Remove(assetName);
         }
 

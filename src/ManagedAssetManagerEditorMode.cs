@@ -22,14 +22,14 @@ public static class ManagedAssetManagerEditorMode
 	
 	public static void searchPrefab( string path , string containFolder = null )
 	{
-		DirectoryInfo fileList = new DirectoryInfo( Application.dataPath + path );
-		FileInfo[] file = fileList.GetFiles( "*.*" , SearchOption.AllDirectories );
+		DirectoryInfo directory = new DirectoryInfo( Application.dataPath + path );
+		FileInfo[] files = directory.GetFiles( "*.*" , SearchOption.AllDirectories );
 		
 		List<AssetInfo> resultInfos = new List<AssetInfo>();
 		
 		string FindString = "Assets";
 		
-		foreach( FileInfo info in file )
+		foreach( FileInfo info in files )
 		{
 			// 우선 관리대상 폴더인지 체크
 			if( info.FullName.Contains( "\\" + AssetBundleDefine.managedFolder + "\\" ) == false ) continue;
@@ -62,12 +62,12 @@ public static class ManagedAssetManagerEditorMode
 	
 			resultInfos.Add( data );
 			
-			ManagedAssetInfo info2 = new ManagedAssetInfo();
-			info2.assetName = loadObject.name;
-			info2.assetType = AssetBundleDefine.getType( loadObject.GetType() );
-			info2.managedAsset = loadObject;
+			ManagedAssetInfo managedInfo = new ManagedAssetInfo();
+			managedInfo.assetName = loadObject.name;
+			managedInfo.assetType = AssetBundleDefine.getType( loadObject.GetType() );
+			managedInfo.managedAsset = loadObject;
 
-			ManagedAssetManager.AddCachingAssetInfo( info2 );
+			ManagedAssetManager.AddCachingAssetInfo( managedInfo );
 		}
 		
 		SaveData( infoDataPath , resultInfos );
@@ -115,14 +115,14 @@ public static class ManagedAssetManagerEditorMode
 					return false;
 				}
 				
-				ManagedAssetInfo info2 = new ManagedAssetInfo();
-				info2.assetName = loadObject.name;
-				info2.assetType = AssetBundleDefine.getType( loadObject.GetType() );
+				ManagedAssetInfo managedInfo = new ManagedAssetInfo();
+				managedInfo.assetName = loadObject.name;
+				managedInfo.assetType = AssetBundleDefine.getType( loadObject.GetType() );
 				
-				info2.bundleName = info.name;
-				info2.managedAsset = loadObject;
+				managedInfo.bundleName = info.name;
+				managedInfo.managedAsset = loadObject;
 
-				ManagedAssetManager.AddCachingAssetInfo( info2 );
+				ManagedAssetManager.AddCachingAssetInfo( managedInfo );
 			}
 			
 			stream.Close();
