@@ -17,7 +17,7 @@ public class Downloader : MonoBehaviour
     public DownloaderUI downloaderUI;
     int totalDownload = 0;
 
-    List<AssetBundleRef> downBundleDic = new List<AssetBundleRef>();
+    List<AssetBundleRef> failedBundles = new List<AssetBundleRef>();
 
     private bool GameOpen = true;
 
@@ -127,7 +127,7 @@ public class Downloader : MonoBehaviour
                 currentDownloadPercent = asset.progress;
                 if (asset.error != null)
                 {
-                    downBundleDic.Add(bundleRef);
+                    failedBundles.Add(bundleRef);
                     yield break;
                 }
 
@@ -135,7 +135,7 @@ public class Downloader : MonoBehaviour
             }
             if (asset.error != null)
             {
-                downBundleDic.Add(bundleRef);
+                failedBundles.Add(bundleRef);
                 yield break;
             }
 
@@ -336,13 +336,13 @@ public class Downloader : MonoBehaviour
 
     private IEnumerator loadAllAssetBundle()
     {
-        downBundleDic.Clear();
-        Dictionary<string, AssetBundleRef>.ValueCollection loadBundleDic = AssetBundleManager.getAssetBundleDic().Values;
+        failedBundles.Clear();
+        Dictionary<string, AssetBundleRef>.ValueCollection bundleRefs = AssetBundleManager.getAssetBundleDic().Values;
         
         totalDownload = 0;
         downloadCompleteCount = 0;
 
-        foreach (AssetBundleRef bundleRef in loadBundleDic)
+        foreach (AssetBundleRef bundleRef in bundleRefs)
         {
             string bundlePath = bundleRef.url;
             if (!GameOpen)
@@ -355,7 +355,7 @@ public class Downloader : MonoBehaviour
             }
         }
 
-        foreach (AssetBundleRef bundleRef in loadBundleDic)
+        foreach (AssetBundleRef bundleRef in bundleRefs)
         {
             yield return StartCoroutine("LoadAsset", bundleRef);
         }
@@ -365,25 +365,25 @@ public class Downloader : MonoBehaviour
 
     private IEnumerator loadFailAssetBundle()
     {
-        if (downBundleDic == null || downBundleDic.Count == 0)
+        if (failedBundles == null || failedBundles.Count == 0)
         {
             yield break;
         }
 
-        totalDownload = downBundleDic.Count;
+        totalDownload = failedBundles.Count;
         downloadCompleteCount = 0;
 
-        AssetBundleRef[] downBundleArray = downBundleDic.ToArray();
-        downBundleDic.Clear();
+        AssetBundleRef[] retryBundles = failedBundles.ToArray();
+        failedBundles.Clear();
 
-        foreach (AssetBundleRef bundleRef in downBundleArray)
+        foreach (AssetBundleRef bundleRef in retryBundles)
         {
             yield return StartCoroutine("LoadAsset", bundleRef);
         }
 
         ManagedAssetManager.logPrefabs();
 
-        if (downBundleDic.Count > 0)
+        if (failedBundles.Count > 0)
         {
             OnRetryButton();
 
