@@ -52,42 +52,42 @@ public class AttendanceEventXml
 
 		items = new Dictionary<int, AttendanceElement>();
 
-		XmlNodeList listOfNode, attr;
+		XmlNodeList itemNodes, fieldNodes;
 		AttendanceElement element;
 
 		for (int i = 0; i < nodelist.Count; i++)
 		{
-			listOfNode = nodelist[i].ChildNodes;
-			for (int j = 0; j < listOfNode.Count; j++)
+			itemNodes = nodelist[i].ChildNodes;
+			for (int j = 0; j < itemNodes.Count; j++)
 			{
-				attr = listOfNode[j].ChildNodes;
+				fieldNodes = itemNodes[j].ChildNodes;
 				element = new AttendanceElement();
 
-				for (int k = 0; k < attr.Count; k++)
+				for (int k = 0; k < fieldNodes.Count; k++)
 				{
-					if (attr[k].Name.Equals("day"))
+					if (fieldNodes[k].Name.Equals("day"))
 					{
-						element.day = int.Parse(attr[k].InnerText);
+						element.day = int.Parse(fieldNodes[k].InnerText);
 					}
-					else if (attr[k].Name.Equals("item_type"))
+					else if (fieldNodes[k].Name.Equals("item_type"))
 					{
-						element.item_type = (ItemType)System.Enum.Parse(typeof(ItemType), attr[k].InnerText);
+						element.item_type = (ItemType)System.Enum.Parse(typeof(ItemType), fieldNodes[k].InnerText);
 						if (!System.Enum.IsDefined(typeof(ItemType), element.item_type))
 						{
 							element.item_type = ItemType.none;
 						}
 					}
-					else if (attr[k].Name.Equals("item_index"))
+					else if (fieldNodes[k].Name.Equals("item_index"))
 					{
-						element.item_index = int.Parse(attr[k].InnerText);
+						element.item_index = int.Parse(fieldNodes[k].InnerText);
 					}
-					else if (attr[k].Name.Equals("item_grade"))
+					else if (fieldNodes[k].Name.Equals("item_grade"))
 					{
-						element.item_grade = int.Parse(attr[k].InnerText);
+						element.item_grade = int.Parse(fieldNodes[k].InnerText);
 					}
-                    else if (attr[k].Name.Equals("item_count"))
+                    else if (fieldNodes[k].Name.Equals("item_count"))
                     {
-                        element.item_count = int.Parse(attr[k].InnerText);
+                        element.item_count = int.Parse(fieldNodes[k].InnerText);
                     }
 				}
 				if (!items.ContainsKey(element.day))

@@ -4,17 +4,17 @@ public class CharacterInformationComparer : IComparer<CharacterInformation>
 {
     public int Compare(CharacterInformation a, CharacterInformation b)
     {
-        bool buyState1 = false;
-        bool buyState2 = false;
-        PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(a.id, out buyState1);
-        PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(b.id, out buyState2);
+        bool boughtA = false;
+        bool boughtB = false;
+        PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(a.id, out boughtA);
+        PlayerStatusManager.Instance.lobbyCharacterBuyStates.TryGetValue(b.id, out boughtB);
 
-        if (buyState1 == false && buyState2 == true)
+        if (boughtA == false && boughtB == true)
         {
             return 1;
         }
 
-        if (buyState1 == true && buyState2 == false)
+        if (boughtA == true && boughtB == false)
         {
             return -1;
         }

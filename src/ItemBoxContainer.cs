@@ -34,12 +34,12 @@ public class ItemBoxXml {
             instance.LoadXml();
         }
 
-        ItemBoxElement ele;
-        if (!instance.items.TryGetValue(index, out ele)) {
+        ItemBoxElement box;
+        if (!instance.items.TryGetValue(index, out box)) {
             return null;
         }
 
-        return ele.items;
+        return box.items;
     }
 
     public void LoadXml() {
@@ -72,26 +72,26 @@ public class ItemBoxXml {
                 }
                 else if (childElements[j].Name.Equals("item"))
                 {
-                    XmlNodeList childElements2 = childElements[j].ChildNodes;
+                    XmlNodeList itemFields = childElements[j].ChildNodes;
 
                     ItemBoxItemElement item = new ItemBoxItemElement();
-                    for (int k = 0; k < childElements2.Count; k++)
+                    for (int k = 0; k < itemFields.Count; k++)
                     {
-                        if (childElements2[k].Name.Equals("type"))
+                        if (itemFields[k].Name.Equals("type"))
                         {
-                            item.type = (ItemType)System.Enum.Parse(typeof(ItemType), childElements2[k].InnerText);
+                            item.type = (ItemType)System.Enum.Parse(typeof(ItemType), itemFields[k].InnerText);
                         }
-                        else if (childElements2[k].Name.Equals("item_index")) 
+                        else if (itemFields[k].Name.Equals("item_index")) 
                         {
-                            item.item_index = int.Parse(childElements2[k].InnerText);
+                            item.item_index = int.Parse(itemFields[k].InnerText);
                         }
-                        else if (childElements2[k].Name.Equals("grade"))
+                        else if (itemFields[k].Name.Equals("grade"))
                         {
-                            item.grade = int.Parse(childElements2[k].InnerText);
+                            item.grade = int.Parse(itemFields[k].InnerText);
                         }
-                        else if (childElements2[k].Name.Equals("count"))
+                        else if (itemFields[k].Name.Equals("count"))
                         {
-                            item.count = int.Parse(childElements2[k].InnerText);
+                            item.count = int.Parse(itemFields[k].InnerText);
                         }                        
                     }
                     entity.items.Add(item);

@@ -225,11 +225,11 @@ public class PlayerStatusManager
 
 	public int GetCharacterLevel(int id = 0) {
 
-		int port = ((id == 0) ? Instance.getValue<int>(PlayerStatusManager.PlayerStatus.characterId) : id);
+		int charId = ((id == 0) ? Instance.getValue<int>(PlayerStatusManager.PlayerStatus.characterId) : id);
 
 		// 캐릭터 레벨 불러오기
 		int level = 0;
-		level = PlayerBaseInformationManager.Instance.getCharacterLevelByChararcterId(port);
+		level = PlayerBaseInformationManager.Instance.getCharacterLevelByChararcterId(charId);
 		if(level == 0) {
 
 			// 레벨 초기값으로 세팅

@@ -53,20 +53,20 @@ public class RankingInfoMgr : ScriptableObject
             m_listsRankingInfo = new List<sRankingInfo>();
         }
 
-        object obj;
-        rankData.TryGetValue("friend_count" , out obj);
+        object value;
+        rankData.TryGetValue("friend_count" , out value);
         
-        int friendCount = (int)obj;
+        int friendCount = (int)value;
 
         if (0 == friendCount)
         {
             return;
         }
 
-        rankData.TryGetValue("friend_info" , out obj);
+        rankData.TryGetValue("friend_info" , out value);
 
         Dictionary<string , object>[] friendInfoList = new Dictionary<string, object>[friendCount];
-        friendInfoList = (Dictionary<string , object>[])obj;
+        friendInfoList = (Dictionary<string , object>[])value;
 
         foreach (Dictionary<string , object> friend in friendInfoList)
         {

@@ -102,9 +102,9 @@ public class SpecialStageAssetBundleContainer : ExcelBaseContainer<specialStageA
     public List<string>
     getData(StageType type, int level) {
 
-        List<string> specialstageAssetBundleElement = null;
-        if( Elements.TryGetValue(new specialStageAssetBundleKey(type, level), out specialstageAssetBundleElement) ) {
-            return specialstageAssetBundleElement;
+        List<string> bundleNames = null;
+        if( Elements.TryGetValue(new specialStageAssetBundleKey(type, level), out bundleNames) ) {
+            return bundleNames;
         }
         return null;
     }
