@@ -118,34 +118,26 @@ public class BaseContainer<TValue> : UnityEngine.ScriptableObject
 			return null;
 		}
 		
-		XmlTextReader reader = new XmlTextReader(new StringReader(txtAsset.ToString()));
-
-		return reader;
+		return new XmlTextReader(new StringReader(txtAsset.ToString()));
 	}
 
 	protected XmlTextReader Load_AssetBundle(string bundleName)
 	{
 		TextAsset txtAsset = ManagedAssetManager.getAsset(bundleName) as TextAsset;
-		XmlTextReader reader = new XmlTextReader(new StringReader(txtAsset.ToString()));
-
-		return reader;
+		return new XmlTextReader(new StringReader(txtAsset.ToString()));
 	}
 
 	FileStream Load_WindowsEditor(string loadpath)
 	{
 		if(!File.Exists(loadpath)) return null;
 
-		FileStream load_xml = new FileStream(loadpath, FileMode.Open);
-
-		return load_xml;
+		return new FileStream(loadpath, FileMode.Open);
 	}
 
 
 	protected GameObject makePrefabFromPath(string path)
 	{
-		UnityEngine.Object tempObject = Resources.LoadAssetAtPath(path + ".prefab", typeof(GameObject));
-		GameObject objPrefab = tempObject as GameObject;
-		return objPrefab;
+		return Resources.LoadAssetAtPath(path + ".prefab", typeof(GameObject)) as GameObject;
 	}
 	#endregion
 

@@ -99,27 +99,21 @@ public class BaseListContainer<T> : UnityEngine.ScriptableObject
 		TextAsset txtAsset = Resources.Load(loadpath) as TextAsset;
 		if(txtAsset == null) return null;
 		
-		XmlTextReader reader = new XmlTextReader(new StringReader(txtAsset.ToString()));
-
-		return reader;
+		return new XmlTextReader(new StringReader(txtAsset.ToString()));
 	}
 
 	FileStream Load_WindowsEditor(string loadpath)
 	{
 		if(!File.Exists(loadpath)) return null;
 
-		FileStream load_xml = new FileStream(loadpath, FileMode.Open);
-
-		return load_xml;
+		return new FileStream(loadpath, FileMode.Open);
 	}
 
 
 	protected GameObject makePrefabFromPath(string path)
 	{
 
-		UnityEngine.Object tempObject = Resources.Load(path, typeof(GameObject));
-		GameObject objPrefab = tempObject as GameObject;
-		return objPrefab;
+		return Resources.Load(path, typeof(GameObject)) as GameObject;
 	}
 
 	#endregion

@@ -108,16 +108,13 @@ public class ExcelBaseContainer<TKey, TValue> : ScriptableObject
     protected FileStream Load_WindowsEditor(string loadpath)
     {
         if (!File.Exists(loadpath)) return null;
-        FileStream stream = new FileStream(loadpath, FileMode.Open);
-
-        return stream;
+        return new FileStream(loadpath, FileMode.Open);
     }
     #endregion
 
     protected GameObject makePrefabFromPath(string path)
     {
-        GameObject go = Resources.Load(path, typeof(GameObject)) as GameObject;
-        return go;
+        return Resources.Load(path, typeof(GameObject)) as GameObject;
     }
 
 	public virtual void Check() { 

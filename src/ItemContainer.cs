@@ -111,9 +111,7 @@ public class ItemContainer : ScriptableObject
     private FileStream Load_WindowsEditor(string loadpath)
     {
         if (!File.Exists(loadpath)) return null;
-        FileStream stream = new FileStream(loadpath, FileMode.Open);
-
-        return stream;
+        return new FileStream(loadpath, FileMode.Open);
     }
 
     public void Check() { 

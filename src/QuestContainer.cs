@@ -123,8 +123,7 @@ public class QuestContainer : ScriptableObject {
 	Load_Application( string loadpath) {
 		TextAsset textAsset = Resources.Load(loadpath) as TextAsset;
 		if( null == textAsset) return null;
-		XmlTextReader xmlReader = new XmlTextReader ( new StringReader( textAsset.ToString ()) );
-		return xmlReader;
+		return new XmlTextReader ( new StringReader( textAsset.ToString ()) );
 	}
 
 	FileStream
@@ -132,8 +131,7 @@ public class QuestContainer : ScriptableObject {
 		if( !File.Exists( loadpath))
 			return null;
 
-		FileStream fileStream = new FileStream( loadpath, FileMode.Open );
-		return fileStream;
+		return new FileStream( loadpath, FileMode.Open );
 	}
 
 
@@ -148,8 +146,7 @@ public class QuestContainer : ScriptableObject {
 		if( _StepTable.TryGetValue( id, out list))
 		{
 			if( list != null) {
-				QuestStepElement element = list.Find( x => x._step == step);
-				return element;
+				return list.Find( x => x._step == step);
 			}
 		}
 		return null;

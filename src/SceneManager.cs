@@ -115,7 +115,6 @@ public static class SceneManager
 
 	public static SceneNames getSceneName()
 	{
-		SceneNames sceneName = (SceneNames)System.Enum.Parse( typeof( SceneNames ) , Application.loadedLevelName );
-		return sceneName;
+		return (SceneNames)System.Enum.Parse( typeof( SceneNames ) , Application.loadedLevelName );
 	}
 }

@@ -119,8 +119,7 @@ public class SoundManager : MonoBehaviour
 	
 	public void PlayNpcHurt()
 	{
-		SoundType soundType = SoundType.InGame_Npc_Hit;
-		Play(soundType);
+		Play(SoundType.InGame_Npc_Hit);
 	}
 	
 	public void PlayNpcDead(NpcGrade grade)

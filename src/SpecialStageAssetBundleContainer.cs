@@ -23,8 +23,7 @@ public class speicalStageAssetBundleElement {
 
     public specialStageAssetBundleKey
     makeKey() {
-        specialStageAssetBundleKey key = new specialStageAssetBundleKey(type, level);
-        return key;
+        return new specialStageAssetBundleKey(type, level);
     }
 }
 
