@@ -28,7 +28,7 @@ public class EquipStoreElement
 
 public class EquipStoreElementKey
 {
-    public ItemType _type = 0;
+    public ItemType _type = ItemType.none;
     public int _grade = 0;
 
     public EquipStoreElementKey(ItemType type, int grade) 

@@ -27,14 +27,14 @@ public class TestModule : MonoBehaviour {
 	public kindOfCharacter player_id;
 	public int player_level = 1;
 
-	public test_weapon[] player_weapons = new test_weapon[2];
-	public test_artifact[] player_artifacts = new test_artifact[3];
-	public string[] artifactDescriptions = new string[3];
+	public test_weapon[] player_weapons = new test_weapon[Constants.WEAPON_SLOT_COUNT];
+	public test_artifact[] player_artifacts = new test_artifact[Constants.ARTIFACT_SLOT_COUNT];
+	public string[] artifactDescriptions = new string[Constants.ARTIFACT_SLOT_COUNT];
 	public bool notUsePlayerGun = false;
 
 	public kindOfCharacter enemy_id;
 	public int enemy_level = 1;
-	public test_weapon[] enemy_weapons = new test_weapon[2];
+	public test_weapon[] enemy_weapons = new test_weapon[Constants.WEAPON_SLOT_COUNT];
 	public bool notUseEnemyGun;
 	#endregion
 
