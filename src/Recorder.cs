@@ -16,9 +16,9 @@ public class Recorder : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				GameObject obj = new GameObject("_Recorder");
-				DontDestroyOnLoad(obj);
-				instance = obj.AddComponent<Recorder>();
+				GameObject recorderObject = new GameObject("_Recorder");
+				DontDestroyOnLoad(recorderObject);
+				instance = recorderObject.AddComponent<Recorder>();
 			}
 			return instance;
 		}

@@ -26,9 +26,9 @@ namespace NetworkModule
             {
                 if (instance == null)
                 {
-                    GameObject obj = new GameObject("NetworkManager");
-                    DontDestroyOnLoad(obj);
-                    instance = obj.AddComponent<NetworkManager>();
+                    GameObject managerObject = new GameObject("NetworkManager");
+                    DontDestroyOnLoad(managerObject);
+                    instance = managerObject.AddComponent<NetworkManager>();
                 }
                 return instance;
             }
