@@ -242,9 +242,9 @@ public class Downloader : MonoBehaviour
             
             string loadtext  = System.Text.Encoding.UTF8.GetString(www.bytes, 3, www.bytes.Length - 3);
             string[] loadtextArray = loadtext.Split('\n');
-            string getData = loadtextArray[0].Trim('\n');
-            getData = getData.Trim('\r');
-            int appVersion = int.Parse(getData);
+            string versionLine = loadtextArray[0].Trim('\n');
+            versionLine = versionLine.Trim('\r');
+            int appVersion = int.Parse(versionLine);
 
             PlayerBaseInformationManager.Instance.appVersion = appVersion;
         }
