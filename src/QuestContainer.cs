@@ -43,15 +43,15 @@ public class QuestContainer : ScriptableObject {
 
 		Elements.Clear();
 
-		XmlTextReader XmlReader = Load_Application(loadPath);
-		using( XmlReader) {
-			if( null == XmlReader) {
+		XmlTextReader xmlReader = Load_Application(loadPath);
+		using( xmlReader) {
+			if( null == xmlReader) {
 				return;
 			}
 			else {
-				XmlSerializer Serializer = new XmlSerializer( typeof(QuestStepElement[]));
+				XmlSerializer serializer = new XmlSerializer( typeof(QuestStepElement[]));
 
-				QuestStepElement[] elementsArray = Serializer.Deserialize(XmlReader) as QuestStepElement[];
+				QuestStepElement[] elementsArray = serializer.Deserialize(xmlReader) as QuestStepElement[];
 				if( null == elementsArray) {
 					return;
 				}

@@ -65,14 +65,14 @@ public class SpecialStageAssetBundleContainer : ExcelBaseContainer<specialStageA
 
         Elements.Clear();
 
-        XmlTextReader XmlReader = Load_AssetBundle(AssetBundleName);
-        using( XmlReader) {
-			if( null == XmlReader) {
+        XmlTextReader xmlReader = Load_AssetBundle(AssetBundleName);
+        using( xmlReader) {
+			if( null == xmlReader) {
 				return;
 			}
 			else {
-                XmlSerializer Serializer = new XmlSerializer( typeof(speicalStageAssetBundleElement[]));
-				speicalStageAssetBundleElement[] elementsArray = Serializer.Deserialize( XmlReader ) as speicalStageAssetBundleElement[];
+                XmlSerializer serializer = new XmlSerializer( typeof(speicalStageAssetBundleElement[]));
+				speicalStageAssetBundleElement[] elementsArray = serializer.Deserialize( xmlReader ) as speicalStageAssetBundleElement[];
 				if( null == elementsArray) {
 					return;
 				}
