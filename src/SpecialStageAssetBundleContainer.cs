@@ -23,8 +23,7 @@ public class speicalStageAssetBundleElement {
 
     public specialStageAssetBundleKey
     makeKey() {
-        specialStageAssetBundleKey key = new specialStageAssetBundleKey(type, level);
-        return key;
+        return new specialStageAssetBundleKey(type, level);
     }
 }
 
@@ -66,14 +65,14 @@ public class SpecialStageAssetBundleContainer : ExcelBaseContainer<specialStageA
 
         Elements.Clear();
 
-        XmlTextReader XmlReader = Load_AssetBundle(AssetBundleName);
-        using( XmlReader) {
-			if( null == XmlReader) {
+        XmlTextReader xmlReader = Load_AssetBundle(AssetBundleName);
+        using( xmlReader) {
+			if( null == xmlReader) {
 				return;
 			}
 			else {
-                XmlSerializer Serializer = new XmlSerializer( typeof(speicalStageAssetBundleElement[]));
-				speicalStageAssetBundleElement[] elementsArray = Serializer.Deserialize( XmlReader ) as speicalStageAssetBundleElement[];
+                XmlSerializer serializer = new XmlSerializer( typeof(speicalStageAssetBundleElement[]));
+				speicalStageAssetBundleElement[] elementsArray = serializer.Deserialize( xmlReader ) as speicalStageAssetBundleElement[];
 				if( null == elementsArray) {
 					return;
 				}
@@ -102,9 +101,9 @@ public class SpecialStageAssetBundleContainer : ExcelBaseContainer<specialStageA
     public List<string>
     getData(StageType type, int level) {
 
-        List<string> specialstageAssetBundleElement = null;
-        if( Elements.TryGetValue(new specialStageAssetBundleKey(type, level), out specialstageAssetBundleElement) ) {
-            return specialstageAssetBundleElement;
+        List<string> bundleNames = null;
+        if( Elements.TryGetValue(new specialStageAssetBundleKey(type, level), out bundleNames) ) {
+            return bundleNames;
         }
         return null;
     }
