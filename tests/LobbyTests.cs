@@ -403,21 +403,21 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 			Run(0, 900000 + i, 0);
 		}
 		PlayerBaseInformationManager.Instance.USER_ID = me;
-		Run(0, 5000, 0, 4);
-		Run(1, 3000, 0);
+		Run(0, 50000, 0, 4); // above the other tests' runs in this server (the reward test's 12345)
+		Run(1, 30000, 0);
 		PlayerLoop.LoadScene("Lobby"); // the total tab, loaded again
 		Reply();
 		Assert.Equal("4", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
-		Assert.Equal(Points(8000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(80000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		UIRankingListManager ranking = FindObjectOfType<UIRankingListManager>();
 		ranking.RightSelectButtonClick(); // easy
 		Reply();
 		Assert.Equal("4", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
-		Assert.Equal(Points(5000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(50000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		Assert.Equal(900002, ranking.items[0].score);
 		ranking.RightSelectButtonClick(); // normal: first of one
 		Reply();
-		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(30000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		ranking.RightSelectButtonClick(); // hard: none
 		Reply();
 		Assert.Equal("-", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Rank"));
@@ -429,7 +429,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
 		ranking.RightSelectButtonClick();
 		Frames(3);
-		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(30000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		Assert.Equal(Math.Min(ranking.items.Count, 12), ranking.transform.childCount);
 
 		// the arrow tapped again while a tab's ranking is on its way: each tab keeps its own reply
@@ -439,9 +439,9 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		ranking.RightSelectButtonClick(); // easy, then normal in the same frame
 		ranking.RightSelectButtonClick();
 		Reply();
-		Assert.Equal(Points(3000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(30000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		ranking.LeftSelectButtonClick();
-		Assert.Equal(Points(5000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
+		Assert.Equal(Points(50000), Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
 		Assert.Equal(900002, ranking.items[0].score);
 	}
 
