@@ -1,4 +1,4 @@
-// Issue 5: every data file a job reads, loaded the way the game does: the "Xmls" bundle downloaded by the game's own
+// Every data file the game reads, loaded the way the game does: the "Xmls" bundle downloaded by the game's own
 // Downloader (served from a file:// folder, zipped as the CDN stand-in zips it) and read by SceneManager.LoadAntecedence,
 // then the Lobby's tables read from Resources by SceneManager on entering the Lobby.
 using System;
@@ -18,7 +18,7 @@ public class DataFilesTests : GameTest
 	}
 
 	[Fact]
-	public void EveryTableLoadsAsSceneManagerLoadsItWithTheValuesTheJobsRead()
+	public void EveryTableLoadsAsSceneManagerLoadsItWithTheValuesTheGameReads()
 	{
 		string cdn = Directory.CreateDirectory(Path.Combine(Persistent, "cdn")).FullName;
 		string assets = Path.Combine(Application.dataPath, "AssetDatas");
@@ -42,7 +42,7 @@ public class DataFilesTests : GameTest
 		Frames(1);
 		Assert.False(log.ToString().Contains("Error"), log.ToString());
 
-		// LoadAntecedence's seven: a stage as the in-game job walks it, piece by piece down to its NPCs
+		// LoadAntecedence's seven: a stage as the game in play walks it, piece by piece down to its NPCs
 		var stage = new StageLevelInfo { _type = StageType.normal, _difficulty = StageDifficulty.hard, _level = 2 };
 		StageElement[] pieces = StageContainer.Instance.getStage(stage).elementList;
 		Assert.Equal((int)Carton.Database.StagePiece.LengthMeter.boss50, pieces[pieces.Length - 1].lengthMeter);

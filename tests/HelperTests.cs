@@ -1,4 +1,4 @@
-// Issue 4: the game's shared helpers as the jobs use them: the object pool, the nickname check, quests counted by
+// The game's shared helpers as the game uses them: the object pool, the nickname check, quests counted by
 // Recorder, CartonTime over frames.
 using System.IO;
 using System.IO.Compression;

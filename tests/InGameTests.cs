@@ -1,4 +1,4 @@
-// Issues 8 and 9: the in-game jobs (G1-G12) through the Player's scene files (LoadPage, InGame) and the game's own code.
+// The stages in play through the Player's scene files (LoadPage, InGame) and the game's own code.
 // Most tests load the data once (CARTONScene from the server stand-in's CDN) and enter a stage as a start from the Lobby
 // leaves it (stage info, character); those that need the server's answers (stage_clear, continue_game) log in and start
 // from the Lobby's ready panel. Plus the rules: damage by weapon level, score with combo, buff timing, burst gauge.
@@ -47,7 +47,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	// a new account logs in and starts the first easy stage (or the first special dungeon's) from the Lobby's ready panel
-	// (L19), or in free play (L3) with the next character, not owned
+	// or in free play with the next character, not owned
 	void LogInAndStart(bool freePlay = false, bool special = false)
 	{
 		PlayerLoop.LoadScene("CARTONScene");
@@ -85,16 +85,16 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G1_G2_G8_G11_TheStageLoadsComesPieceByPieceInDataOrderIsClearedAndGoesOnThenBackToTheLobby()
+	public void TheStageLoadsComesPieceByPieceInDataOrderIsClearedAndGoesOnThenBackToTheLobby()
 	{
 		LogInAndStart();
 		Assert.True(Reaches("InGame"), log.ToString());
-		// G1: the stage's, the character's and the shared bundles are loaded
+		// the stage's, the character's and the shared bundles are loaded
 		foreach (string asset in new[] { "npc_air_01", "AlonsoBullet", "r_SharedBullet" }) Assert.NotNull(ManagedAssetManager.getAsset(asset));
 		Stage stage = Find<Stage>();
 		StageElement[] pieces = StageContainer.Instance.getStage(SceneManager.getStageLevelInfo()).elementList;
 
-		// G2: the pieces come in the data's order, spawners spawn npcs which move (by their FSM templates)
+		// the pieces come in the data's order, spawners spawn npcs which move (by their FSM templates)
 		var seen = new List<string>();
 		var moved = new HashSet<string>();
 		var first = new Dictionary<R_NpcStatus, Vector3>();
@@ -128,7 +128,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.Equal(pieces.Select(p => p.stagePieceName), seen);
 		Assert.True(moved.Count >= 2, string.Join(",", moved));
 
-		// G8: kills were scored and shown; G11: the boss's death cleared the stage: stage_clear, then the next stage
+		// kills were scored and shown; the boss's death cleared the stage: stage_clear, then the next stage
 		Assert.True(Sent("stage_clear"), server.Output);
 		Assert.True(int.Parse(score.Replace(",", "")) > 500000 && int.Parse(gold) > 0, score + " " + gold); // the boss alone is 500,000
 		Assert.True(Reaches("InGame"), log.ToString());
@@ -183,7 +183,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G4_TouchesAndDragsMoveThePlayerAndItStaysOnTheScreen()
+	public void TouchesAndDragsMoveThePlayerAndItStaysOnTheScreen()
 	{
 		Play();
 		Transform player = Player.transform;
@@ -204,7 +204,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	// the options saved in the Lobby (UIOption): the move's sensitivity; the super burst by double tap on the HUD (off by
 	// default) and the burst button's side
 	[Fact]
-	public void G4_G6_TheOptionsSensitivityAndDoubleTapApplyInTheStage()
+	public void TheOptionsSensitivityAndDoubleTapApplyInTheStage()
 	{
 		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.optionPlayerMoveWeightUI, 0f); // the slowest: x0.5
 		Play();
@@ -236,7 +236,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G5_EachCharactersGunHitsNpcs()
+	public void EachCharactersGunHitsNpcs()
 	{
 		for (int character = 1; character <= 6; character++)
 		{
@@ -263,7 +263,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G5_AWeaponsDamageGrowsByItsLevelAndHurtTakesItFromTheNpc()
+	public void AWeaponsDamageGrowsByItsLevelAndHurtTakesItFromTheNpc()
 	{
 		Play();
 		int weapon = ItemContainer.Instance.GetItemIndexList(ItemType.weapon)[0], grade = 1;
@@ -335,7 +335,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G8_KillsScoreByGradeWithTheComboBonusEveryTenKillsAndAddGold()
+	public void KillsScoreByGradeWithTheComboBonusEveryTenKillsAndAddGold()
 	{
 		Play();
 		Transform t = Player.transform;
@@ -374,7 +374,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G10_EscapePausesResumeCountsDownAndQuitGoesToTheLobby()
+	public void EscapePausesResumeCountsDownAndQuitGoesToTheLobby()
 	{
 		Play();
 		Reply(); // (the loading cover, while a packet is on its way, takes the Escape)
@@ -398,7 +398,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G3_NpcBulletsFlyTheirPatternsAndAreRemovedOffScreenOrOnHit()
+	public void NpcBulletsFlyTheirPatternsAndAreRemovedOffScreenOrOnHit()
 	{
 		Play();
 		Player.noDie = true;
@@ -493,7 +493,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G9_HitsTakeHpAShieldStopsOneDeathOffersAContinueAndDecliningEndsTheRun()
+	public void HitsTakeHpAShieldStopsOneDeathOffersAContinueAndDecliningEndsTheRun()
 	{
 		LogInAndStart();
 		Assert.True(Reaches("InGame"), log.ToString());
@@ -548,7 +548,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L3_AnUnownedCharacterPlaysAtLevel60InFreePlayAndTheRunEndsInTheLobbyWithNoReward()
+	public void AnUnownedCharacterPlaysAtLevel60InFreePlayAndTheRunEndsInTheLobbyWithNoReward()
 	{
 		LogInAndStart(true);
 		Assert.True(Reaches("InGame"), log.ToString());
@@ -570,7 +570,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G6_SoulsFillTheBurstGaugeAFullGaugeGivesASuperBurstAndBurstsFire()
+	public void SoulsFillTheBurstGaugeAFullGaugeGivesASuperBurstAndBurstsFire()
 	{
 		Play();
 		PlayerBurstModeChecker checker = Find<PlayerBurstModeChecker>();
@@ -630,7 +630,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G7_ADroppedAttackItemIsDrawnToThePlayerAndItsBuffLastsItsTime()
+	public void ADroppedAttackItemIsDrawnToThePlayerAndItsBuffLastsItsTime()
 	{
 		Play();
 		Frames(30);
@@ -653,7 +653,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G7_NpcsDropSoulsByGradeThatFillTheGaugeAndAScoreBonusLastsItsTime()
+	public void NpcsDropSoulsByGradeThatFillTheGaugeAndAScoreBonusLastsItsTime()
 	{
 		Play();
 		Player.noDie = true; // a dead player scores nothing
@@ -700,7 +700,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void G12_TheSpecialStageShowsItsTimerAndEndsWhenItRunsOut()
+	public void TheSpecialStageShowsItsTimerAndEndsWhenItRunsOut()
 	{
 		Play(StageType.special);
 		Assert.Matches("01:[23]", Text("UI/UIIngameSpecialStageTimer/Timer")); // easy: 1'30"
@@ -716,7 +716,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 	// picked from the Lobby's boss raid list; its boss beaten (a special stage scores nothing), the Lobby's reward shows
 	// the clear and the stage's reward item (StageReward.xml's box 20), which the server gave
 	[Fact]
-	public void G12_ASpecialStagePickedInTheLobbyRunsItsTimerAndItsClearWinsItsRewardItem()
+	public void ASpecialStagePickedInTheLobbyRunsItsTimerAndItsClearWinsItsRewardItem()
 	{
 		LogInAndStart(special: true);
 		Assert.True(Reaches("InGame"), log.ToString());

@@ -1,5 +1,5 @@
-// Issue 7: the lobby jobs (L1-L19) through the Player's scene files (Start, Lobby) and the game's network layer, with
-// the server stand-in as a process (GameTest.Server); each logs in once with a new account and walks a few jobs.
+// The Lobby's screens through the Player's scene files (Start, Lobby) and the game's network layer, with the server
+// stand-in as a process (GameTest.Server); each test logs in once with a new account and walks a few of them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,17 +53,17 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L1_L2_L4_L8_L20_HeaderNoticesPanelsEquipmentAndStorageSlots()
+	public void HeaderNoticesPanelsEquipmentAndStorageSlots()
 	{
 		LobbyScene lobby = Enter();
 		JsonElement user = Post("load_user_info");
 		Assert.True(FramesUntil(() => Text("UIPanelOpenManager/Header/Gold") == Points(user.GetProperty("gold").GetInt32())), Dump());
 		Assert.Equal(Points(user.GetProperty("cash").GetInt32()), Text("UIPanelOpenManager/Header/Cash"));
-		Assert.Contains("Attendance day 1: 1000 gold", Text("UIPanelOpenManager/LobbyPanel/Notice")); // L20: the server's notice
+		Assert.Contains("Attendance day 1: 1000 gold", Text("UIPanelOpenManager/LobbyPanel/Notice")); // the server's notice
 		Assert.True(Open("UIMessageBoxImage/Panel")); // and the local notice, once in 6 h
 		Find<UIMessageBox>("UIMessageBoxImage").onCancelButtonClick();
 
-		// L2 + L4: equipment opens; cleared, then left: save_user empties the slots; auto-equip puts the weapon back
+		// equipment opens; cleared, then left: save_user empties the slots; auto-equip puts the weapon back
 		int weapon = user.GetProperty("weapon_slots")[0].GetInt32();
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
 		Assert.Equal(UIPanelOpenManager.panelOpenState.equipment, State);
@@ -84,7 +84,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Reply();
 		Assert.Equal(weapon, Post("load_user_info").GetProperty("weapon_slots")[0].GetInt32());
 
-		// L8: two expansions at 5 cash each, then too little cash: the add-cash box, nothing sent
+		// the storage: two expansions at 5 cash each, then too little cash: the add-cash box, nothing sent
 		for (int i = 1; i <= 2; i++)
 		{
 			lobby.onAddStorageSlotButtonClick();
@@ -100,10 +100,10 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L9_L11_L19_ArtifactSlotBoostersRandomItemAndTheStartOfAStage()
+	public void ArtifactSlotBoostersRandomItemAndTheStartOfAStage()
 	{
 		LobbyScene lobby = Enter();
-		// L9: slot 2 costs 50000 gold: refused on the gold, then bought once a run earned it
+		// the artifact slot 2 costs 50000 gold: refused on the gold, then bought once a run earned it
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
 		GameObject.Find("UIPanelOpenManager/EquipmentPanel/ArtifactSlot1/ArtifactLock1").SendMessage("OnClick");
 		Ok("UIMessageBoxIconAmount");
@@ -119,7 +119,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		lobby.OnBackButtonClick();
 		Reply();
 
-		// L19: play, scenario, the ready panel; hard is locked and refused by the server
+		// play, scenario, the ready panel; hard is locked and refused by the server
 		Find<UIPanelOpen>("LobbyPanel/PlayButton").OnClick();
 		FindObjectOfType<UILobbyGameReady>().StageTypeScenarioModeButtonClick();
 		Assert.Equal(UIPanelOpenManager.panelOpenState.readyGame, State);
@@ -132,7 +132,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Ok();
 		Assert.Equal(UIPanelOpenManager.panelOpenState.readyGame, State);
 
-		// L11: the random lobby item is paid for and drawn; a booster is held back in gold, then paid by start_game
+		// the random lobby item is paid for and drawn; a booster is held back in gold, then paid by start_game
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
 		FindObjectOfType<UIRandomLobbyItem>().OnRandomLobbyItemButtonClick();
 		Reply();
@@ -144,7 +144,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.True(PlayerStatusManager.Instance.purchasedLobbyItems[0]);
 		Assert.Equal(gold - 500 - 2000, PlayerBaseInformationManager.Instance.gold);
 
-		// L19: easy starts: AP and the booster's gold taken, the stage key kept, LoadPage loads
+		// easy starts: AP and the booster's gold taken, the stage key kept, LoadPage loads
 		int ap = Post("load_user_info").GetProperty("ap").GetInt32();
 		GameObject.Find("UIPanelOpenManager/ReadyPanel/StartEasy").SendMessage("OnClick");
 		Assert.True(FramesUntil(() => Application.loadedLevelName == "LoadPage", 3000), log.ToString());
@@ -155,7 +155,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L11_TheRandomItemBoughtWithABoosterCheckedLeavesTheHeldBackGoldOutOfTheHeader()
+	public void TheRandomItemBoughtWithABoosterCheckedLeavesTheHeldBackGoldOutOfTheHeader()
 	{
 		Enter();
 		Find<UIPanelOpen>("LobbyPanel/PlayButton").OnClick();
@@ -171,10 +171,10 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L10_TwoDrawsFromTheEquipmentShopTheSecondFromTheResultScreen()
+	public void TwoDrawsFromTheEquipmentShopTheSecondFromTheResultScreen()
 	{
 		Enter();
-		// L10: the lobby's button opens the equipment shop; its premium weapon draw costs 30 cash, 10 held: the add-cash box
+		// the lobby's button opens the equipment shop; its premium weapon draw costs 30 cash, 10 held: the add-cash box
 		Find<UIPanelOpen>("LobbyPanel/ShopEquipmentButton").OnClick();
 		Frames(2);
 		Assert.Equal(UIPanelOpenManager.panelOpenState.shopEquipment, State);
@@ -200,7 +200,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L3_TheSlideShowsAnUnownedCharacterWhichIsBoughtThenLevelledUp()
+	public void TheSlideShowsAnUnownedCharacterWhichIsBoughtThenLevelledUp()
 	{
 		Enter();
 		GameObject slide = GameObject.Find("UIPanelOpenManager/UICharacterListManager");
@@ -243,7 +243,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L5_L6_L7_LevelUpCompoundAndSellTakeTheItemsAndChangeTheGold()
+	public void LevelUpCompoundAndSellTakeTheItemsAndChangeTheGold()
 	{
 		Enter();
 		// the server side: gold by a run, two weapon draws (101) and artifact draws (201) till two of grade 1 (the shop
@@ -269,7 +269,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 			}
 		};
 
-		// L5: the equipped weapon's menu opens its level-up; refused with no material, then with too little gold
+		// the equipped weapon's menu opens its level-up; refused with no material, then with too little gold
 		int gold = Post("load_user_info").GetProperty("gold").GetInt32();
 		Find<UIPanelOpen>("LobbyPanel/EquipmentButton").OnClick();
 		storage = GameObject.Find("UIPanelOpenManager/EquipmentPanel/Storage").transform;
@@ -299,7 +299,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.Equal(gold - 200, Post("load_user_info").GetProperty("gold").GetInt32());
 		Assert.Equal(gold - 200, PlayerBaseInformationManager.Instance.gold);
 
-		// L6: two artifacts of grade 1 (level max 1) make one of grade 2 for 2000 gold; refused with fewer
+		// compound: two artifacts of grade 1 (level max 1) make one of grade 2 for 2000 gold; refused with fewer
 		lobby.OnBackButtonClick();
 		lobby.OnOpenWeaponCompoundButtonClick();
 		GameObject compound = GameObject.Find("UIPanelOpenManager/UIInventoryWeaponCompound/CompoundNowButton");
@@ -319,7 +319,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.Equal(gold - 200 - 2000, PlayerBaseInformationManager.Instance.gold);
 		Assert.Equal(now.Count, PlayerBaseInformationManager.Instance.inventoryList.Count);
 
-		// L7: nothing chosen is refused; the new artifact sells for 600 (grade 2)
+		// selling: nothing chosen is refused; the new artifact sells for 600 (grade 2)
 		lobby.OnBackButtonClick();
 		lobby.OnOpenSellingButtonClick();
 		GameObject sell = GameObject.Find("UIPanelOpenManager/UIInventorySelling/SellNowButton");
@@ -339,7 +339,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L10_TooLittleGoldOrCashOpensTheirShopsApIsBoughtWithCashAndGoldDraws()
+	public void TooLittleGoldOrCashOpensTheirShopsApIsBoughtWithCashAndGoldDraws()
 	{
 		Enter();
 		// the weapon draw costs 3000 gold, 2000 held: the add-gold box, nothing sent; its yes opens the gold shop
@@ -392,7 +392,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L12_TheWeeklyRankingPerDifficultyWithNoRecord()
+	public void TheWeeklyRankingPerDifficultyWithNoRecord()
 	{
 		Enter();
 		Assert.Equal("[i]NO RECORD[/i]", Text("UIPanelOpenManager/LobbyPanel/Ranking/MyRanking/Score"));
@@ -446,14 +446,14 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L13_L17_TheAttendanceBoardOnANewDayAndNotAfterQuittingARun()
+	public void TheAttendanceBoardOnANewDayAndNotAfterQuittingARun()
 	{
 		Enter();
 		Assert.True(Open("UIAttendanceBoardListBox/Panel"));
 		Assert.Equal("Day 1", Text("UIPanelOpenManager/UIAttendanceBoardListBox/Panel/Title"));
 		Assert.Equal(1, PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.attendanceDay));
 
-		// L17: back from a run left midway: exit_game; the same day's board stays shut, the day kept, the run closed
+		// back from a run left midway: exit_game; the same day's board stays shut, the day kept, the run closed
 		string key = Post("start_game", "{\"data\":[[0,0,0],[],1]}").GetProperty("stage_key").GetString();
 		PlayerStatusManager.Instance.setValue(PlayerStatusManager.PlayerStatus.sceneLobbyLoadState, LobbyScene.LoadState.exitGame);
 		PlayerLoop.LoadScene("Lobby");
@@ -482,7 +482,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L14_AReadyQuestGivesItsRewardOnceAndMovesToItsNextStep()
+	public void AReadyQuestGivesItsRewardOnceAndMovesToItsNextStep()
 	{
 		Recorder.In.ProgressQuestList.Clear(); // as at a start of the game: no quests of an earlier test's account
 		Enter();
@@ -521,7 +521,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L15_ARunsItemThatDoesNotFitArrivesByPostAndIsReceivedIntoTheStorage()
+	public void ARunsItemThatDoesNotFitArrivesByPostAndIsReceivedIntoTheStorage()
 	{
 		Enter();
 		Run(0, 0, 60000);
@@ -567,7 +567,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L16_TheRewardAfterARunShowsWhatTheServerGaveAndTheLevelUp()
+	public void TheRewardAfterARunShowsWhatTheServerGaveAndTheLevelUp()
 	{
 		Enter();
 		string key = Post("start_game", "{\"data\":[[0,0,0],[],1]}").GetProperty("stage_key").GetString();
@@ -601,7 +601,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void L18_OptionsAreKeptAcrossARestart()
+	public void OptionsAreKeptAcrossARestart()
 	{
 		Enter();
 		Find<UIPanelOpen>("LobbyPanel/OptionButton").OnClick();
@@ -633,7 +633,7 @@ public class LobbyTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void Rules_AutoEquipTakesTheBestIntoUsableSlotsAndAStageNeedsApAndFreeSlots()
+	public void AutoEquipTakesTheBestIntoUsableSlotsAndAStageNeedsApAndFreeSlots()
 	{
 		LobbyScene lobby = Enter();
 		PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;

@@ -1,4 +1,4 @@
-// Issue 2: the player's saved state through PlayerPrefs, and the exp table read through Resources as the lobby uses it.
+// The player's saved state through PlayerPrefs, and the exp table read through Resources as the lobby uses it.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 6: the boot and Start scene jobs (D1, S1, S3-S6) through the Player's scene files and the game's network layer,
+// The boot scene (CARTONScene) and the Start scene through the Player's scene files and the game's network layer,
 // with the server stand-in (stubs/GameServer, built with the tests) as a process on a free loopback port; and the rules
 // they rest on: AES as the server decrypts it, a refusal's code shown as its text, retry resending the same request.
 using System;
@@ -45,7 +45,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	int SavedUserId { get { return PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.userId); } }
 
 	[Fact]
-	public void D1_S1_BundlesComeFromTheCdnTheContainersLoadAndStartShowsTheVersion()
+	public void BundlesComeFromTheCdnTheContainersLoadAndStartShowsTheVersion()
 	{
 		Caching.CleanCache();
 		FieldInfo stages = typeof(StageContainer).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
@@ -64,7 +64,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void S4_ABadLengthIsRefusedAFreeNameMakesTheAccountAndLogsInTheSameNameIsTaken()
+	public void ABadLengthIsRefusedAFreeNameMakesTheAccountAndLogsInTheSameNameIsTaken()
 	{
 		StartScene start = LoadStart();
 		SendName(start, "T");
@@ -87,7 +87,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void S3_TheSavedAccountLogsInAndReachesTheLobby()
+	public void TheSavedAccountLogsInAndReachesTheLobby()
 	{
 		SendName(LoadStart(), "Tom");
 		Assert.True(Reaches("Tutorial"), log.ToString());
@@ -102,7 +102,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void S5_ResetClearsTheSavedAccount()
+	public void ResetClearsTheSavedAccount()
 	{
 		SendName(LoadStart(), "Rex");
 		Assert.True(Reaches("Tutorial"), log.ToString());
@@ -119,7 +119,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void S6_EscapeAsksToQuitAndWithTheServerDownRetryWorksOnceItIsBack()
+	public void EscapeAsksToQuitAndWithTheServerDownRetryWorksOnceItIsBack()
 	{
 		StartScene start = LoadStart();
 		Input.PressKey(KeyCode.Escape);
@@ -189,7 +189,7 @@ public class StartSceneTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void S2_TermsAgreedBeforeTheFirstStartAreNotAskedAgain()
+	public void TermsAgreedBeforeTheFirstStartAreNotAskedAgain()
 	{
 		PlayerPrefs.SetString("Language", "Korean"); // the terms are asked in Korean only
 		try
