@@ -1,6 +1,7 @@
-// Issue 10: the tutorial (T1) and the jobs X1-X7 through the Player's scene files (Start, Lobby, Tutorial), the game's
-// network layer and the server stand-in as a process (GameTest.Server). The ad, billing and sign-in stand-ins are
-// switched only by the tests' own calls, and switched back.
+// The tutorial, what the game does with the phone's platform (ads, billing and the push id, Google Play Games, Facebook,
+// the capture's share, Escape and pause) and the level-up box, through the Player's scene files (Start, Lobby, Tutorial),
+// the game's network layer and the server stand-in as a process (GameTest.Server). The ad, billing and sign-in stand-ins
+// are switched only by the tests' own calls, and switched back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,9 +11,9 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
+public class TutorialAndPlatformTests : GameTest, IClassFixture<GameTest.Server>
 {
-	public RemainingJobsTests(Server server)
+	public TutorialAndPlatformTests(Server server)
 	{
 		Connect(server, "Start", "Lobby", "Tutorial");
 	}
@@ -25,7 +26,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	static string Box { get { UIMessageBox b = UnityEngine.Object.FindObjectOfType<UIMessageBox>(); return b.checkShow() ? b.messageLabel.text : null; } }
 
 	[Fact]
-	public void T1_TheTutorialTurnsItsPagesAndReturnsToTheSavedScene()
+	public void TheTutorialTurnsItsPagesAndReturnsToTheSavedScene()
 	{
 		Enter(tutorial: true);
 		string step = "TutorialScene/Step", slide = "UISlideTouchTutorialPageChange";
@@ -56,7 +57,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X1_TheAdButtonFollowsAdCountAndOnlyATestWatchedAdIsProcessed()
+	public void TheAdButtonFollowsAdCountAndOnlyATestWatchedAdIsProcessed()
 	{
 		Enter();
 		Assert.True(Active("AdvertisementManager/AdButton"));
@@ -85,7 +86,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X2_AShopPurchaseIsUnpaidUnlessATestPaysAPackageOnceADayAndThePushIdIsRegistered()
+	public void AShopPurchaseIsUnpaidUnlessATestPaysAPackageOnceADayAndThePushIdIsRegistered()
 	{
 		Enter();
 		Assert.True(FramesUntil(() => Sent("regist_id")));
@@ -133,7 +134,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X3_GooglePlayGamesIsSignedOutUntilATestSignsIn()
+	public void GooglePlayGamesIsSignedOutUntilATestSignsIn()
 	{
 		Enter();
 		var lobby = UnityEngine.Object.FindObjectOfType<LobbyScene>();
@@ -161,7 +162,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X4_FacebookSendsNothingSignedOutAndATestSignInLinksThenLoadsTheAccount()
+	public void FacebookSendsNothingSignedOutAndATestSignInLinksThenLoadsTheAccount()
 	{
 		string fb = "fb-" + Guid.NewGuid().ToString("N"), state = "UIPanelOpenManager/UIOption/FacebookButton/State";
 		Enter();
@@ -207,7 +208,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X5_TheCaptureIsWrittenAndHandedToTheShareIntent()
+	public void TheCaptureIsWrittenAndHandedToTheShareIntent()
 	{
 		Enter();
 		int before = AndroidJavaObject.Log.Count;
@@ -223,7 +224,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X6_EscapeDoesWhatEachSceneSaysAndPauseSaves()
+	public void EscapeDoesWhatEachSceneSaysAndPauseSaves()
 	{
 		PlayerLoop.LoadScene("Start");
 		Frames(70);
@@ -255,7 +256,7 @@ public class RemainingJobsTests : GameTest, IClassFixture<GameTest.Server>
 	}
 
 	[Fact]
-	public void X7_LevelUpShowsTheBoxAndRefillsAp()
+	public void LevelUpShowsTheBoxAndRefillsAp()
 	{
 		Enter();
 		PlayerBaseInformationManager info = PlayerBaseInformationManager.Instance;
