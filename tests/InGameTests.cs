@@ -140,7 +140,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Frames(2);
 		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)kept()), Text("UI/Hud/Score"));
 		Assert.Equal(CartonUnityHelper.SeperatedPointString(keptGold()), Text("UI/Hud/Gold"));
-		float stage1 = kept();
+		float firstStageScore = kept();
 
 		// the last stage cleared goes back to the Lobby, which shows the run's reward: its score, exp and gold, which the
 		// header's gold goes up by
@@ -150,7 +150,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 		Assert.True(Reaches("Lobby"), log.ToString());
 		Assert.True(FramesUntil(() => Sent("end_game"), 3000), server.Output);
 		Assert.True(FramesUntil(() => GameObject.Find("UIPanelOpenManager/RewardPanel/Score") != null && Text("UIPanelOpenManager/RewardPanel/Score") != "", 600));
-		Assert.True(kept() >= stage1);
+		Assert.True(kept() >= firstStageScore);
 		Assert.Equal(CartonUnityHelper.SeperatedPointString((int)kept()), Text("UIPanelOpenManager/RewardPanel/Score"));
 		int total = PlayerStatusManager.Instance.getValue<int>(PlayerStatusManager.PlayerStatus.rewardTotalScore);
 		Assert.True(total >= kept(), total + " " + kept()); // and the max combo and chain kill
