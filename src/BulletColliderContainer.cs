@@ -76,10 +76,6 @@ public class BulletColliderContainer: BaseContainer<BulletColliderElement>
 
 	public override void Load()
 	{
-		string loadPath = null;
-
-		loadPath = applicationPath;
-
-		LoadData(loadPath, false);		
+		LoadData(applicationPath, false);		
 	}
 }

@@ -97,9 +97,7 @@ public class ArtifactActiveInfoContainer : ExcelBaseContainer<int, ArtifactActiv
 	
 	public override void Load()
 	{
-		string path = null;
-		path = applicationPath;
-		LoadData(path, "activeId");
+		LoadData(applicationPath, "activeId");
 	}
 	
 	public ArtifactActiveInfo get( int activeId )

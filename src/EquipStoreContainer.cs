@@ -29,10 +29,7 @@ public class EquipStoreContainer : ExcelBaseContainer<EquipStoreElementKey, Equi
 
     public override void Load()
     {
-        string loadPath = null;
-        loadPath = applicationPath;
-
-        LoadEquipStoreData(loadPath);
+        LoadEquipStoreData(applicationPath);
     }
 
 

@@ -49,10 +49,7 @@ public class ExpContainer : ExcelBaseContainer<int, ExpElement>
 
     public override void Load()
     {
-        string loadPath = null;
-        loadPath = applicationPath;
-
-        LoadData(loadPath, "rank");
+        LoadData(applicationPath, "rank");
     }
 
     public void GetMyPureExpInfo (out int pureCurExp, out int pureMaxExp)

@@ -73,9 +73,7 @@ public class FsmTemplateContainer : BaseContainer<FsmTemplateElement>
 
     public override void Load()
     {
-        string loadPath = null;
-        loadPath = AssetBundleName;
-        LoadData(loadPath, true);
+        LoadData(AssetBundleName, true);
     }
 
     protected override void initElement(FsmTemplateElement entry)

@@ -68,9 +68,7 @@ public class HotweenPathContainer : BaseContainer<HotweenPathElement>
 
     public override void Load()
     {
-        string loadPath = null;
-        loadPath = AssetBundleName;
-        LoadData(loadPath, true);
+        LoadData(AssetBundleName, true);
     }
 
     public bool ContainsPath(string key)

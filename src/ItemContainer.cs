@@ -55,10 +55,7 @@ public class ItemContainer : ScriptableObject
 
     private void Load()
     {
-        string loadPath = null;
-        loadPath = applicationPathItemTable;
-
-        LoadDataItemTable(loadPath, ref _itemTable);
+        LoadDataItemTable(applicationPathItemTable, ref _itemTable);
     }
 
 	private void LoadDataItemTable(string loadPath, ref Dictionary<int, ItemElement> Elements)

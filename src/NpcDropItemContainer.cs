@@ -68,9 +68,7 @@ public class NpcDropItemContainer : BaseContainer<NpcDropItemData>
 
     public override void Load()
     {
-        string loadPath = null;
-        loadPath = applicationPath;
-        LoadData(loadPath, false);
+        LoadData(applicationPath, false);
     }
 
     public NpcDropItemData getNpcDropItem(StageType stageType, int stageLevel, NpcGrade npcGrade)

@@ -193,11 +193,7 @@ public class R_GeneralSpawnContainer : BaseContainer<R_GeneralSpawneElement>
 	}
 	
 	public override void Load () {
-		string loadPath = null;
-
-		loadPath = AssetBundleName;
-
-		LoadData( loadPath, true);
+		LoadData( AssetBundleName, true);
 	}
 
 	protected override void

@@ -55,11 +55,7 @@ public class R_NpcStatusContainer : ExcelBaseContainer<R_NpcStatusKey, R_NpcStat
     public override void
     Load () {
 
-        string loadPath = null;
-
-        loadPath = applicationPath;
-
-        LoadNpcStatus(loadPath);
+        LoadNpcStatus(applicationPath);
 
     }
 

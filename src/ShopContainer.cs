@@ -60,10 +60,7 @@ public class ShopContainer : ExcelBaseContainer<int, ShopElement> {
 
     public override void Load () 
     {
-        string loadPath = null;
-        loadPath = applicationPath;
-
-        LoadData( loadPath, "index");
+        LoadData( applicationPath, "index");
     }
 
     public List<ShopElement> GetList(ShopCategory category)

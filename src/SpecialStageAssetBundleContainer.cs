@@ -49,11 +49,7 @@ public class SpecialStageAssetBundleContainer : ExcelBaseContainer<specialStageA
     public override void
     Load () {
 
-        string loadPath = null;
-
-        loadPath = applicationPath;
-
-        LoadSpecialStageAssetBundle(loadPath);
+        LoadSpecialStageAssetBundle(applicationPath);
 
     }
 

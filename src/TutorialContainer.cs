@@ -36,10 +36,7 @@ public class TutorialContainer : ExcelBaseContainer<int, TutorialElement>
 
 	public override void Load ()
 	{
-		string loadPath = null;
-
-		loadPath = applicationPath;
-		LoadData (loadPath, "step");
+		LoadData (applicationPath, "step");
 	}
 
 	public List<TutorialElement> GetList()

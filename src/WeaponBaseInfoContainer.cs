@@ -89,10 +89,7 @@ public class WeaponBaseInfoContainer : ExcelBaseContainer< weaponBaseInfoKey , w
 	
 	public override void Load()
 	{
-		string loadPath = null;
-
-		loadPath = applicationPath;
-		LoadData(loadPath);
+		LoadData(applicationPath);
 	}
 	
 	protected void LoadData( string loadPath)

@@ -83,10 +83,7 @@ public class WeaponLevelDamageContainer : ExcelBaseContainer<WeaponLevelDamageKe
 	
 	public override void Load()
 	{
-		string loadPath = null;
-		
-		loadPath = applicationPath;
-		LoadData(loadPath);
+		LoadData(applicationPath);
 	}
 	
 	protected void LoadData( string loadPath)

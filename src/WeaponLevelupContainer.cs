@@ -50,10 +50,7 @@ public class WeaponLevelupContainer : ExcelBaseContainer<int , WeaponLevelupElem
 
 	public override void Load()
 	{
-		string loadPath = null;
-		
-		loadPath = applicationPath;
-		LoadData(loadPath, "_level");
+		LoadData(applicationPath, "_level");
 		
 		maxLevelCheck();
 	}
