@@ -19,7 +19,7 @@ public class BaseSpawner : RecycleObject
         }
     }
 
-    public float convertTimeToMeter(int meter)
+    public float convertMeterToTime(int meter)
     {
         return ((float)meter) / ((float)Constants.METER_WIEGHT);
     }

@@ -715,12 +715,12 @@ public class R_BackgroundManager : MonoBehaviour {
      
 	private IEnumerator landfromWaitStartMeter(int meter)
 	{
-		float waitTime = convertTimeToMeter(meter);
+		float waitTime = convertMeterToTime(meter);
 		yield return new WaitForSeconds(waitTime);
 		landformStart = true;
 	}
 
-	public float convertTimeToMeter(int meter)
+	public float convertMeterToTime(int meter)
 	{
 		return meter / Constants.METER_WIEGHT;
 	}

@@ -132,7 +132,7 @@ public class R_GeneralSpawner : BaseSpawner
 
     IEnumerator spawnProc()
     {
-        yield return new WaitForSeconds(convertTimeToMeter(startMeter));
+        yield return new WaitForSeconds(convertMeterToTime(startMeter));
 
         if (stopSpawn == false)
         {
