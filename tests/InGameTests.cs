@@ -162,7 +162,7 @@ public class InGameTests : GameTest, IClassFixture<GameTest.Server>
 
 		// the background turned off and on again: its clouds go on drifting, each one's tween started over when it ends
 		stage = Play();
-		Player.noDie = true;
+		Player.gameObject.SetActive(false); // no fire of its own: no boss falls and no clear comes while the cloud drifts
 		background = Find<R_BackgroundManager>();
 		background.gameObject.SetActive(false);
 		background.gameObject.SetActive(true);
